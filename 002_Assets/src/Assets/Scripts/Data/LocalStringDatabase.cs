@@ -1,0 +1,63 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using LitJson;
+
+public class LocalStringDatabase : MonoBehaviour
+{
+	public static string NOT_FOUND_STRING { get { return "[STRING]"; } }
+	private static Dictionary<string, string> languages;
+
+	/// <summary>
+	/// Initialize local string from data file.
+	/// </summary>
+	public static bool Initialize(LanguageType langType)
+	{
+		languages = new Dictionary<string, string>();
+
+		TextAsset textAsset = Common.ResourceLoad("Data/localString", FileType.json, true) as TextAsset;
+		JsonData jsonData = JsonMapper.ToObject(textAsset.text);
+
+		jsonData = jsonData["locallanguageData"];
+		Debug.Log(string.Format("Start LanguageData. Total Count [{0}] (Data/locallanguageData)", jsonData.Count));
+		for (int i = 0; i < jsonData.Count; ++i)
+		{
+			try
+			{
+				languages[(string)jsonData[i]["StrKey"]] = (string)jsonData[i][langType.ToString()];
+			}
+			catch (Exception)
+			{
+				languages[(string)jsonData[i]["StrKey"]] = (string)jsonData[i][LanguageType.English.ToString()];
+			}
+		}
+		Debug.Log(string.Format("Complete LanguageData. Total Count [{0}] (Data/locallanguageData).", jsonData.Count));
+
+		return true;
+	}
+
+	public static string GetString(string strKey)
+	{
+		string valString = NOT_FOUND_STRING;
+		if (languages != null && languages.ContainsKey(strKey))
+		{
+			valString = languages[strKey];
+		}
+
+		return valString.Replace("\\n", "\n");
+	}
+
+	public static string GetStringOrOrgString(string strKey)
+	{
+		string valString = NOT_FOUND_STRING;
+		if (languages != null && languages.ContainsKey(strKey))
+		{
+			valString = languages[strKey];
+		}
+
+		if (valString == NOT_FOUND_STRING)
+			return strKey;
+
+		return valString.Replace("\\n", "\n");
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections;
+
+public class TargetBoardGroupContatiner : MonoBehaviour {
+
+	public GameObject[] targetObjectList;
+	public float reBuildDelayTime = 2f;
+
+	public void CheckReBuildTagerGroup()
+	{
+		if(targetObjectList.Length > 0)
+		{
+			int inactiveCnt = 0;
+			for(int loop = 0; targetObjectList.Length > loop; ++loop)
+			{
+				if(targetObjectList[loop].activeInHierarchy)
+					break;
+				inactiveCnt++;
+			}
+
+			if(inactiveCnt == targetObjectList.Length)
+			{
+				StartCoroutine(ReBuildTagerGroup());
+			}
+		}
+	}
+
+	private IEnumerator ReBuildTagerGroup()
+	{
+		yield return new WaitForSeconds(reBuildDelayTime);
+
+		for(int loop = 0; targetObjectList.Length > loop; ++loop)
+		{
+			targetObjectList[loop].SetActive(true);
+		}
+	}
+}

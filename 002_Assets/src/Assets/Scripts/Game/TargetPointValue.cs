@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TargetPointValue : MonoBehaviour {
+	public DamageType damageType;
+	public int scorePoint;
+	public string effect;
+}

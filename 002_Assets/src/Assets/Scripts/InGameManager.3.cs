@@ -1,0 +1,77 @@
+using Pathfinding;
+using Assets.Scripts.Client;
+using Assets.Scripts.Manager;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Loby;
+using Assets.Scripts.UI.PopUp;
+using Assets.Scripts.Util;
+using Teldetec.Framework.Stage;
+using Teldetec.Framework.UI;
+using Teldetec.Jsonnet;
+using Newtonsoft.Json;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+public partial class InGameManager : MonoBehaviour
+{
+	private IEnumerator ShowRifleRepairNotice()
+	{
+		this.rifleRepairNoticeLabel.text = StringDatabase.GetString("UI_RepairRifleNoticeDesc");
+		UIHelper.ResetForwardTweener(this.rifleRepairNoticeLabel.gameObject, true);
+		this.rifleRepairNoticeLabel.gameObject.SetActive(true);
+		yield return new WaitForSeconds(5f);
+		this.rifleRepairNoticeLabel.gameObject.SetActive(false);
+		yield break;
+	}
+
+	private IEnumerator ShowRifleRapairCompleteNotice()
+	{
+		string text = string.Empty;
+		if (this.rifleRepairDiaPrice > 0)
+		{
+			text = string.Format(StringDatabase.GetString("UI_RifleRepairCompleteDiaNoticeDesc"), FMUtil.FormatComma(this.rifleRepairDiaPrice));
+		}
+		else if (this.rifleRepairGoldPrice > 0)
+		{
+			text = string.Format(StringDatabase.GetString("UI_RifleRepairCompleteGoldNoticeDesc"), FMUtil.FormatComma(this.rifleRepairGoldPrice));
+		}
+		this.rifleRepairDiaPrice = 0;
+		this.rifleRepairGoldPrice = 0;
+		this.rifleRepairCompleteNoticeLabel.text = text;
+		UIHelper.ResetForwardTweener(this.rifleRepairCompleteNoticeLabel.gameObject, true);
+		this.rifleRepairCompleteNoticeLabel.gameObject.SetActive(true);
+		yield return new WaitForSeconds(5f);
+		this.rifleRepairCompleteNoticeLabel.gameObject.SetActive(false);
+		yield break;
+	}
+
+	private IEnumerator ShowChangeDefaltBulletNotice()
+	{
+		this.changeDefaltBulletNoticeLabel.text = StringDatabase.GetString("UI_ChangeDefaltBulletNoticeDesc");
+		UIHelper.ResetForwardTweener(this.changeDefaltBulletNoticeLabel.gameObject, true);
+		this.changeDefaltBulletNoticeLabel.gameObject.SetActive(true);
+		yield return new WaitForSeconds(5f);
+		this.changeDefaltBulletNoticeLabel.gameObject.SetActive(false);
+		yield break;
+	}
+
+	private IEnumerator ShowMultiEmoticon(int point)
+	{
+		MultiAIManager.Instance.GetTargetNo();
+		int num = 1;
+		if (point < 10)
+		{
+			num = ((UnityEngine.Random.Range(0, 2) != 0) ? 5 : 4);
+		}
+		else
+		{
+			num = ((UnityEngine.Random.Range(0, 2) != 0) ? 3 : 1);
+		}
+		yield return new WaitForSeconds(2f);
+		this.multiTunbaseInfoTop.playerInfos[1].SetEmoticon(num);
+		yield break;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimationController : MonoBehaviour
+{
+	public void PlaySFX(string fileName)
+	{
+		SoundManager.Instance.PlaySFX(fileName);
+	}
+}

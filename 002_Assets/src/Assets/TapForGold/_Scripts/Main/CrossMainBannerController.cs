@@ -1,0 +1,34 @@
+using UnityEngine;
+using System.Collections;
+
+public class CrossMainBannerController : MonoBehaviour
+{   
+    public UISprite icon;
+    public UILabel titleLabel_1;
+    public UILabel titleLabel_2;
+    public UILabel titleLabel_3;
+
+
+    private CrossMainBannerData crossMainBannerData = new CrossMainBannerData();
+
+    private void Awake()
+    {
+        crossMainBannerData = null;
+    }
+
+    public IEnumerator UpdateCrossMainBannerRandom()
+    {
+        if (gameObject.activeInHierarchy)
+        {
+            gameObject.SetActive(false);
+        }
+        yield return new WaitForSeconds(0.1f);
+    }
+
+    public void OnClickBanner()
+    {
+        Adunion4Unity.Instance.plusLog("CrossMainBannerController.OnClickBanner");
+
+        Application.OpenURL(crossMainBannerData.market_google_url);
+    }
+}

@@ -1,0 +1,553 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using System.Collections;
+using System.Collections.Generic;
+using Prime31;
+using BestHTTP.JSON;
+using Assets.Scripts.Const;
+using Assets.Scripts.UserInfomation;
+using Assets.Scripts.Networks;
+using Assets.Scripts.Util;
+
+public partial class InGameManager : MonoBehaviour
+{
+	#region rifle Broken notice
+	private IEnumerator ShowRifleRepairNotice()
+	{
+		rifleRepairNoticeLabel.text = StringDatabase.GetString ("UI_RepairRifleNoticeDesc");
+		UIHelper.ResetForwardTweener (rifleRepairNoticeLabel.gameObject);
+		rifleRepairNoticeLabel.gameObject.SetActive (true);
+
+		yield return new WaitForSeconds (5f);
+		rifleRepairNoticeLabel.gameObject.SetActive (false);
+	}
+
+	private IEnumerator ShowRifleRepairCompleteNotice()
+	{
+		string result = string.Empty;
+		if (rifleRepairDiaPrice > 0) {
+			result = string.Format (StringDatabase.GetString ("UI_RifleRepairCompleteDiaNoticeDesc"), FMUtil.FormatComma(rifleRepairDiaPrice));
+		} else if (rifleRepairGoldPrice > 0) {
+			result = string.Format (StringDatabase.GetString ("UI_RifleRepairCompleteGoldNoticeDesc"), FMUtil.FormatComma(rifleRepairGoldPrice));
+		}
+
+		rifleRepairDiaPrice = 0;
+		rifleRepairGoldPrice = 0;
+
+		rifleRepairCompleteNoticeLabel.text = result;
+		UIHelper.ResetForwardTweener (rifleRepairCompleteNoticeLabel.gameObject);
+		rifleRepairCompleteNoticeLabel.gameObject.SetActive (true);
+
+		yield return new WaitForSeconds (5f);
+		rifleRepairCompleteNoticeLabel.gameObject.SetActive (false);
+	}
+	#endregion
+
+	#region default bullet change notice
+	private IEnumerator ShowChangeDefaltBulletNotice()
+	{
+		changeDefaltBulletNoticeLabel.text = StringDatabase.GetString ("UI_ChangeDefaltBulletNoticeDesc");
+		UIHelper.ResetForwardTweener (changeDefaltBulletNoticeLabel.gameObject);
+		changeDefaltBulletNoticeLabel.gameObject.SetActive (true);
+
+		yield return new WaitForSeconds (5f);
+		changeDefaltBulletNoticeLabel.gameObject.SetActive (false);
+	}
+	#endregion
+
+	#region emoticon
+	protected IEnumerator OnSendEmoticon(int point)
+	{
+		int emoticonNumber = 0;
+		MultiAIManager.Instance.GetTargetNo ();
+		emoticonNumber = 1;
+		if (point < 10) {
+			emoticonNumber = Random.Range (0, 2) != 0 ? 5 : 4;
+		} else {
+			emoticonNumber = Random.Range (0, 2) != 0 ? 3 : 1;
+		}
+
+		yield return new WaitForSeconds (2.0f);
+		multiTunbaseInfoTop.playerInfos [1].SetEmoticon (emoticonNumber);
+	}
+	#endregion
+
+	#region load stage data
+	//<summary>
+	//초기화
+	//</summary>
+	protected IEnumerator Init()
+	{
+		isChangeDefaltBullet = false;
+		isMultiPauseLeaveRoom = false;
+		isGoMainLobby = false;
+
+		//액션 초기화
+		NetworkManager.Instance.OnDisconnectedRival = OnDisconnectedRival;
+		NetworkManager.Instance.OnDisconnected = OnDisconnected;
+
+		if (GamePlayMode.Single_Mode <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_Hard && !MultiAIManager.Instance.isMultiAIStart) {
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.StartWait				, OnRecvStartWait);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.EquipWeapon				, OnRecvEquipWeapon);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.EquipWeaponCancel		, OnRecvEquipWeaponCancel);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.MoveAim					, OnRecvMoveAim);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.ShootBullet				, OnRecvShootBullet);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.ChangeWeapon				, OnRecvChangeWeapon);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.EmoticonChat				, OnRecvEmoticonChat);
+			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.TurnTimeOut				, OnTurnTimeOut);
+		}
+
+		ShowEmoticonButton ();
+
+		if (GameDataBase.GetInstance().stageDatase.Count <= 0) {
+			Prefs.Initialize();
+			GameDataBase.GetInstance ().LoadData ();
+
+			Common.mainUserInfo = new UserInfo ();
+			Common.mainUserInfo.LoadData ();
+
+			Common.mainUserInfo.currentStageIndex = 300;
+		}
+
+		//이전 스테이지 데이터 null 처리
+		if (Common.nowStageData == null) {
+			//씬에서 스테이지 컨트롤러가 있으면 싱글모드로 시작
+			stageController = FindObjectOfType<StageControllerBase> ();
+			int stageIndex = int.Parse (stageController.gameObject.name.Replace ("Stage_", string.Empty));
+
+			GameManager.Instance.gamePlayMode = GamePlayMode.Single_Stage;
+
+			//현재 스테이지 정보를 받아온다
+			for (int i=0; i<GameDataBase.GetInstance().stageDatase.Count; ++i)
+			{
+				if (GameDataBase.GetInstance().stageDatase[i].stagePrefName == stageController.name)
+				{
+					Common.nowStageData = GameDataBase.GetInstance().stageDatase[i];
+					break;
+				}
+			}
+
+			//스테이지 경로가 300을 넘으면 바람 없이 시작.
+			Common.mainUserInfo.currentStageIndex = 300;
+			//테스트용 아이템 개수 설정
+			Common.mainUserInfo.zoomItemCount = 99;
+			Common.mainUserInfo.noWindItemCount = 99;
+		}
+
+		stageInfoTop.gameObject.SetActive (false);
+		singleModeInfoTop.gameObject.SetActive (false);
+		multiTunbaseInfoTop.gameObject.SetActive (false);
+		multiTunbaseInfoTop.eventListener = gameObject;
+		multiTunbaseInfoTop.eventListenerFunction = "OnMultiTurnTimeOut";
+
+		inGameTimmerObject.SetActive (false);
+		changeWeaponButton.SetActive (false);
+		disableWindUseItemButton.SetActive (false);
+		zoomUseItemButton.SetActive (false);
+		bulletRemainCountGroup.gameObject.SetActive (false);
+		rifleRepairNoticeLabel.gameObject.SetActive (false);
+		rifleRepairCompleteNoticeLabel.gameObject.SetActive (false);
+		weaponRepairAlert.SetActive (false);
+		comboGroups.SetActive (false);
+		exitButton.SetActive (false);
+
+		stageSuccessResultGroup.SetActive (false);
+		stageFailResultGroup.SetActive (false);
+		rushResultGroup.SetActive (false);
+		startGroup.SetActive (false);
+		windContainer.SetActive (false);
+		remainScopeTimeGameZoomUI.gameObject.SetActive (false);
+		warringAlertUI.gameObject.SetActive (false);
+		levelupGroup.SetActive (false);
+
+		loadingTopPanel.SetActive (false);
+
+		GameObject stageData = Instantiate (Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName)) as GameObject;
+		if (null == stageData) {
+			Debug.LogError ("Not found stage level data.");
+			yield break;
+		}
+
+		//스테이지 로딩
+		if (null != stageController) {
+			Destroy (stageController.gameObject);
+		}
+
+		stageController = stageData.GetComponent<StageControllerBase>();
+		stageController.stageData = Common.nowStageData;
+
+		if (Common.mainUserInfo.currentStageIndex == 0 && null != stageController.transform.FindChild ("TutorialPointSphere") && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage) {
+			stageController.transform.FindChild ("TutorialPointSphere").gameObject.SetActive (false);
+		}
+
+		if (Common.mainUserInfo != null) {
+			mainPlayer.userInfo = Common.mainUserInfo;
+		}
+
+		mainPlayer.Initilaize ();
+
+		if (GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage || 
+			GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode || 
+			GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini) {
+			mainPlayer.gameObject.SetActive (true);
+			rivalPlayer.gameObject.SetActive (false);
+		} else {
+			if (GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle) {
+				rivalPlayer = offlineBattlePlayer2;
+			}
+
+			if (GameManager.Instance.gamePlayMode != GamePlayMode.OfflineBattle && !MultiAIManager.Instance.isMultiAIStart) {
+				if (null == Common.rivalUserInfo || NetworkManager.Instance.isDisconnectedRival || false == NetworkManager.Instance.isConnected) {
+					OnMoveLobby ();
+					yield break;
+				}
+			}
+
+			rivalPlayer.userInfo = Common.rivalUserInfo;
+			rivalPlayer.Initilaize ();
+
+			mainPlayer.gameObject.SetActive (NetworkManager.Instance.isFirstPlayer);
+			rivalPlayer.gameObject.SetActive (!NetworkManager.Instance.isFirstPlayer);
+		}
+
+		multiTunbaseInfoTop.ResetTimmer (NetworkManager.Instance.isFirstPlayer);
+
+		tutorial_1_EquipRifle_Desc.SetActive (false);
+		tutorial_2_Aim_Desc.SetActive (false);
+		tutorial_3_Shot_Desc.SetActive (false);
+
+		SoundManager.Instance.PreloadSFX (Common.mainUserInfo.GetEquipRifleData ().shotSoundName);
+
+		rifleRepairDiaPrice = 0;
+		rifleRepairGoldPrice = 0;
+
+		emoticonTimer = 0;
+		emoticonWaitingTime = 5;
+	}
+	#endregion
+
+	#region load new stage level
+	//<summary>
+	//씬과 스테이지를 다시 불러온다
+	//<summary>
+	private IEnumerator LoadNewSceneAndStageLevel(StageData stageData)
+	{
+		loadingTopPanel.SetActive (true);
+		AsyncOperation async = SceneManager.LoadSceneAsync (stageData.mapSceneName);
+
+		async.allowSceneActivation = false;
+
+		while (!async.isDone) {
+			if (async.progress >= 0.9f) {
+				Common.nowStageData = stageData;
+				async.allowSceneActivation = true;
+				SoundManager.Instance.StopBGM ();
+				break;
+			} else {
+				yield return null;
+			}
+		}
+
+		loadingTopPanel.SetActive (false);
+		Restart ();
+	}
+
+	//<summary>
+	//스테이지 레벨을 리로드한다
+	//<summary>
+	private IEnumerator ReLoadStageLevel()
+	{
+		yield return new WaitForSeconds(0.5f);
+		loadingTopPanel.SetActive (false);
+		ContinueStage ();
+	}
+
+	#endregion
+
+	#region reward ads
+	private IEnumerator GoldRewardEnd()
+	{
+		yield return new WaitForSeconds (0.5f);
+
+		((UILabel)stageSuccessResultGroup.transform.FindChild ("PrizeLabel").GetComponent("UILabel")).text = (stageClearCoin + rewardVideoPrice).ToString();
+
+		//코인 획득
+		Common.mainUserInfo.SetUserGold (rewardVideoPrice, "ShowGoldRewardVideoStage");
+
+		if (UM_ConnectionState.CONNECTED != SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.ConnectionSate) {
+			loadingTopPanel.SetActive (false);
+
+			//은행에 돈 보너스 받았다는 팝업 띄우기.
+			if (isRewardAdsSuccess) {
+				PopupDialogController.Create (StringDatabase.GetString("UI_AdRewardSuccessTitle"), string.Format (StringDatabase.GetString ("UI_AdRewardSuccessDesc"), FMUtil.FormatComma(rewardVideoPrice)),
+					PopupType.MB_OK, gameObject, "RewardAdsEndBGMCheck", string.Empty);
+			} else {
+				PopupDialogController.Create (StringDatabase.GetString("UI_VideoAdFailTitle"), string.Format (StringDatabase.GetString ("UI_VideoAdFailDesc"), FMUtil.FormatComma(rewardVideoPrice)),
+					PopupType.MB_OK, gameObject, "RewardAdsEndBGMCheck", string.Empty);
+			}
+		} else {
+			GameCloudSaveManager.Instance.SaveToCloud (gameObject, "RewardAdsEndCloudSave");
+		}
+	}
+
+	private IEnumerator AdsResourceLoad()
+	{
+		yield return new WaitForSeconds (0.1f);
+		//플레이 시간 체크 / 인터스티셜
+		if (AdMobMediationManager.Instance._Interstitial_Adx != null)
+		{
+			AdMobMediationManager.Instance.ShowInterstitialAdx(GoMoveLobby);
+		}
+		else
+		{
+			AdMobMediationManager.Instance.ShowInterstitial(GoMoveLobby);
+		}
+	}
+
+	private IEnumerator MoveLobby()
+	{
+		Adunion4Unity.Instance.plusLog ("InGameManager.MoveLobby(IE)");
+		Adunion4Unity.Instance.HiddenVideoIcon();
+
+		AsyncOperation async = SceneManager.LoadSceneAsync ("1_Lobby");
+
+		async.allowSceneActivation = false;
+
+		while (!async.isDone) {
+			if (async.progress == 0.9f) {
+				async.allowSceneActivation = true;
+			}
+
+			yield return null;
+		}
+	}
+
+	private IEnumerator CoEndState(InGameFlowState state)
+	{
+		bool isEndSceneLoaded = false;
+
+		if (GameManager.Instance.gamePlayMode == GamePlayMode.Multi_Normal || GameManager.Instance.gamePlayMode == GamePlayMode.Multi_Hard) {
+			NetworkManager.Instance.DisconnectReserve = true;
+		}
+
+		if (null != mainPlayer) {
+			mainPlayer.gameObject.GetComponent<FMEngineInput> ().state = PlayerState.WAITING;
+		}
+
+		if (null != rivalPlayer) {
+			rivalPlayer.gameObject.GetComponent<FMEngineInput> ().state = PlayerState.WAITING;
+		}
+
+		inGameTimmerObject.SetActive (false);
+
+		changeWeaponButton.SetActive (false);
+		disableWindUseItemButton.SetActive (false);
+		zoomUseItemButton.SetActive (false);
+		bulletRemainCountGroup.gameObject.SetActive (false);
+		rifleRepairNoticeLabel.gameObject.SetActive (false);
+		rifleRepairCompleteNoticeLabel.gameObject.SetActive (false);
+		weaponRepairAlert.SetActive (false);
+		comboGroups.SetActive (false);
+		exitButton.SetActive (false);
+		multiTunbaseInfoTop.isStopTimmer = true;
+
+		Debug.Log ("InGameManager.CoEndState 11111");
+
+		if (state == InGameFlowState.SUCCESS) {
+			SoundManager.Instance.PlaySFX (SOUND_RESOURCES.EFF_CLEAR, Vector3.zero);
+
+			InGameModeType inGameModeType = InGameModeType.MODE_IN_GAME;
+			InGameModeType inGameModeType2 = InGameModeType.MODE_IN_GAME;
+
+			if (global::GamePlayMode.Single_Mode == GameManager.Instance.gamePlayMode) {
+				//아케이드 레벨업인 경우
+				if (ArcadeModeManager.Instance.isLevelUp) {
+					//다음으로 넘어가기
+					ArcadeModeManager.Instance.MoveToNextFromDialog ();
+					yield break;
+				}
+
+				//다음 라운드로 초기화
+				ArcadeModeManager.Instance.LoadNextSpotData ();
+
+				ArcadeModeManager.Instance.nextArcadeData = ArcadeModeManager.Instance.GetArcadeNextSpotData ();
+
+				if (null != ArcadeModeManager.Instance.nextArcadeData) {
+					if (ArcadeModeManager.Instance.nextArcadeData.spotType.StartsWith ("no_wind")) {
+						inGameModeType = InGameModeType.MODE_WIND_OFF;
+					} else if (ArcadeModeManager.Instance.nextArcadeData.spotType.StartsWith ("big_wind")) {
+						inGameModeType = InGameModeType.MODE_BIG_WIND;
+					}
+
+					InGameModeType[] tempArray;
+					tempArray = new InGameModeType[] { InGameModeType.MODE_DEFFENCE, InGameModeType.MODE_HORDE, InGameModeType.MODE_BATTLE };
+					inGameModeType2 = tempArray[Common.rand.Next (0, tempArray.Length)];
+				}
+			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
+				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
+				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
+				if (data.spotType.StartsWith ("no_wind")) {
+					inGameModeType = InGameModeType.MODE_WIND_OFF;
+				} else if (data.spotType.StartsWith ("big_wind")) {
+					inGameModeType = InGameModeType.MODE_BIG_WIND;
+				}
+
+				InGameModeType[] tempArray;
+				tempArray = new InGameModeType[] { InGameModeType.MODE_DEFFENCE, InGameModeType.MODE_HORDE, InGameModeType.MODE_BATTLE };
+				inGameModeType2 = tempArray[Common.rand.Next (0, tempArray.Length)];
+			}
+
+			timerPlay.isStopTimer = true;
+			mainPlayer.SetState (PlayerState.WAITING);
+			rivalPlayer.SetState (PlayerState.WAITING);
+
+			StartCoroutine (ShakeCamera (1f, 1f, 0.5f));
+
+			nextButton.SetActive (false);
+			shareButton.SetActive (false);
+			yield return new WaitForSeconds(0.01f);
+
+			ScreenCapture.CaptureScreenshot ("screenshot.png");
+
+			if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
+				InWorldCup.Instance.tmpResult = 0;
+				InWorldCup.Instance.SetWorldCupRoundWinnerBgNo ();
+
+				if (isMultiPauseLeaveRoom) {
+					InWorldCup.Instance.tmpResult = 3;
+				}
+			}
+
+			if (global::GamePlayMode.Single_Mode == GameManager.Instance.gamePlayMode) {
+				/*如果是胜利，更新数据库的阿凯迪成绩*/
+				ArcadeModeManager.Instance.TryRecordArcadeRank ();
+
+				ArcadeModeManager.Instance.nowArcadeData = ArcadeModeManager.Instance.GetArcadeNextSpotData ();
+				ArcadeModeManager.Instance.SetNextSpotType (inGameModeType);
+				Common.nowArcadeModeType = ArcadeModeManager.Instance.nowArcadeData.spotType;
+
+				ArcadeModeManager.Instance.nextArcadeData = ArcadeModeManager.Instance.GetArcadeNextSpotData ();
+				ArcadeModeManager.Instance.SetNextSpotType (inGameModeType2);
+				Common.nextArcadeModeType = ArcadeModeManager.Instance.nextArcadeData.spotType;
+
+				//다시 데이터 초기화
+				ArcadeModeManager.Instance.nowArcadeData = ArcadeModeManager.Instance.GetArcadeNowSpotData ();
+				ArcadeModeManager.Instance.nextArcadeData = ArcadeModeManager.Instance.GetArcadeNextSpotData ();
+
+				StageData data = Common.nowStageData;
+
+				string particleName = "Wings_NoWind_Right02(Clone)";
+
+				switch (ArcadeModeManager.Instance.nowArcadeData.gameType) {
+				case InGameModeType.MODE_WIND_OFF:
+					particleName = "Wings_NoWind_Right02(Clone)";
+					break;
+				case InGameModeType.MODE_BIG_WIND:
+					particleName = "Wings_BigWind_Right02(Clone)";
+					break;
+				default:
+					if (ArcadeModeManager.Instance.nowArcadeData.spotType.StartsWith ("no_wind")) {
+						particleName = "Wings_NoWind_Right02(Clone)";
+					} else {
+						particleName = "Wings_BigWind_Right02(Clone)";
+					}
+					break;
+				}
+
+				data.particleSnow = GameObject.Find (particleName).GetComponent<ParticleSystem> ();
+
+				Debug.Log ("others + " + ArcadeModeManager.Instance.nowArcadeData.gameType);
+				Debug.Log ("others + " + ArcadeModeManager.Instance.nextArcadeData.gameType);
+
+				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
+				GameObject stageData = Instantiate ((GameObject)tmpObject) as GameObject;
+				stageController.OnDestroy ();
+				Destroy (stageController.gameObject);
+				isMultiPauseLeaveRoom = false;
+				ArcadeRewardResultPanel.Create (data, inGameModeType, inGameModeType2, OnMoveGame, OnResultGoMoveLobbyForClear, OnMoveMenu);
+			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
+				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
+				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
+				data.clear = true;
+
+				WorldCupData nextData = GameDataBase.GetInstance ().GetWorldCupData ("integrated_" + (Common.mainUserInfo.worldcup_Normal_currentStageIndex + 1));
+				nextData.ready = true;
+
+				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
+				GameObject stageData = Instantiate ((GameObject)tmpObject) as GameObject;
+				stageController.OnDestroy ();
+				Destroy (stageController.gameObject);
+				isMultiPauseLeaveRoom = false;
+				InWorldCupRewardResultPanel.Create (data, inGameModeType, inGameModeType2, OnMoveGame, OnResultGoMoveLobbyForClear, OnMoveMenu);
+			}
+		}
+		//SUCCESS END
+		else {
+			SoundManager.Instance.PlaySFX (SOUND_RESOURCES.EFF_FAIL, Vector3.zero);
+			Common.deathPoint = 0;
+
+			if (null != stageController) {
+				if (!stageController.IsPassableGround ()) {
+					Common.deathPoint = FMPlayer.GetSafetyPoints ();
+				}
+				// 즉사상태
+				else if (Common.deathType == BattleFailState.None) {
+					Common.deathPoint = FMPlayer.GetSafetyPoints ();
+				}
+				// 충돌
+				else if (Common.deathType == BattleFailState.Other) {
+					Common.deathPoint = FMPlayer.GetSafetyPoints ();
+				}
+				// 돌발적 사망
+				else if (Common.deathType == BattleFailState.NoFall) {
+					Common.deathPoint = FMPlayer.GetSafetyPoints () - 1.0f;
+				}
+				// 슬라이드 사망
+				else {
+					Common.deathPoint = FMPlayer.GetSafetyPoints ();
+				}
+			}
+			timerPlay.isStopTimer = true;
+			mainPlayer.SetState (PlayerState.WAITING);
+			rivalPlayer.SetState (PlayerState.WAITING);
+			yield return new WaitForSeconds(0.01f);
+			ScreenCapture.CaptureScreenshot("screenshot.png");
+
+			SoundManager.Instance.PlaySFX (SOUND_RESOURCES.EFF_JINGLE_BAD);
+
+			if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
+				InWorldCup.Instance.tmpResult = 1;
+				InWorldCup.Instance.SetWorldCupRoundWinnerBgNo ();
+				if (isMultiPauseLeaveRoom) {
+					InWorldCup.Instance.tmpResult = 3;
+				}
+			}
+
+			if (global::GamePlayMode.Single_Mode == GameManager.Instance.gamePlayMode) {
+				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
+				stageController.OnDestroy();
+				Destroy(stageController.gameObject);
+				isMultiPauseLeaveRoom = false;
+				ArcadeRewardResultPanel.Create (Common.nowStageData, null, null, OnMoveGame, OnResultGoMoveLobby, OnMoveMenu);
+			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
+				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
+				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
+
+				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
+				stageController.OnDestroy();
+				Destroy(stageController.gameObject);
+				isMultiPauseLeaveRoom = false;
+				InWorldCupRewardResultPanel.Create (data, InGameModeType.MODE_WIND_OFF, InGameModeType.MODE_WIND_OFF, OnMoveGame, OnResultGoMoveLobby, OnMoveMenu);
+			}
+		}
+		if (isEndSceneLoaded) {
+			GameObject sceneObject = GameObject.Find (Common.RESOURCES_CAMERA);
+			if (null != sceneObject) {
+				Destroy (sceneObject);
+			}
+			yield break;
+		}
+	}
+
+	#endregion
+}
