@@ -111,7 +111,8 @@ public class Evledex4Unity : MonoBehaviour
 	public void ShowVideoAd (string type)
 	{
 		Debug.Log ("+++ ShowVideoAd: " + type);
-		mAndroidAdClass.CallStatic ("showVideo", mActivity, type);
+		if (mAndroidAdClass != null)
+			mAndroidAdClass.CallStatic ("showVideo", mActivity, type);
 	}
 
 	public void ExitGame ()
@@ -174,7 +175,8 @@ public class Evledex4Unity : MonoBehaviour
 	{
 		isShowVideoIcon = false;
 		curIcon = string.Empty;
-		mAndroidAdClass.CallStatic ("hiddenVideoIcon");
+		if (mAndroidAdClass != null)
+			mAndroidAdClass.CallStatic ("hiddenVideoIcon");
 	}
 
 	private bool isShowVideoIcon = false;

@@ -1,11 +1,6 @@
 using UnityEngine;
-using BestHTTP.JSON;
-using SmartLocalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using Assets.Scripts.Const;
-using Assets.Scripts.UserInfomation;
-using Assets.Scripts.Networks;
 using Assets.Scripts.Util;
 
 public partial class InGameManager : MonoBehaviour
@@ -36,8 +31,8 @@ public partial class InGameManager : MonoBehaviour
 		if (MultiAIManager.Instance.isMultiAIStart) {
 			ObscuredInt myUsedBulletCnt, myScore, enemyUsedBulletCnt, enemyScore;
 
-			if (mainPlayer.tryCnt >= 10 && rivalPlayer.tryCnt >= 10) {
-				if (mainPlayer.playerData.playerType == (int)PlayerType.DOHA) {
+			if (NetworkManager.Instance.turnCount >= 10) {
+				if (mainPlayer.userInfo == Common.mainUserInfo) {
 					myUsedBulletCnt = InWorldCup.Instance.GetMyUsedBulletCnt ();
 					myScore = InWorldCup.Instance.GetMyScore ();
 					enemyUsedBulletCnt = InWorldCup.Instance.GetCurWorldCupRoundData ().rivalBulletUsedCnt;

@@ -2,256 +2,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
-using Prime31;
-using BestHTTP.JSON;
-using Assets.Scripts.Const;
-using Assets.Scripts.UserInfomation;
-using Assets.Scripts.Networks;
 using Assets.Scripts.Util;
 
 public partial class InGameManager : MonoBehaviour
 {
-	#region rifle Broken notice
-	private IEnumerator ShowRifleRepairNotice()
-	{
-		rifleRepairNoticeLabel.text = StringDatabase.GetString ("UI_RepairRifleNoticeDesc");
-		UIHelper.ResetForwardTweener (rifleRepairNoticeLabel.gameObject);
-		rifleRepairNoticeLabel.gameObject.SetActive (true);
-
-		yield return new WaitForSeconds (5f);
-		rifleRepairNoticeLabel.gameObject.SetActive (false);
-	}
-
-	private IEnumerator ShowRifleRepairCompleteNotice()
-	{
-		string result = string.Empty;
-		if (rifleRepairDiaPrice > 0) {
-			result = string.Format (StringDatabase.GetString ("UI_RifleRepairCompleteDiaNoticeDesc"), FMUtil.FormatComma(rifleRepairDiaPrice));
-		} else if (rifleRepairGoldPrice > 0) {
-			result = string.Format (StringDatabase.GetString ("UI_RifleRepairCompleteGoldNoticeDesc"), FMUtil.FormatComma(rifleRepairGoldPrice));
-		}
-
-		rifleRepairDiaPrice = 0;
-		rifleRepairGoldPrice = 0;
-
-		rifleRepairCompleteNoticeLabel.text = result;
-		UIHelper.ResetForwardTweener (rifleRepairCompleteNoticeLabel.gameObject);
-		rifleRepairCompleteNoticeLabel.gameObject.SetActive (true);
-
-		yield return new WaitForSeconds (5f);
-		rifleRepairCompleteNoticeLabel.gameObject.SetActive (false);
-	}
-	#endregion
-
-	#region default bullet change notice
-	private IEnumerator ShowChangeDefaltBulletNotice()
-	{
-		changeDefaltBulletNoticeLabel.text = StringDatabase.GetString ("UI_ChangeDefaltBulletNoticeDesc");
-		UIHelper.ResetForwardTweener (changeDefaltBulletNoticeLabel.gameObject);
-		changeDefaltBulletNoticeLabel.gameObject.SetActive (true);
-
-		yield return new WaitForSeconds (5f);
-		changeDefaltBulletNoticeLabel.gameObject.SetActive (false);
-	}
-	#endregion
-
-	#region emoticon
-	protected IEnumerator OnSendEmoticon(int point)
-	{
-		int emoticonNumber = 0;
-		MultiAIManager.Instance.GetTargetNo ();
-		emoticonNumber = 1;
-		if (point < 10) {
-			emoticonNumber = Random.Range (0, 2) != 0 ? 5 : 4;
-		} else {
-			emoticonNumber = Random.Range (0, 2) != 0 ? 3 : 1;
-		}
-
-		yield return new WaitForSeconds (2.0f);
-		multiTunbaseInfoTop.playerInfos [1].SetEmoticon (emoticonNumber);
-	}
-	#endregion
-
-	#region load stage data
-	//<summary>
-	//초기화
-	//</summary>
-	protected IEnumerator Init()
-	{
-		isChangeDefaltBullet = false;
-		isMultiPauseLeaveRoom = false;
-		isGoMainLobby = false;
-
-		//액션 초기화
-		NetworkManager.Instance.OnDisconnectedRival = OnDisconnectedRival;
-		NetworkManager.Instance.OnDisconnected = OnDisconnected;
-
-		if (GamePlayMode.Single_Mode <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_Hard && !MultiAIManager.Instance.isMultiAIStart) {
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.StartWait				, OnRecvStartWait);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.EquipWeapon				, OnRecvEquipWeapon);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.EquipWeaponCancel		, OnRecvEquipWeaponCancel);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.MoveAim					, OnRecvMoveAim);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.ShootBullet				, OnRecvShootBullet);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.ChangeWeapon				, OnRecvChangeWeapon);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.EmoticonChat				, OnRecvEmoticonChat);
-			NetworkManager.Instance.SetEventRecvFunction (PacketHeader.TurnTimeOut				, OnTurnTimeOut);
-		}
-
-		ShowEmoticonButton ();
-
-		if (GameDataBase.GetInstance().stageDatase.Count <= 0) {
-			Prefs.Initialize();
-			GameDataBase.GetInstance ().LoadData ();
-
-			Common.mainUserInfo = new UserInfo ();
-			Common.mainUserInfo.LoadData ();
-
-			Common.mainUserInfo.currentStageIndex = 300;
-		}
-
-		//이전 스테이지 데이터 null 처리
-		if (Common.nowStageData == null) {
-			//씬에서 스테이지 컨트롤러가 있으면 싱글모드로 시작
-			stageController = FindObjectOfType<StageControllerBase> ();
-			int stageIndex = int.Parse (stageController.gameObject.name.Replace ("Stage_", string.Empty));
-
-			GameManager.Instance.gamePlayMode = GamePlayMode.Single_Stage;
-
-			//현재 스테이지 정보를 받아온다
-			for (int i=0; i<GameDataBase.GetInstance().stageDatase.Count; ++i)
-			{
-				if (GameDataBase.GetInstance().stageDatase[i].stagePrefName == stageController.name)
-				{
-					Common.nowStageData = GameDataBase.GetInstance().stageDatase[i];
-					break;
-				}
-			}
-
-			//스테이지 경로가 300을 넘으면 바람 없이 시작.
-			Common.mainUserInfo.currentStageIndex = 300;
-			//테스트용 아이템 개수 설정
-			Common.mainUserInfo.zoomItemCount = 99;
-			Common.mainUserInfo.noWindItemCount = 99;
-		}
-
-		stageInfoTop.gameObject.SetActive (false);
-		singleModeInfoTop.gameObject.SetActive (false);
-		multiTunbaseInfoTop.gameObject.SetActive (false);
-		multiTunbaseInfoTop.eventListener = gameObject;
-		multiTunbaseInfoTop.eventListenerFunction = "OnMultiTurnTimeOut";
-
-		inGameTimmerObject.SetActive (false);
-		changeWeaponButton.SetActive (false);
-		disableWindUseItemButton.SetActive (false);
-		zoomUseItemButton.SetActive (false);
-		bulletRemainCountGroup.gameObject.SetActive (false);
-		rifleRepairNoticeLabel.gameObject.SetActive (false);
-		rifleRepairCompleteNoticeLabel.gameObject.SetActive (false);
-		weaponRepairAlert.SetActive (false);
-		comboGroups.SetActive (false);
-		exitButton.SetActive (false);
-
-		stageSuccessResultGroup.SetActive (false);
-		stageFailResultGroup.SetActive (false);
-		rushResultGroup.SetActive (false);
-		startGroup.SetActive (false);
-		windContainer.SetActive (false);
-		remainScopeTimeGameZoomUI.gameObject.SetActive (false);
-		warringAlertUI.gameObject.SetActive (false);
-		levelupGroup.SetActive (false);
-
-		loadingTopPanel.SetActive (false);
-
-		GameObject stageData = Instantiate (Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName)) as GameObject;
-		if (null == stageData) {
-			Debug.LogError ("Not found stage level data.");
-			yield break;
-		}
-
-		//스테이지 로딩
-		if (null != stageController) {
-			Destroy (stageController.gameObject);
-		}
-
-		stageController = stageData.GetComponent<StageControllerBase>();
-		stageController.stageData = Common.nowStageData;
-
-		if (Common.mainUserInfo.currentStageIndex == 0 && null != stageController.transform.FindChild ("TutorialPointSphere") && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage) {
-			stageController.transform.FindChild ("TutorialPointSphere").gameObject.SetActive (false);
-		}
-
-		if (Common.mainUserInfo != null) {
-			mainPlayer.userInfo = Common.mainUserInfo;
-		}
-
-		mainPlayer.Initilaize ();
-
-		if (GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage || 
-			GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode || 
-			GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini) {
-			mainPlayer.gameObject.SetActive (true);
-			rivalPlayer.gameObject.SetActive (false);
-		} else {
-			if (GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle) {
-				rivalPlayer = offlineBattlePlayer2;
-			}
-
-			if (GameManager.Instance.gamePlayMode != GamePlayMode.OfflineBattle && !MultiAIManager.Instance.isMultiAIStart) {
-				if (null == Common.rivalUserInfo || NetworkManager.Instance.isDisconnectedRival || false == NetworkManager.Instance.isConnected) {
-					OnMoveLobby ();
-					yield break;
-				}
-			}
-
-			rivalPlayer.userInfo = Common.rivalUserInfo;
-			rivalPlayer.Initilaize ();
-
-			mainPlayer.gameObject.SetActive (NetworkManager.Instance.isFirstPlayer);
-			rivalPlayer.gameObject.SetActive (!NetworkManager.Instance.isFirstPlayer);
-		}
-
-		multiTunbaseInfoTop.ResetTimmer (NetworkManager.Instance.isFirstPlayer);
-
-		tutorial_1_EquipRifle_Desc.SetActive (false);
-		tutorial_2_Aim_Desc.SetActive (false);
-		tutorial_3_Shot_Desc.SetActive (false);
-
-		SoundManager.Instance.PreloadSFX (Common.mainUserInfo.GetEquipRifleData ().shotSoundName);
-
-		rifleRepairDiaPrice = 0;
-		rifleRepairGoldPrice = 0;
-
-		emoticonTimer = 0;
-		emoticonWaitingTime = 5;
-	}
-	#endregion
-
 	#region load new stage level
-	//<summary>
-	//씬과 스테이지를 다시 불러온다
-	//<summary>
-	private IEnumerator LoadNewSceneAndStageLevel(StageData stageData)
-	{
-		loadingTopPanel.SetActive (true);
-		AsyncOperation async = SceneManager.LoadSceneAsync (stageData.mapSceneName);
-
-		async.allowSceneActivation = false;
-
-		while (!async.isDone) {
-			if (async.progress >= 0.9f) {
-				Common.nowStageData = stageData;
-				async.allowSceneActivation = true;
-				SoundManager.Instance.StopBGM ();
-				break;
-			} else {
-				yield return null;
-			}
-		}
-
-		loadingTopPanel.SetActive (false);
-		Restart ();
-	}
-
 	//<summary>
 	//스테이지 레벨을 리로드한다
 	//<summary>
@@ -265,49 +20,10 @@ public partial class InGameManager : MonoBehaviour
 	#endregion
 
 	#region reward ads
-	private IEnumerator GoldRewardEnd()
-	{
-		yield return new WaitForSeconds (0.5f);
-
-		((UILabel)stageSuccessResultGroup.transform.FindChild ("PrizeLabel").GetComponent("UILabel")).text = (stageClearCoin + rewardVideoPrice).ToString();
-
-		//코인 획득
-		Common.mainUserInfo.SetUserGold (rewardVideoPrice, "ShowGoldRewardVideoStage");
-
-		if (UM_ConnectionState.CONNECTED != SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.ConnectionSate) {
-			loadingTopPanel.SetActive (false);
-
-			//은행에 돈 보너스 받았다는 팝업 띄우기.
-			if (isRewardAdsSuccess) {
-				PopupDialogController.Create (StringDatabase.GetString("UI_AdRewardSuccessTitle"), string.Format (StringDatabase.GetString ("UI_AdRewardSuccessDesc"), FMUtil.FormatComma(rewardVideoPrice)),
-					PopupType.MB_OK, gameObject, "RewardAdsEndBGMCheck", string.Empty);
-			} else {
-				PopupDialogController.Create (StringDatabase.GetString("UI_VideoAdFailTitle"), string.Format (StringDatabase.GetString ("UI_VideoAdFailDesc"), FMUtil.FormatComma(rewardVideoPrice)),
-					PopupType.MB_OK, gameObject, "RewardAdsEndBGMCheck", string.Empty);
-			}
-		} else {
-			GameCloudSaveManager.Instance.SaveToCloud (gameObject, "RewardAdsEndCloudSave");
-		}
-	}
-
-	private IEnumerator AdsResourceLoad()
-	{
-		yield return new WaitForSeconds (0.1f);
-		//플레이 시간 체크 / 인터스티셜
-		if (AdMobMediationManager.Instance._Interstitial_Adx != null)
-		{
-			AdMobMediationManager.Instance.ShowInterstitialAdx(GoMoveLobby);
-		}
-		else
-		{
-			AdMobMediationManager.Instance.ShowInterstitial(GoMoveLobby);
-		}
-	}
-
 	private IEnumerator MoveLobby()
 	{
-		Adunion4Unity.Instance.plusLog ("InGameManager.MoveLobby(IE)");
-		Adunion4Unity.Instance.HiddenVideoIcon();
+		Evledex4Unity.Instance.plusLog ("InGameManager.MoveLobby(IE)");
+		Evledex4Unity.Instance.HiddenVideoIcon();
 
 		AsyncOperation async = SceneManager.LoadSceneAsync ("1_Lobby");
 
@@ -349,7 +65,7 @@ public partial class InGameManager : MonoBehaviour
 		weaponRepairAlert.SetActive (false);
 		comboGroups.SetActive (false);
 		exitButton.SetActive (false);
-		multiTunbaseInfoTop.isStopTimmer = true;
+		multiTunbaseInfoTop.PauseTimmer ();
 
 		Debug.Log ("InGameManager.CoEndState 11111");
 
@@ -381,7 +97,7 @@ public partial class InGameManager : MonoBehaviour
 
 					InGameModeType[] tempArray;
 					tempArray = new InGameModeType[] { InGameModeType.MODE_DEFFENCE, InGameModeType.MODE_HORDE, InGameModeType.MODE_BATTLE };
-					inGameModeType2 = tempArray[Common.rand.Next (0, tempArray.Length)];
+					inGameModeType2 = tempArray[Random.Range (0, tempArray.Length)];
 				}
 			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
 				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
@@ -394,14 +110,14 @@ public partial class InGameManager : MonoBehaviour
 
 				InGameModeType[] tempArray;
 				tempArray = new InGameModeType[] { InGameModeType.MODE_DEFFENCE, InGameModeType.MODE_HORDE, InGameModeType.MODE_BATTLE };
-				inGameModeType2 = tempArray[Common.rand.Next (0, tempArray.Length)];
+				inGameModeType2 = tempArray[Random.Range (0, tempArray.Length)];
 			}
 
-			timerPlay.isStopTimer = true;
-			mainPlayer.SetState (PlayerState.WAITING);
-			rivalPlayer.SetState (PlayerState.WAITING);
+			stageController.isRemainTimeStop = true;
+			mainPlayer.playerState = PlayerActionState.Wait;
+			rivalPlayer.playerState = PlayerActionState.Wait;
 
-			StartCoroutine (ShakeCamera (1f, 1f, 0.5f));
+			mainPlayer.bulletFollowCamera.ShakeCamera (1f);
 
 			nextButton.SetActive (false);
 			shareButton.SetActive (false);
@@ -461,10 +177,9 @@ public partial class InGameManager : MonoBehaviour
 
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
 				GameObject stageData = Instantiate ((GameObject)tmpObject) as GameObject;
-				stageController.OnDestroy ();
 				Destroy (stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
-				ArcadeRewardResultPanel.Create (data, inGameModeType, inGameModeType2, OnMoveGame, OnResultGoMoveLobbyForClear, OnMoveMenu);
+				ArcadeRewardResultPanel.Create (data, inGameModeType, inGameModeType2, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
 				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
 				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
@@ -475,10 +190,9 @@ public partial class InGameManager : MonoBehaviour
 
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
 				GameObject stageData = Instantiate ((GameObject)tmpObject) as GameObject;
-				stageController.OnDestroy ();
 				Destroy (stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
-				InWorldCupRewardResultPanel.Create (data, inGameModeType, inGameModeType2, OnMoveGame, OnResultGoMoveLobbyForClear, OnMoveMenu);
+				InWorldCupRewardResultPanel.Create (data, inGameModeType, inGameModeType2, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			}
 		}
 		//SUCCESS END
@@ -507,9 +221,9 @@ public partial class InGameManager : MonoBehaviour
 					Common.deathPoint = FMPlayer.GetSafetyPoints ();
 				}
 			}
-			timerPlay.isStopTimer = true;
-			mainPlayer.SetState (PlayerState.WAITING);
-			rivalPlayer.SetState (PlayerState.WAITING);
+			stageController.isRemainTimeStop = true;
+			mainPlayer.playerState = PlayerActionState.Wait;
+			rivalPlayer.playerState = PlayerActionState.Wait;
 			yield return new WaitForSeconds(0.01f);
 			ScreenCapture.CaptureScreenshot("screenshot.png");
 
@@ -525,19 +239,17 @@ public partial class InGameManager : MonoBehaviour
 
 			if (global::GamePlayMode.Single_Mode == GameManager.Instance.gamePlayMode) {
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
-				stageController.OnDestroy();
 				Destroy(stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
-				ArcadeRewardResultPanel.Create (Common.nowStageData, null, null, OnMoveGame, OnResultGoMoveLobby, OnMoveMenu);
+				ArcadeRewardResultPanel.Create (Common.nowStageData, null, null, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
 				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
 				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
 
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
-				stageController.OnDestroy();
 				Destroy(stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
-				InWorldCupRewardResultPanel.Create (data, InGameModeType.MODE_WIND_OFF, InGameModeType.MODE_WIND_OFF, OnMoveGame, OnResultGoMoveLobby, OnMoveMenu);
+				InWorldCupRewardResultPanel.Create (data, InGameModeType.MODE_WIND_OFF, InGameModeType.MODE_WIND_OFF, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			}
 		}
 		if (isEndSceneLoaded) {

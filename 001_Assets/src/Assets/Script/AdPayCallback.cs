@@ -5,6 +5,7 @@ public class AdPayCallback : MonoBehaviour
 {
 
 	private Action callback;
+	private Action failCallback;
 
 	private static AdPayCallback mInstance = null;
 	
@@ -36,15 +37,20 @@ public class AdPayCallback : MonoBehaviour
 					callback ();
 					callback = null;
 				}
+			} else if (failCallback != null) {
+				failCallback ();
+				callback = null;
+				failCallback = null;
 			}
 
 		}
 	}
 	
 	
-	public void SetCallback (Action action)
+	public void SetCallback (Action action, Action failAction = null)
 	{
 		callback = action;
+		failCallback = failAction;
 	}
 
 }

@@ -5,6 +5,7 @@ using System;
 public class AdVedioCallBack : MonoBehaviour
 {
 	private Action callback;
+	private Action failCallback;
 	private float normalDelay = 0.2f;
 	private float overDelay = 0.2f;
 	private bool isPause = false;
@@ -36,13 +37,18 @@ public class AdVedioCallBack : MonoBehaviour
 					callback ();
 					callback = null;
 				}
+			} else if (failCallback != null) {
+				failCallback ();
+				callback = null;
+				failCallback = null;
 			}
 		}
 	}
 	
-	public void SetCallback (Action action)
+	public void SetCallback (Action action, Action failAction = null)
 	{
 		callback = action;
+		failCallback = failAction;
 	}
 
 	IEnumerator delayNomal (string index)
@@ -116,6 +122,10 @@ public class AdVedioCallBack : MonoBehaviour
 	#region CallBack
 
 	public void extraVideoCallback ()
+	{
+	}
+
+	public void RewardAdsEndBGMCheck ()
 	{
 	}
 

@@ -45,7 +45,7 @@ public class LobbyMultiViewContainer : MonoBehaviour
 
 	void Awake()
 	{
-		Adunion4Unity.Instance.LogGOsChildsName(gameObject);
+		Evledex4Unity.Instance.LogGOsChildsName(gameObject);
 		foreach (Transform t in this.gameObject.GetComponentsInChildren<Transform>()) {
 			if (t.name == "0" || t.name == "1" || t.name == "2" || t.name == "3" || t.name == "4" || t.name == "5") {
 				t.gameObject.SetActive(false);

@@ -1,5 +1,4 @@
 using System.Collections;
-using Velrovo_DebugTool;
 using UnityEngine;
 
 public class GDPRController : MonoBehaviour {
@@ -44,7 +43,7 @@ public class GDPRController : MonoBehaviour {
             loadingTopPanel.SetActive(true);
 
         bool isGDRP = false;
-        if (Common.gdprCountryCode == "none" || Common.gdprCountryCode == "UN" || Common.gdprCountryCode == string.Empty || Common.gdprCountryCode == string.Empty)
+        if (Common.gdprCountryCode == "none" || Common.gdprCountryCode == "UN" || Common.gdprCountryCode == string.Empty || Common.gdprCountryCode == null)
         {
             if (debugLabel.gameObject.activeInHierarchy)
                 debugLabel.text += "\nNone GDPR Country Code, Start Check EU Web Server : " + Common.gdprCountryCode;
@@ -84,9 +83,9 @@ public class GDPRController : MonoBehaviour {
         }
     }
 
-    public void OnStartGDPRCheck(bool isIntro)
+    public void OnStartGDPRCheck(bool needUpdate)
     {
-        this.isIntro = isIntro;
+        this.isIntro = needUpdate;
 
         if (MainLobbyController._instance != null)
             MainLobbyController._instance.loadingTopPanel.SetActive(false);
@@ -170,7 +169,7 @@ public class GDPRController : MonoBehaviour {
 
     public void OnClickLearnMoreButton()
     {
-        Adunion.Adunion4Unity.Instance.plusLog("GDPRController.OnClickLearnMoreButton");
+        Evledex4Unity.Instance.plusLog("GDPRController.OnClickLearnMoreButton");
     }
 
     IEnumerator CheckEUWebServer()

@@ -1,15 +1,12 @@
 using UnityEngine;
 using System.Collections;
-using Assets.Scripts.Tutorial;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Scripts.Util;
-using KTUnityFramwork;
-using Assets.Scripts.UI;
 using System.Linq;
 
 public partial class InGameManager : MonoBehaviour
 {
-    private IEnumerator SetGameState(InGameFlowState state)
+    public IEnumerator SetGameState(InGameFlowState state)
     {
         InGameFlowState lastState = gameFlowState;
         gameFlowState = state;
@@ -325,7 +322,7 @@ public partial class InGameManager : MonoBehaviour
                     if (NetworkManager.Instance.isDeathMatch)
                         multiTunbaseInfoTop.SetShootOffValue(NetworkManager.Instance.isMyTurn, float.MaxValue);
 
-                    AddScore();
+                    AddScore(0);
 
                     UIHelper.ResetForwardTweener(multiTurnTimeOut);
                     multiTurnTimeOut.SetActive(true);
@@ -416,7 +413,7 @@ public partial class InGameManager : MonoBehaviour
                     if (!isGamePlaying)
                         yield break;
 
-                    Adunion4Unity.Instance.plusLog("InGameManager.SetGameState " + stageController.stageEndState);
+                    Evledex4Unity.Instance.plusLog("InGameManager.SetGameState " + stageController.stageEndState);
 
                     isGamePlaying = false;
 
@@ -434,7 +431,7 @@ public partial class InGameManager : MonoBehaviour
 
                     if (GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
                     {
-                        Adunion4Unity.Instance.plusLog("InGameManager.SetGameState.InGameFlowState.End---Single_Mode||Single_Mini");
+                        Evledex4Unity.Instance.plusLog("InGameManager.SetGameState.InGameFlowState.End---Single_Mode||Single_Mini");
 
                         SoundManager.Instance.PlaySFX("std_clearstage");
 
@@ -484,7 +481,7 @@ public partial class InGameManager : MonoBehaviour
 
                     else if (stageController.stageEndState == StageEndState.Success)
                     {
-                        Adunion4Unity.Instance.plusLog("InGameManager.SetGameState.InGameFlowState.End---Success");
+                        Evledex4Unity.Instance.plusLog("InGameManager.SetGameState.InGameFlowState.End---Success");
 
                         bool isLevelUp = false;
                         var currentLevel = (int)Common.mainUserInfo.level;
@@ -583,7 +580,7 @@ public partial class InGameManager : MonoBehaviour
                             yield return new WaitForSeconds(1.8f);
                         }
 
-                        Adunion4Unity.Instance.ShowFullScreenAd("12");
+                        Evledex4Unity.Instance.ShowFullScreenAd("12");
 
                         var nowUserExpProgress = 0f;
                         while (isLevelUp)
@@ -685,6 +682,7 @@ public partial class InGameManager : MonoBehaviour
                     }
                     else
                     {
+                        Evledex4Unity.Instance.showContinueVideoIcon();
                         SoundManager.Instance.PlaySFX("std_failstage");
 
                         stageFailResultGroup.SetActive(true);

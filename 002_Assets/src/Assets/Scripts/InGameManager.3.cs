@@ -1,13 +1,4 @@
-using Pathfinding;
-using Assets.Scripts.Client;
-using Assets.Scripts.Manager;
-using Assets.Scripts.UI;
-using Assets.Scripts.UI.Loby;
-using Assets.Scripts.UI.PopUp;
 using Assets.Scripts.Util;
-using Teldetec.Framework.Stage;
-using Teldetec.Framework.UI;
-using Teldetec.Jsonnet;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -17,7 +8,7 @@ using UnityEngine.Advertisements;
 
 public partial class InGameManager : MonoBehaviour
 {
-	private IEnumerator ShowRifleRepairNotice()
+	private IEnumerator RifleRepairNotice()
 	{
 		this.rifleRepairNoticeLabel.text = StringDatabase.GetString("UI_RepairRifleNoticeDesc");
 		UIHelper.ResetForwardTweener(this.rifleRepairNoticeLabel.gameObject, true);
@@ -27,7 +18,7 @@ public partial class InGameManager : MonoBehaviour
 		yield break;
 	}
 
-	private IEnumerator ShowRifleRapairCompleteNotice()
+	private IEnumerator RifleRepairCompleteNotice()
 	{
 		string text = string.Empty;
 		if (this.rifleRepairDiaPrice > 0)
@@ -48,7 +39,7 @@ public partial class InGameManager : MonoBehaviour
 		yield break;
 	}
 
-	private IEnumerator ShowChangeDefaltBulletNotice()
+	private IEnumerator ChangeDefaltBulletNotice()
 	{
 		this.changeDefaltBulletNoticeLabel.text = StringDatabase.GetString("UI_ChangeDefaltBulletNoticeDesc");
 		UIHelper.ResetForwardTweener(this.changeDefaltBulletNoticeLabel.gameObject, true);

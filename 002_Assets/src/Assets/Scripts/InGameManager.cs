@@ -1,8 +1,6 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using AdUnion;
 using Assets.Scripts.Util;
 
 public partial class InGameManager : MonoBehaviour
@@ -107,9 +105,7 @@ public partial class InGameManager : MonoBehaviour
     //-------------------------------
 
     //debug message
-#if !UNITY_EDITOR
     public GameObject debugButtonGroups;
-#endif
     public UITextList debugView;
     //-------------------------------
 
@@ -140,6 +136,7 @@ public partial class InGameManager : MonoBehaviour
 
     public GameObject emoticonButton;
     public GameObject emoticonGroups;
+    public GameObject nextButton, shareButton;
 
     private int apearBonusCount;
     private GameObject bonusTargetObject;
@@ -171,6 +168,7 @@ public partial class InGameManager : MonoBehaviour
 
     private void Awake()
     {
+        Common.InGmaeManager = this;
         if (PlatformToolsManager.Instance.isiPhoneXDevice)
         {
             uiRoot.fitWidth = true;
@@ -190,7 +188,7 @@ public partial class InGameManager : MonoBehaviour
 
         StartCoroutine(Initilaize());
 
-        Adunion4Unity.Instance.LogGOsChildsName(stageFailResultGroup);
+        Evledex4Unity.Instance.LogGOsChildsName(stageFailResultGroup);
     }
 
     void OnDestroy()
@@ -238,7 +236,7 @@ public partial class InGameManager : MonoBehaviour
     {
         if (Common.stageContinueCashValue[stageContinueCount] > (int)Common.mainUserInfo.cash)
         {
-            Adunion4Unity.Instance.plusLog("InGameManager.OnStageContinueUseCash.LakeCash");
+            Evledex4Unity.Instance.plusLog("InGameManager.OnStageContinueUseCash.LakeCash");
             PopupDialogController.Create(
                 StringDatabase.GetString("UI_DialogTitleMessage"),
                 "Watch Video To Get 2 diamonds",
@@ -425,9 +423,9 @@ public partial class InGameManager : MonoBehaviour
 
     public void OnRestart()
     {
-        Adunion4Unity.Instance.plusLog("InGameManager.OnRestart");
-        Adunion4Unity.Instance.HiddenVideoIcon();
-        Adunion4Unity.Instance.ShowFullScreenAd("16");
+        Evledex4Unity.Instance.plusLog("InGameManager.OnRestart");
+        Evledex4Unity.Instance.HiddenVideoIcon();
+        Evledex4Unity.Instance.ShowFullScreenAd("16");
 
         bool isFullAdCall =
             (GameManager.Instance.gamePlayMode == GamePlayMode.SinglePlay
@@ -504,8 +502,8 @@ public partial class InGameManager : MonoBehaviour
 
     public void OnNextStage()
     {
-        Adunion4Unity.Instance.plusLog("InGameManager.OnNextStage");
-        Adunion4Unity.Instance.ShowFullScreenAd("17");
+        Evledex4Unity.Instance.plusLog("InGameManager.OnNextStage");
+        Evledex4Unity.Instance.ShowFullScreenAd("17");
 
         if (GameManager.Instance.showedInterstitialAdCount >= GameDataBase.GetInstance().interstitialAdGameCount
             && Prefs.GetInt(PrefsKeys.ReviewPopupShowCount, 0) > 0)
@@ -578,8 +576,8 @@ public partial class InGameManager : MonoBehaviour
 
     public void ContinueStage()
     {
-        Adunion4Unity.Instance.plusLog("InGameManager.ContinueStage");
-        Adunion4Unity.Instance.HiddenVideoIcon();
+        Evledex4Unity.Instance.plusLog("InGameManager.ContinueStage");
+        Evledex4Unity.Instance.HiddenVideoIcon();
 
         // Add stage continue count;
         if (stageContinueCount < Common.stageContinueCashValue.Length - 1)
@@ -777,9 +775,9 @@ public partial class InGameManager : MonoBehaviour
     {
         yield return null;
 
-        Adunion4Unity.Instance.plusLog("InGameManager.OnMoveLobby");
-        Adunion4Unity.Instance.ShowFullScreenAd("02");
-        Adunion4Unity.Instance.HiddenVideoIcon();
+        Evledex4Unity.Instance.plusLog("InGameManager.OnMoveLobby");
+        Evledex4Unity.Instance.ShowFullScreenAd("02");
+        Evledex4Unity.Instance.HiddenVideoIcon();
 
         yield return null;
 

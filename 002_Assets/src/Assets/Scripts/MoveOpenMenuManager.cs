@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 
 public class MoveOpenMenuManager : MonoBehaviour {
@@ -50,7 +49,7 @@ public class MoveOpenMenuManager : MonoBehaviour {
 	
 	public bool CheckOpenMenu()
 	{
-		Adunion4Unity.Instance.plusLog("MoveOpenMenuManager.CheckOpenMenu");
+		Evledex4Unity.Instance.plusLog("MoveOpenMenuManager.CheckOpenMenu");
 		return false;		
 	}
 	

@@ -22,7 +22,7 @@ public class LocalPositionFrontMove : MonoBehaviour {
     {
         if (currentPlayTime > frontMoveSpendTime)
             return;
-        transform.position = Vector3.Lerp(startPosition, targetPosition, EasingCurveCalc.easeInCubic(0, frontMoveSpendTime, currentPlayTime / frontMoveSpendTime));
+        transform.position = Vector3.Lerp(startPosition, targetPosition, EasingCurveCalc.easeInCubic(0, 1, currentPlayTime / frontMoveSpendTime));
         currentPlayTime += Time.deltaTime;
 	}
 }

@@ -170,7 +170,7 @@ public class BulletController : MonoBehaviour
 
                     if (addScore == -1)
                     {
-                        if (int.Parse(hit.collider.gameObject.name) > 0)
+                        if (int.Parse(hit.collider.gameObject.name) >= 0)
                         {
                             addScore = 0;
                         }
@@ -478,7 +478,7 @@ public class BulletController : MonoBehaviour
                     SoundManager.Instance.PlaySFX(targetrParent.targetHitSoundName);
                 }
 
-                if (targetrParent.targetDestoryScore > 0)
+                if (null != targetrParent && targetrParent.targetDestoryScore > 0)
                 {
                     if (addScore > 0)
                     {

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.UI;
 using GoogleMobileAds.Api;
-using PaperPlaneTools;
 
 public class AdMobMediationManager : MonoBehaviour
 {
@@ -129,7 +127,7 @@ public class AdMobMediationManager : MonoBehaviour
 
     public void ShowInterstitialAdx(System.Action closeCallback)
     {
-        Adunion4Unity.Instance.plusLog("AdMobMediationManager.ShowInterstitialAdx");
+        Evledex4Unity.Instance.plusLog("AdMobMediationManager.ShowInterstitialAdx");
 
         closeCallback();
     }
@@ -181,7 +179,7 @@ public class AdMobMediationManager : MonoBehaviour
     /// <param name="closeCallback">전면 보드 끄기 콜백</param>
     public void ShowInterstitial(System.Action closeCallback)
     {
-        Adunion4Unity.Instance.plusLog("AdMobMediationManager.ShowInterstitial");
+        Evledex4Unity.Instance.plusLog("AdMobMediationManager.ShowInterstitial");
 
         closeCallback();
     }
@@ -262,21 +260,26 @@ public class AdMobMediationManager : MonoBehaviour
         this.resultCallback = resultCallback;
         this.closeCallback = closeCallback;
 
-        Adunion4Unity.Instance.ShowVideoAd("14");
+        Evledex4Unity.Instance.ShowVideoAd("14");
 
         AdVedioCallBack.Instance.SetCallback(() => 
         {
             this.resultCallback(AdsResult.Rewarded,"");
-        });
+        }, () => this.resultCallback(AdsResult.Closed, ""));
     }
     /// <summary>
     /// 비디오광고 표시
     /// </summary>
     public IEnumerator StartShowAd()
     {
-        Adunion4Unity.Instance.plusLog("AdMobMediationManager.StartShowAd(IEnumerator)");
+        Evledex4Unity.Instance.plusLog("AdMobMediationManager.StartShowAd(IEnumerator)");
 
         yield return null;
+    }
+
+    public void SetSucessAdsView()
+    {
+        GameManager.Instance.showedInterstitialAdCount = 0;
     }
 
     public void OnVideoAdFailedToLoad()

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.UI;
 using GoogleMobileAds.Api;
 using UnityEngine.Advertisements;
-using PaperPlaneTools;
 
 public class AdsManager : MonoBehaviour
 {
@@ -136,7 +134,7 @@ public class AdsManager : MonoBehaviour
     //--------------GoogleAd------------------------------
     public void ShowBanner()
     {
-        Adunion4Unity.Instance.plusLog("AdsManager.ShowBanner");
+        Evledex4Unity.Instance.plusLog("AdsManager.ShowBanner");
     }
 
     public void HideBanner()
@@ -221,6 +219,7 @@ public class AdsManager : MonoBehaviour
     /// <param name="closeCallback">광고 끄기 콜백</param>
     public void ShowAD(System.Action<AdResult, string> resultCallback, System.Action closeCallback)
     {
+        resultCallback(AdResult.LoadFail, "No fill");
     }
 
     /// <summary>
@@ -253,7 +252,7 @@ public class AdsManager : MonoBehaviour
     #region Universe
     public void ShowVideoAD(System.Action<AdResult, string> resultCallback, System.Action closeCallback)
     {
-        Adunion4Unity.Instance.plusLog("AdsManager.ShowVideoAD");
+        Evledex4Unity.Instance.plusLog("AdsManager.ShowVideoAD");
     }
 
     public IEnumerator PlayShowAd()

@@ -2,12 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using com.google.playgames;
 
-using GooglePlayGames.BasicApi;
 
-using UMP.Activity;
-using AdUnionPlugin;
 using Assets.Scripts.Util;
 using SA.Common.Pattern;
 
@@ -689,6 +685,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         helpItemGrid.repositionNow = true;
 
         subTabShowFirstItemCount = 0;
+        subTabShowFirstItemObject = null;
 
         //라이플 메뉴가 선택되어있으면
         if (currentMainTab == MainMenuTab.Rifle) {
@@ -724,7 +721,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 
         itemIconGrid.repositionNow = true;
         itemIconScrollView.ResetPosition();
-        OnSelectedItem(subTabShowFirstItemObject);
+        if (null != subTabShowFirstItemObject) OnSelectedItem(subTabShowFirstItemObject);
     }
 
     private void InsertSubTabIcon(ItemData itemData, bool isEquip, bool isHave) {
@@ -773,7 +770,7 @@ public class EquipmentViewContainer : MonoBehaviour {
     /// 아이템 구매
     /// </summary>
     public void OnBuyItem() {
-        Adunion4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem\ncurrentMainTab== " + currentMainTab + " ,nowSelectedItemName== " + nowSelectedItem.name);
+        Evledex4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem\ncurrentMainTab== " + currentMainTab + " ,nowSelectedItemName== " + nowSelectedItem.name);
 
         if (GamePlayMode.Multi_Start_Infinity == GameManager.Instance.gamePlayMode ||
             GamePlayMode.Multi_Start_Time == GameManager.Instance.gamePlayMode ||
@@ -837,7 +834,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
 
         if (0 < buyItemGold && buyItemGold > (int)Common.mainUserInfo.gold) {
-            Adunion4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem.buyItemGold > Common.mainUserInfo.gold");
+            Evledex4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem.buyItemGold > Common.mainUserInfo.gold");
             chargeTargetName = ShopData.ChargeType._Gold;
             //상점 호출
             PopupDialogController.Create(
@@ -850,7 +847,7 @@ public class EquipmentViewContainer : MonoBehaviour {
                 string.Empty);
         } 
         else if (0 < buyItemCash && buyItemCash > (int)Common.mainUserInfo.cash) {
-            Adunion4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem.buyItemCash > Common.mainUserInfo.cash");
+            Evledex4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem.buyItemCash > Common.mainUserInfo.cash");
             chargeTargetName = ShopData.ChargeType._Dia;
             //상점 호출
             PopupDialogController.Create(
@@ -889,13 +886,13 @@ public class EquipmentViewContainer : MonoBehaviour {
         isBuyItem = true;
         if (MainMenuTab.HelpItem != currentMainTab) {
             Common.mainUserInfo.BuyItem(currentMainTab, int.Parse(nowSelectedItem.name));
-            MainLobbyController._instance.UpdateUserInfo();
+            if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
             OnSelectedItem(nowSelectedItem);
             nowSelectedItem.GetComponent<ItemIconContainer>().ResetItemIcon(currentMainTab, int.Parse(nowSelectedItem.name));
         }
         else {
             Common.mainUserInfo.BuyItem(currentMainTab, (int)nowSelectedItem.GetComponent<HelpItemContainer>().helpItemData.index);
-            MainLobbyController._instance.UpdateUserInfo();
+            if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
             OnSelectedHelpItem(nowSelectedItem);
         }
 
@@ -933,7 +930,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
 
         if (BuyType.Gold == rifleRepairBuyType && rifleRepairPrice > (int)Common.mainUserInfo.gold) {
-            Adunion4Unity.Instance.plusLog("EquipmentViewContainer.OnRifleRepair.LakeGold");
+            Evledex4Unity.Instance.plusLog("EquipmentViewContainer.OnRifleRepair.LakeGold");
             chargeTargetName = ShopData.ChargeType._Gold;
             //상점 호출
             PopupDialogController.Create(
@@ -945,7 +942,7 @@ public class EquipmentViewContainer : MonoBehaviour {
                 string.Empty, 
                 string.Empty);
         }else if (BuyType.Dia == rifleRepairBuyType && rifleRepairPrice > (int)Common.mainUserInfo.cash) {
-            Adunion4Unity.Instance.plusLog("EquipmentViewContainer.OnRifleRepair.LakeCash");
+            Evledex4Unity.Instance.plusLog("EquipmentViewContainer.OnRifleRepair.LakeCash");
             chargeTargetName = ShopData.ChargeType._Dia;
             //상점 호출
             PopupDialogController.Create(
@@ -971,7 +968,7 @@ public class EquipmentViewContainer : MonoBehaviour {
     public void RifleRepair() {
         Common.mainUserInfo.rifleRepair(repairRifleData, rifleRepairBuyType, rifleRepairPrice);
         OnSelectedItem(nowSelectedItem);
-        MainLobbyController._instance.UpdateUserInfo();
+        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         PopupDialogController.Create(
                 StringDatabase.GetString("UI_DialogTitleMessage"),
                 StringDatabase.GetString("UI_RifleRepairBuyCompleteDesc"),
@@ -1052,7 +1049,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
         selectedItem.transform.FindChild("SelectedLine").gameObject.SetActive(true);
 
-        if ((null != nowSelectedItem) && (nowSelectedItem == selectedItem) && (false == isBuyItem)) {
+        if ((null != nowSelectedItem) && (nowSelectedItem == selectedItem) && (false == isBuyItem) && (int)selectedItem.GetComponent<HelpItemContainer>().helpItemData.limitLevel <= (int)Common.mainUserInfo.level) {
             OnBuyItem();
         } else {
             isBuyItem = false;
@@ -1158,9 +1155,9 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
         else
         {
-            Adunion4Unity.Instance.plusLog("ChargeShopContainer==NULL");
+            Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        MainLobbyController._instance.UpdateUserInfo();
+        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
         UpdateUserCoin();
         PopupDialogController.Create(
@@ -1179,9 +1176,9 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
         else
         {
-            Adunion4Unity.Instance.plusLog("ChargeShopContainer==NULL");
+            Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        MainLobbyController._instance.UpdateUserInfo();
+        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
         PopupDialogController.Create(
             StringDatabase.GetString("UI_AdRewardSuccessTitle"),
@@ -1192,12 +1189,12 @@ public class EquipmentViewContainer : MonoBehaviour {
     }
 
     public void showAdGetGold() {
-        Adunion4Unity.Instance.ShowVideoAd("14");
+        Evledex4Unity.Instance.ShowVideoAd("14");
         AdVedioCallBack.Instance.SetCallback(OnAdCallbackGold);
     }
 
     public void showAdGetCash() {
-        Adunion4Unity.Instance.ShowVideoAd("14");
+        Evledex4Unity.Instance.ShowVideoAd("14");
         AdVedioCallBack.Instance.SetCallback(OnAdCallbackCash);
     }
 }

@@ -1,7 +1,6 @@
 using SA.Common.Pattern;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
 public class SocialManager : MonoBehaviour

@@ -29,6 +29,7 @@ public class GameDataBase
 	public SingleModeData singleMiniDatase = new SingleModeData();
 
 	public Dictionary<int, CrossMainBannerData> crossMainBannerDatas = new Dictionary<int, CrossMainBannerData>();
+	public Dictionary<string, WorldCupData> worldCupDatase = new Dictionary<string, WorldCupData>();
 
 	public string marketUrl = string.Empty;
 	public string moreGameURL = string.Empty;
@@ -520,6 +521,15 @@ public class GameDataBase
 		m_Elite.market_google_url = "market://details?id=com.velrovo.shotingking";
 		m_Elite.market_apple_url = "itms-apps://itunes.apple.com/app/id1216518974";
 		crossMainBannerDatas.Add(1, m_Elite);
+	}
+
+	public WorldCupData GetWorldCupData(string roundKey)
+	{
+		WorldCupData worldCupData;
+		if (!worldCupDatase.TryGetValue(roundKey, out worldCupData))
+			Debug.Log("Not found worldcup data. : " + roundKey);
+
+		return worldCupData;
 	}
 
 	public CrossMainBannerData GetCrossMainBannerData(CrossMainBannerType type)

@@ -61,7 +61,7 @@ public class StringDatabase : MonoBehaviour
 		return true;
 	}
 
-	public static string GetString(string strKey)
+	public static string GetString(string strKey, object arg = null)
 	{
 		string valString = NOT_FOUND_STRING;
 		if (languages != null && languages.ContainsKey(strKey))

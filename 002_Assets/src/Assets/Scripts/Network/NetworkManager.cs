@@ -187,6 +187,14 @@ public class NetworkManager : MonoBehaviour
         isFindingMatch = false;
     }
 
+    public bool DisconnectReserve = false; // 게임 종료 후 연결 해제 예약.
+
+    public void DisConnect()
+    {
+        DisconnectReserve = false;
+        LeaveRoom();
+    }
+
     public void ConnectRoom(GamePlayMode gamePlayMode)
     {
         GameManager.Instance.gamePlayMode = gamePlayMode;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Assets.Scripts.Modules;
 using Assets.Scripts.Util;
 using System;
 using System.Diagnostics;
@@ -61,11 +60,13 @@ public class MainLobbyController : MonoBehaviour
 			Prefs.Initialize();
 			GameDataBase.GetInstance().LoadData();
 			Common.mainUserInfo = new UserInfo();
+			Common.mainUserInfo.LoadData();
+			MoveOpenMenuManager.Instance.Initialize();
 		}
 
-		Adunion4Unity.Instance.plusLog("MainLobbyController.awake");
-		Adunion4Unity.Instance.showTopVideoIcon();
-		Adunion4Unity.Instance.LogGOsChildsName(freeCoinButton);
+		Evledex4Unity.Instance.plusLog("MainLobbyController.awake");
+		Evledex4Unity.Instance.showTopVideoIcon();
+		Evledex4Unity.Instance.LogGOsChildsName(freeCoinButton);
 
 		selectedLobbyType = SelectedLobbyType.Size;
 		lobbyViewContainer.gameObject.SetActive(true);
@@ -150,7 +151,7 @@ public class MainLobbyController : MonoBehaviour
 			SelectedMainLobbyButton(new GameObject("Equipment"));
 			StartCoroutine(crossMainBanner.GetComponent<CrossMainBannerController>().UpdateCrossMainBannerRandom());
 		}
-		else if(GameObject.Find("Stage").gameObject == null || MoveOpenMenuManager.Instance.moveMainLobbyMenu == MainLobbyMenu.Stage)
+		else if(GameObject.Find("Stage") == null || MoveOpenMenuManager.Instance.moveMainLobbyMenu == MainLobbyMenu.Stage)
 		{
 			// 스테이지 데이터를 읽지 못한 경우인데, 성공할 때까지 요청하도록 변경하여 어차피 있을 수 없음
 			SelectedMainLobbyButton(new GameObject("Stage"));
@@ -184,7 +185,7 @@ public class MainLobbyController : MonoBehaviour
 
 	void CrossPromotionBanner()
 	{
-		Adunion4Unity.Instance.plusLog("MainLobbyController.CrossPromotionBanner");
+		Evledex4Unity.Instance.plusLog("MainLobbyController.CrossPromotionBanner");
 		if(null != GameManager.Instance.crossPromotionBannerImage 
 			 && !GameManager.Instance.crossPromotionBannerShowed
 			 && GameManager.Instance.crossPromotionBannerImage_url != string.Empty)
@@ -293,7 +294,7 @@ public class MainLobbyController : MonoBehaviour
 				PopupDialogController.Create(StringDatabase.GetString("UI_ApplicationQuitTitle"), 
 					StringDatabase.GetString("UI_ApplicationQuitMsg"), PopupType.MB_OKCancle, this.gameObject, "OnConfirmApplicationQuit", string.Empty, string.Empty, true);
 				
-				Adunion4Unity.Instance.ShowFullScreenAd("13");
+				Evledex4Unity.Instance.ShowFullScreenAd("13");
 			}
 		}
 	}
@@ -347,11 +348,11 @@ public class MainLobbyController : MonoBehaviour
 			currentViewTab.SetActive(false);
 		}
 
-		Adunion4Unity.Instance.plusLog("MainLobbyController.SelectedMainLobbyButton== " + selectedLobbyType.ToString());
+		Evledex4Unity.Instance.plusLog("MainLobbyController.SelectedMainLobbyButton== " + selectedLobbyType.ToString());
 		// 이동하려는 Tab Window를 찾아 활성화 시킨다.
 		if(selectedLobbyType == SelectedLobbyType.Stage)
 		{
-			Adunion4Unity.Instance.ShowFullScreenAd("15");
+			Evledex4Unity.Instance.ShowFullScreenAd("15");
 			lobbyViewContainer.ResetViewContainer();
 			currentViewTab = lobbyViewContainer.gameObject;
 			currentViewTab.SetActive(true);
@@ -374,7 +375,7 @@ public class MainLobbyController : MonoBehaviour
 			currentViewTab = equipmentViewContainer.gameObject;
 			currentViewTab.SetActive(true);
 			
-			if(GameObject.Find("Rifle").gameObject == null)
+			if(GameObject.Find("Rifle") == null)
 			{
 				equipmentViewContainer.OnSelectedMainTab(new GameObject("Rifle"));
 			}
@@ -542,12 +543,12 @@ public class MainLobbyController : MonoBehaviour
 
 	public void OnClickCrossPromotionBanner()
 	{
-		Adunion4Unity.Instance.plusLog("MainLobbyController.OnClickCrossPromotionBanner");
+		Evledex4Unity.Instance.plusLog("MainLobbyController.OnClickCrossPromotionBanner");
 	}
 
 	public void OnClickCrossPromotionBannerClose()
 	{
-		Adunion4Unity.Instance.plusLog("MainLobbyController.OnClickCrossPromotionBannerClose");
+		Evledex4Unity.Instance.plusLog("MainLobbyController.OnClickCrossPromotionBannerClose");
 
 		this.crossPromotionBannerPanel.gameObject.SetActive(false);
 		GameManager.Instance.crossPromotionBannerShowed = true;
@@ -764,8 +765,8 @@ public class MainLobbyController : MonoBehaviour
 
 	public void OnClickMoreGame()
 	{
-		Adunion4Unity.Instance.plusLog("MainLobbyController.OnClickMoreGame");
-		Adunion4Unity.Instance.ShowVideoAd("14");
+		Evledex4Unity.Instance.plusLog("MainLobbyController.OnClickMoreGame");
+		Evledex4Unity.Instance.ShowVideoAd("14");
 		AdVedioCallBack.Instance.SetCallback(AdCallbackDiamond);
 	}
 
@@ -792,7 +793,7 @@ public class MainLobbyController : MonoBehaviour
 
 	public void CloseInterstitial()
 	{
-		Adunion4Unity.Instance.plusLog("MainLobbyController.CloseInterstitial");
+		Evledex4Unity.Instance.plusLog("MainLobbyController.CloseInterstitial");
 		loadingTopPanel.SetActive(false);
 	}
 
@@ -806,7 +807,7 @@ public class MainLobbyController : MonoBehaviour
 
 	void OnDisable()
 	{
-		Adunion4Unity.Instance.plusLog("MainLobbyController.disable");
-		Adunion4Unity.Instance.HiddenVideoIcon();
+		Evledex4Unity.Instance.plusLog("MainLobbyController.disable");
+		Evledex4Unity.Instance.HiddenVideoIcon();
 	}
 }

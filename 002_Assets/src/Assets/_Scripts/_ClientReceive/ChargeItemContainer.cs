@@ -78,7 +78,7 @@ public class ChargeItemContainer : MonoBehaviour
     public void OnClickBuyItem() {
         if( shopData.type == ShopData.ChargeType._Gold && shopData.price > Common.mainUserInfo.cash )
         {
-            Adunion4Unity.Instance.plusLog("ChargeItemContainer.OnClickBuyItem.shopData.price > Common.mainUserInfo.cash");
+            Evledex4Unity.Instance.plusLog("ChargeItemContainer.OnClickBuyItem.shopData.price > Common.mainUserInfo.cash");
             PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), "Watch Video To Get 2 diamonds", PopupType.MB_OKCancle, this.gameObject, "showAdGetCash");
             return;
         }
@@ -117,7 +117,7 @@ public class ChargeItemContainer : MonoBehaviour
         }
         else
         {
-            Adunion4Unity.Instance.plusLog("ChargeShopContainer==NULL");
+            Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
         if (GameObject.Find("EquipmentViewContainer") != null)
         {
@@ -125,10 +125,10 @@ public class ChargeItemContainer : MonoBehaviour
         }
         else
         {
-            Adunion4Unity.Instance.plusLog("EquipmentViewContainer==NULL");
+            Evledex4Unity.Instance.plusLog("EquipmentViewContainer==NULL");
         }
 
-        MainLobbyController._instance.UpdateUserInfo();
+        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         PopupDialogController.Create(StringDatabase.GetString("UI_AdRewardSuccessTitle"), "You obtained 2 diamonds", PopupType.MB_OK, this.gameObject,"RewardAdsEndBGMCheck");
 
 
@@ -137,7 +137,7 @@ public class ChargeItemContainer : MonoBehaviour
 
     public void showAdGetCash()
     {
-        Adunion4Unity.Instance.ShowVideoAd("14");
+        Evledex4Unity.Instance.ShowVideoAd("14");
         AdVedioCallBack.Instance.SetCallback(OnAdCallbackCash);
     }
 }

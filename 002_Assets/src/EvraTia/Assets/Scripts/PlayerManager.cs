@@ -776,7 +776,7 @@ public class PlayerManager : MonoBehaviour
                     {
                         aiTargetNo = MultiAIManager.Instance.GetTargetNo();
                     }
-                    GameObject target = Common.InGmaeManager.stageController.transform.FindChild("NormalCircleTarget_Rival/TargetCore/" + aiTargetNo.ToString()).gameObject;
+                    Transform target = Common.InGmaeManager.stageController.transform.FindChild("NormalCircleTarget_Rival/TargetCore/" + aiTargetNo.ToString());
 
                     if (target == null)
                     {

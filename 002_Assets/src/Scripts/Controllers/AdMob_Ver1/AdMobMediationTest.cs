@@ -1,9 +1,7 @@
-using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class AdMobMediationTest : MonoBehaviour
 {
@@ -27,7 +25,6 @@ public class AdMobMediationTest : MonoBehaviour
         Prefs.Initialize();
 
         SoundManager.Instance.InitializeBGM();
-        GameDataBase.GetInstance().LoadData();
 
         Common.mainUserInfo = new UserInfo();
         Common.mainUserInfo.LoadData();

@@ -55,8 +55,4 @@ public class MoreGameContainer : MonoBehaviour {
 		
 		Destroy(this.gameObject);
 	}
-	
-	private void Awake() {
-		Destroy(this.gameObject);
-	}
 }

@@ -1,10 +1,7 @@
 using System.Diagnostics;
-using Assets.Scripts.Enums;
 using Assets.Scripts.Util;
 using CodeStage.AntiCheat.ObscuredTypes;
-using ExitGames.Client.Photon;
 using MMT;
-using Mono.Data.Sqlite;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -13,8 +10,6 @@ using System.Collections.Generic;
 
 using LitJson;
 
-using OptimizedFramework.Base;
-using Prime31;
 using Debug = UnityEngine.Debug;
 
 [RequireComponent(typeof(MMT.MobileMovieTexture))]
@@ -242,8 +237,8 @@ public class IntroLoading : MonoBehaviour
 
         MoveOpenMenuManager.Instance.Initialize();
 
-        StartCoroutine(MoreGameManager.Instance.Initialize());
-        StartCoroutine(CheckCrossPromotion());
+        MoreGameManager.Instance.StartCoroutine(MoreGameManager.Instance.Initialize());
+        MoreGameManager.Instance.StartCoroutine(CheckCrossPromotion());
 
         yield return new WaitForSeconds(3.0f);
 

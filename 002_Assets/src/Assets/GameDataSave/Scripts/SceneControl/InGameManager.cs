@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using UnityEngine.UI;
 using SA.Common.Pattern;
 
 public partial class InGameManager : MonoBehaviour
@@ -298,20 +297,8 @@ public partial class InGameManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator RifleRepairNotice() {
-			yield return null;
-	}
-
-	IEnumerator RifleRepairCompleteNotice() {
-			yield return null;
-	}
-	
-	IEnumerator ChangeDefaltBulletNotice() {
-			yield return null;
-	}
-
 	void OnApplicationPause(bool flag) {
-		Adunion4Unity.Instance.plusLog("InGameManager.OnApplicationPause");
+		Evledex4Unity.Instance.plusLog("InGameManager.OnApplicationPause");
 	}
 
 	public void OnMoveCharge() {
@@ -323,7 +310,7 @@ public partial class InGameManager : MonoBehaviour
 	}
 
 	public void OnReviewWrite() {
-		Adunion4Unity.Instance.plusLog("InGameManager.OnReviewWrite");
+		Evledex4Unity.Instance.plusLog("InGameManager.OnReviewWrite");
 	}
 	
 	public void StartMultiResultCloudSave(bool isResult) {
@@ -391,9 +378,9 @@ public partial class InGameManager : MonoBehaviour
 		
 		Common.mainUserInfo.SetUserCash(2, "ShowGoldRewardVideo");
 		if(GameObject.Find("ChargeShopContainer")!=null) GameObject.Find("ChargeShopContainer").GetComponent<ChargeShopContainer>().UpdateUserCoin();
-		else Adunion4Unity.Instance.plusLog("ChargeShopContainer==NULL");
+		else Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
 		if(GameObject.Find("EquipmentViewContainer")!=null) GameObject.Find("EquipmentViewContainer").GetComponent<EquipmentViewContainer>().UpdateUserCoin();
-		else Adunion4Unity.Instance.plusLog("EquipmentViewContainer==NULL");
+		else Evledex4Unity.Instance.plusLog("EquipmentViewContainer==NULL");
 		
 		PopupDialogController.Create( StringDatabase.GetString("UI_AdRewardSuccessTitle"), 
 		                             "You obtained 2 diamonds", 
@@ -403,12 +390,12 @@ public partial class InGameManager : MonoBehaviour
 	}
 	
 	public void showAdGetCash(){
-		Adunion4Unity.Instance.ShowVideoAd("14");
+		Evledex4Unity.Instance.ShowVideoAd("14");
 		AdVedioCallBack.Instance.SetCallback(OnAdCallbackCash);
 	}
 	
 	public void showReviveAd(){
-		Adunion4Unity.Instance.ShowVideoAd("14");
+		Evledex4Unity.Instance.ShowVideoAd("14");
 		AdVedioCallBack.Instance.SetCallback(OnAdCallbackRevive);
 	}
 	
@@ -417,12 +404,12 @@ public partial class InGameManager : MonoBehaviour
 	}
 	
 	public void ShowRemoveWindVideo() {
-		Adunion4Unity.Instance.ShowVideoAd("14");
+		Evledex4Unity.Instance.ShowVideoAd("14");
 		AdVedioCallBack.Instance.SetCallback(OnAdCallbackRemoveWind);
 	}
 	
 	public void OnAdCallbackRemoveWind() {
-		Adunion4Unity.Instance.plusLog("Remove Wind");
+		Evledex4Unity.Instance.plusLog("Remove Wind");
 		this.OnViewBuyHelpItemCancel();
 		UIHelper.ResetForwardTweener(this.noWindItemEffect, true);
 		this.noWindItemEffect.SetActive(true);
@@ -433,12 +420,12 @@ public partial class InGameManager : MonoBehaviour
 	}
 	
 	public void ShowZoomInVideo() {
-		Adunion4Unity.Instance.ShowVideoAd("14");
+		Evledex4Unity.Instance.ShowVideoAd("14");
 		AdVedioCallBack.Instance.SetCallback(OnAdCallbackZoomIn);
 	}
 
 	public void OnAdCallbackZoomIn() {
-		Adunion4Unity.Instance.plusLog("Zoom In");
+		Evledex4Unity.Instance.plusLog("Zoom In");
 		this.OnViewBuyHelpItemCancel();
 		UIHelper.ResetForwardTweener(this.zoomItemEffect, true);
 		this.zoomItemEffect.SetActive(true);

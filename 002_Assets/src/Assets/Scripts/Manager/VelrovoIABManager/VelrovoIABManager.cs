@@ -144,8 +144,8 @@ public class VelrovoIABManager : MonoBehaviour
                 chargeItemNo = 5;
                 break;
         }
-        Adunion4Unity.Instance.Pay(chargeItemNo);
-        AdPayCallback.Instance.SetCallback(successCallback);
+        Evledex4Unity.Instance.Pay(chargeItemNo);
+        AdPayCallback.Instance.SetCallback(successCallback, () => OnError(VelrovoGoogleIAB.IABHELPER_USER_CANCELLED));
     }
 
     public void OnBuyPackageItem(PackageData packageData, System.Action successCallback, System.Action failCallback, System.Action cancelCallback)
@@ -173,8 +173,8 @@ public class VelrovoIABManager : MonoBehaviour
                 chargeItemNo = 9;
                 break;
         }
-        Adunion4Unity.Instance.Pay(chargeItemNo);
-        AdPayCallback.Instance.SetCallback(successCallback);
+        Evledex4Unity.Instance.Pay(chargeItemNo);
+        AdPayCallback.Instance.SetCallback(successCallback, () => OnError(VelrovoGoogleIAB.IABHELPER_USER_CANCELLED));
     }
 
     public void OnPurchaseStart(string itemCode)

@@ -23,11 +23,17 @@ public class CrossMainBannerController : MonoBehaviour
             gameObject.SetActive(false);
         }
         yield return new WaitForSeconds(0.1f);
+
+        crossMainBannerData = GameDataBase.GetInstance().crossMainBannerDatas[Random.Range(0, GameDataBase.GetInstance().crossMainBannerDatas.Count)];
+        icon.spriteName = crossMainBannerData.iconName;
+        titleLabel_1.text = crossMainBannerData.titleName_1;
+        titleLabel_2.text = crossMainBannerData.titleName_2;
+        gameObject.SetActive(true);
     }
 
     public void OnClickBanner()
     {
-        Adunion4Unity.Instance.plusLog("CrossMainBannerController.OnClickBanner");
+        Evledex4Unity.Instance.plusLog("CrossMainBannerController.OnClickBanner");
 
         Application.OpenURL(crossMainBannerData.market_google_url);
     }

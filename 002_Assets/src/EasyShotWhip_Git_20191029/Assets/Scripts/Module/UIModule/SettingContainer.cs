@@ -1,7 +1,4 @@
-using AdUnion.Json;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Core.Events;
-using Core.Tasks;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,7 +60,7 @@ public class SettingContainer : MonoBehaviour
         gdprCheckButton.SetActive(false);
         aosUserUUIDButton.gameObject.SetActive(value: false);
         aosSupportButton.gameObject.SetActive(false);
-        Adunion4Unity.Instance.LogGOsChildsName(gameObject);
+        Evledex4Unity.Instance.LogGOsChildsName(gameObject);
         Transform[] components = GetComponentsInChildren<Transform>();
 		Transform[] array = components;
 		foreach (Transform transform in array)
@@ -91,7 +88,7 @@ public class SettingContainer : MonoBehaviour
 		languageTypeDescLabel.text = StringDatabase.GetString("UI_LanguageType_" + Common.GetSystemLanguage());
 		if (languageTypeSelect.activeInHierarchy)
 		{
-			languageTypeSelect.SetActive(value: false);
+			OnCloseLanguageTypeSelect();
 		}
         
         userUUID = Common.mainUserInfo.userUUID;
@@ -204,7 +201,7 @@ public class SettingContainer : MonoBehaviour
 		else
 		{
 			lastSaveTimeLabel.gameObject.SetActive(value: true);
-            lastSaveTimeLabel.text = string.Format(StringDatabase.GetString("UI_LastSaveDate"), Common.mainUserInfo.GetSaveDateTime().ToLocalTime().ToString("yyyy -MM-dd HH:mm:ss"));
+            lastSaveTimeLabel.text = string.Format(StringDatabase.GetString("UI_LastSaveDate"), Common.mainUserInfo.GetSaveDateTime().ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"));
 		}
 	}
 
@@ -390,15 +387,15 @@ public class SettingContainer : MonoBehaviour
 	{
 		for (int i = 0; i < Common.maxItemCount; i++)
 		{
-			if (GameDataBase.GetInstance().rifleDatase.Count >= i)
+			if (GameDataBase.GetInstance().rifleDatase.Count > i)
 			{
 				Common.mainUserInfo.riffleDurability[i] = 100;
 			}
-			if (GameDataBase.GetInstance().bulletDatase.Count >= i)
+			if (GameDataBase.GetInstance().bulletDatase.Count > i)
 			{
 				Common.mainUserInfo.bulletCount[i] = 100;
 			}
-			if (GameDataBase.GetInstance().armDatase.Count >= i)
+			if (GameDataBase.GetInstance().armDatase.Count > i)
 			{
 				Common.mainUserInfo.arm[i] = true;
 			}

@@ -63,7 +63,7 @@ public class StagePointContainer : MonoBehaviour
 		if (isLastStage)
 		{
 			nowStageRay = (UnityEngine.Object.Instantiate(Common.ResourceLoad("Prefabs/UI/NowStageRay", FileType.prefab, loadCache: true), base.transform.position, Quaternion.identity, base.transform.parent) as GameObject);
-			nowStageRay = (UnityEngine.Object.Instantiate(Common.ResourceLoad("Prefabs/UI/StarBangEffect", FileType.prefab, loadCache: true), base.transform.position, Quaternion.identity, base.transform) as GameObject);
+			UnityEngine.Object.Instantiate(Common.ResourceLoad("Prefabs/UI/StarBangEffect", FileType.prefab, loadCache: true), base.transform.position, Quaternion.identity, base.transform);
 		}
 	}
 

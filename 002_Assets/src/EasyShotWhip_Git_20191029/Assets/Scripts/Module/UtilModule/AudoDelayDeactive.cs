@@ -11,6 +11,7 @@ public class AudoDelayDeactive : MonoBehaviour
 
 	public void Reset()
 	{
+		CancelInvoke("OnDeactive");
 		Invoke("OnDeactive", lifeTime);
 	}
 

@@ -39,6 +39,14 @@ public class UserInfo
 		
 	public ObscuredLong battleStackPointTypeLong = 0;
 
+    public ObscuredInt goldRewardVideoCheckCount = 0;   //보상 동영상 시청 횟수
+    public ObscuredBool isRate = false;
+    public ObscuredBool isUsedContinue_FistWindFin = false;
+    public ObscuredInt stageContinueCount_Combo = 0;    //콘텐츠가 열린 스테이지의 이어하기 횟수
+    public ObscuredInt stageContinueCount_ScoreBonus = 0;
+    public ObscuredInt stageContinueCount_SpeedBonus = 0;
+    public ObscuredInt worldcup_Normal_currentStageIndex = 0;
+
     private void Init()
     {
         noWindItemCount = GameDataBase.GetInstance().noWindItemInit;
@@ -132,6 +140,11 @@ public class UserInfo
         }
 
         UnityEngine.Debug.Log("Load complete. (userinfo)");
+    }
+
+    public void SaveUserInfo()
+    {
+        SaveData();
     }
 
     public void SaveData()
@@ -232,7 +245,7 @@ public class UserInfo
             if ((int)riffleData.index == 1)
             {
                 UnityEngine.PlayerPrefs.SetInt("Top_Ads_Count", 3);
-                Adunion4Unity.Instance.showTopVideoIcon();
+                Evledex4Unity.Instance.showTopVideoIcon();
             }
             riffleDurability[itemIndex] = riffleData.durability;
             if (riffleData.gold > 0)
@@ -254,7 +267,7 @@ public class UserInfo
             if ((int)bulletData.index == 1)
             {
                 UnityEngine.PlayerPrefs.SetInt("Top_Ads_Count", 6);
-                Adunion4Unity.Instance.showTopVideoIcon();
+                Evledex4Unity.Instance.showTopVideoIcon();
             }
             bulletCount[itemIndex] = bulletData.count;
             if (bulletData.gold > 0)

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 //********************************************************
 //
 // 인게임 매니저
@@ -16,7 +15,7 @@ public partial class InGameManager : MonoBehaviour {
     //
     // 인게임 매니저 Start
     //
-    public IEnumerator Start() {
+    public IEnumerator Initilaize() {
         //초기 변수 설정
         isChangeDefaltBullet = false;
         isMultiPauseLeaveRoom = false;
@@ -193,18 +192,9 @@ public partial class InGameManager : MonoBehaviour {
     }
 
     //
-    // 스테이지를 다시 시작한다.
-    //
-    public IEnumerator Restart() {
-        yield return new WaitForSeconds(.5f);
-        loadingTopPanel.SetActive(false);
-        ContinueStage();
-    }
-
-    //
     // 스테이지 맵 씬을 로드한다.
     //
-    public IEnumerator LoadStageScene(StageData stageData) {
+    public IEnumerator ChangeScene(StageData stageData) {
         loadingTopPanel.SetActive(true);
 
         AsyncOperation async = SceneManager.LoadSceneAsync(stageData.mapSceneName, LoadSceneMode.Single);
@@ -256,22 +246,5 @@ public partial class InGameManager : MonoBehaviour {
             AdMobMediationManager.Instance.ShowInterstitialAdx(GoMoveLobby);
         else
             AdMobMediationManager.Instance.ShowInterstitial(GoMoveLobby);
-    }
-
-    //
-    // 로비로 이동한다.
-    //
-    public IEnumerator MoveLobby() {
-        AsyncOperation async = SceneManager.LoadSceneAsync("1_Lobby", LoadSceneMode.Single);
-        async.allowSceneActivation = false;
-
-        // 씬이 완전히 로드되고(딜레이 시간에 정한 맵 로드 완전 대기)로딩 씬의 텍스트가 꺼지지 않도록 0.9f로 비교합니다.
-        while (!async.isDone) {
-            if (async.progress == 0.9f) {
-                async.allowSceneActivation = true;
-            }
-
-            yield return null;
-        }
     }
 }

@@ -1,0 +1,5 @@
+public class ArmData : ItemData
+{
+    public float loseBonus;
+    public float winBonus;
+}

@@ -1,0 +1,4 @@
+public class HelpItemData : ItemData
+{
+    public int count;
+}

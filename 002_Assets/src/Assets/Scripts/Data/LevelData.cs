@@ -1,0 +1,5 @@
+public class LevelData
+{
+    public int level;
+    public int exp;     // total exp needed for this level
+}

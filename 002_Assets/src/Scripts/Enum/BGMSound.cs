@@ -1,0 +1,4 @@
+public enum BGMSound
+{
+    bgm_lobby,
+}

@@ -1,0 +1,6 @@
+public enum BuyType
+{
+    Gold,
+    Dia,
+    Size,
+}

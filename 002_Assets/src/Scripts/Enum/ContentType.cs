@@ -1,0 +1,7 @@
+public enum ContentType
+{
+    None,
+    Combo,
+    ScoreBonus,
+    SpeedBonus,
+}

@@ -1,0 +1,7 @@
+public enum CrossMainBannerType
+{
+    Military,
+    ShootingKing,
+    SlingShot,
+    Archery,
+}

@@ -1,0 +1,5 @@
+public enum GoodsRetentionType
+{
+    Get,
+    Used,
+}

@@ -1,0 +1,6 @@
+public enum HelpItemType
+{
+    DiableWind,
+    Zoom,
+    WindOff = DiableWind,
+}

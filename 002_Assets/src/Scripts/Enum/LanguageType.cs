@@ -1,0 +1,11 @@
+public enum LanguageType
+{
+    English,
+    Korean,
+    Japanese,
+    Chinese_Traditional,
+    Spanish,
+    Portuguese,
+    Indonesian,
+    Size,
+}

@@ -1,0 +1,8 @@
+public enum MainLobbyMenu
+{
+    Stage,
+    TimeRace,
+    Multi,
+    ItemShop,
+    Size,
+}

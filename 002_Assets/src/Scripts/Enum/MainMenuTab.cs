@@ -1,0 +1,8 @@
+public enum MainMenuTab
+{
+    Rifle,
+    Bullet,
+    Gear,
+    HelpItem,
+    Riffle = Rifle,
+}

@@ -1,0 +1,8 @@
+public enum MedalType
+{
+    NoneMedal,
+    BronzeMedal,
+    SilverMedal,
+    GoldMedal,
+    Size,
+}

@@ -1,0 +1,9 @@
+public enum PlayerActionState
+{
+    Wait,
+    Reload,
+    Equip,
+    Zoom,
+    FireReady,
+    FireZoomReady,
+}

@@ -1,0 +1,6 @@
+public enum PopupType
+{
+    MB_OK,
+    MB_OKCancle,
+    OK = MB_OK,
+}

@@ -1,0 +1,8 @@
+public enum SelectedLobbyType
+{
+    Stage,
+    TimeRace,
+    Multi,
+    Equipment,
+    Size,
+}

@@ -1,0 +1,7 @@
+public enum StageEndState
+{
+    NotYet,
+    Success,
+    Fail,
+    None = NotYet,
+}

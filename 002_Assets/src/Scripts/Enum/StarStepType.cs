@@ -1,0 +1,7 @@
+public enum StarStepType
+{
+    Zero,
+    One,
+    Two,
+    Three,
+}

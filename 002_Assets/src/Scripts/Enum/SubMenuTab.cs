@@ -1,0 +1,6 @@
+public enum SubMenuTab
+{
+    Standard,
+    Premium,
+    Owned,
+}

@@ -1,0 +1,5 @@
+public enum FileType
+{
+    prefab,
+    json,
+}

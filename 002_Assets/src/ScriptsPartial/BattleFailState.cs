@@ -1,0 +1,7 @@
+// How a round was lost.
+public enum BattleFailState
+{
+    None,
+    Other,
+    NoFall,
+}

@@ -1,0 +1,6 @@
+public enum SOUND_RESOURCES
+{
+    EFF_CLEAR,
+    EFF_FAIL,
+    EFF_JINGLE_BAD,
+}

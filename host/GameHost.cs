@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The Unity player's part: the frame loop, the scenes, the prefabs and the player's input.
+public static class GameHost
+{
+    static Vector3 pointer;
+
+    // Resets the engine, starts the server stand-in and loads the first scene.
+    public static void Start(string persistentDataPath, string firstScene = "0_Intro")
+    {
+        Engine.Reset(persistentDataPath);
+        GameServer.Start();
+        GameServer.MapHosts();
+        Engine.SceneBuilder = Scenes.Build;
+        Engine.PrefabBuilder = Prefabs.Build;
+        SceneManager.LoadScene(firstScene);
+        Engine.Frame();
+    }
+
+    // Runs one input command; returns false on quit.
+    public static bool Execute(string line, TextWriter output)
+    {
+        int hash = line.IndexOf('#');
+        if (hash >= 0) line = line.Substring(0, hash);
+        string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
+        {
+            case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "tap": Tap(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); Engine.Frame(); break;
+            case "press": Touch(words, true); break;
+            case "drag": Touch(words, true); break;
+            case "release": Input.SetMouse(pointer, false); Engine.Frame(); break;
+            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Frame(); break;
+            case "show": Show(output); break;
+            case "quit": return false;
+            default: output.WriteLine("unknown command: " + words[0]); break;
+        }
+        return !Engine.QuitRequested;
+    }
+
+    static void Touch(string[] words, bool down)
+    {
+        pointer = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0f);
+        Input.SetMouse(pointer, down);
+        Engine.Frame();
+    }
+
+    // What the button wired to Type.Method does: call it on the active component of that type.
+    public static object Tap(string target, string arg)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(target.Substring(0, dot));
+        string methodName = target.Substring(dot + 1);
+        Component component = Engine.FindAll<Component>().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
+            ?? Engine.FindAll<Component>().FirstOrDefault(c => type.IsInstanceOfType(c));
+        if (component == null) throw new InvalidOperationException("no " + type.Name + " in the scene");
+        MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .Where(m => m.Name == methodName).OrderBy(m => Math.Abs(m.GetParameters().Length - (arg == null ? 0 : 1))).First();
+        object[] args = method.GetParameters().Select(p => Convert(p.ParameterType, arg)).ToArray();
+        object result = method.Invoke(component, args);
+        if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)component).StartCoroutine(routine);
+        return result;
+    }
+
+    static object Convert(Type type, string arg)
+    {
+        if (type == typeof(GameObject)) return arg == null ? null : GameObject.Find(arg);
+        if (type == typeof(string)) return arg;
+        if (arg == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+        if (type.IsEnum) return Enum.Parse(type, arg);
+        return System.Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    public static Type FindType(string name)
+    {
+        foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            Type type = assembly.GetType(name);
+            if (type != null) return type;
+        }
+        throw new ArgumentException("unknown type " + name);
+    }
+
+    // Each active label's path and text: the text on the screen.
+    public static void Show(TextWriter output)
+    {
+        foreach (UILabel label in Engine.FindAll<UILabel>().Where(l => l.gameObject.activeInHierarchy))
+            output.WriteLine(PathOf(label.transform) + ": " + label.text);
+    }
+
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for the native Android ad & pay SDK behind Evledex4Unity, and the Android system calls the game makes through AndroidJavaClass.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public static class NativeAdPay
+{
+    // The SDK's Java classes, as StreamingAssets/0.dat names them.
+    public const string AdClass = "com.evledex.sdk.AdSdk";
+    public const string PayClass = "com.evledex.sdk.PaySdk";
+
+    // Test switches: when on, a video is watched to its end / a charge is paid.
+    public static bool TestFill;
+    public static bool TestPay;
+
+    private static string adHandle = string.Empty;
+    private static string payHandle = string.Empty;
+    // Answers the Java side posts to the Unity thread; they arrive on the next frame.
+    private static readonly Queue<string[]> posted = new Queue<string[]>();
+    private static Pump pump;
+
+    [ModuleInitializer]
+    internal static void Register()
+    {
+        AndroidJava.Handler = Call;
+    }
+
+    private static object Call(string cls, string member, object[] args, Type returnType)
+    {
+        switch (cls + "." + member)
+        {
+            case "com.unity3d.player.UnityPlayer.currentActivity":
+                return new AndroidJavaObject("android.app.Activity");
+            case "android.app.Activity.getWindow":
+                return new AndroidJavaObject("android.view.Window");
+            case "android.app.Activity.getApplicationContext":
+                return new AndroidJavaObject("android.app.Activity");
+            case "android.app.Activity.getPackageName":
+                return Application.identifier;
+            case "android.app.Activity.getPackageManager":
+                return new AndroidJavaObject("android.content.pm.PackageManager");
+            case "android.content.pm.PackageManager.GET_ACTIVITIES":
+                return 1;
+            case "android.content.pm.PackageManager.getPackageInfo":
+                return new AndroidJavaObject("android.content.pm.PackageInfo");
+            case "android.content.pm.PackageManager.getLaunchIntentForPackage":
+                return Application.identifier.Equals(args[0]) ? new AndroidJavaObject("android.content.Intent") : null;
+            case "java.util.Locale.getDefault":
+                return new AndroidJavaObject("java.util.Locale");
+            case "java.util.Locale.toString":
+                return "en_US";
+            case AdClass + ".setHandleName":
+                adHandle = (string)args[1];
+                break;
+            case AdClass + ".showVideo":
+                Post(adHandle, TestFill ? "1" : "0");
+                break;
+            case PayClass + ".setHandleName":
+                payHandle = (string)args[0];
+                break;
+            case PayClass + ".doCharge":
+                Post(payHandle, (TestPay ? "1," : "0,") + args[0] + "," + (args.Length > 1 ? args[1] : ""));
+                break;
+        }
+        return null;
+    }
+
+    private static void Post(string handle, string result)
+    {
+        posted.Enqueue(new[] { handle, result });
+        if (pump == null)
+        {
+            pump = new GameObject("NativeAdPay").AddComponent<Pump>();
+            UnityEngine.Object.DontDestroyOnLoad(pump.gameObject);
+        }
+    }
+
+    private class Pump : MonoBehaviour
+    {
+        private void Update()
+        {
+            while (posted.Count > 0)
+            {
+                string[] message = posted.Dequeue();
+                UnityPlayer.UnitySendMessage(message[0], "handleResult", message[1]);
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine.Advertisements (Unity Ads): no ad is ever ready unless a test sets TestFill.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        // Test switch: when on, placements of an initialized SDK are filled.
+        public static bool TestFill;
+
+        private static bool isInitialized;
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            isInitialized = !string.IsNullOrEmpty(gameId);
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return isInitialized && TestFill;
+        }
+
+        public static void Show(string placementId, ShowOptions options)
+        {
+            ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
+            if (options != null && options.resultCallback != null)
+                options.resultCallback(result);
+        }
+    }
+}
