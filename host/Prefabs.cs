@@ -5,7 +5,6 @@ public static class Prefabs
 {
     public static GameObject Build(string path)
     {
-        GameObject root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-        return root;
+        return LobbyPrefabs.Build(path) ?? StagePrefabs.Build(path) ?? new GameObject(path.Substring(path.LastIndexOf('/') + 1));
     }
 }

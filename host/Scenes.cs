@@ -5,25 +5,15 @@ public static class Scenes
 {
     public static void Build(string name)
     {
-        switch (name)
-        {
-            case "0_Intro": Intro(); break;
-            case "1_Lobby": Lobby(); break;
-            default: Debug.LogWarning("no builder for scene " + name); break;
-        }
+        if (name == "0_Intro") Intro();
+        else if (name == "1_Lobby") LobbyScene.Build();
+        else if (!StageScene.Build(name) && !AdScenes.Build(name)) Debug.LogWarning("no builder for scene " + name);
     }
 
     static void Intro()
     {
         GameObject root = Wiring.Root("IntroLoading");
         Wiring.Add<IntroLoading>(root);
-        root.SetActive(true);
-    }
-
-    static void Lobby()
-    {
-        GameObject root = Wiring.Root("MainLobby");
-        Wiring.Add<MainLobbyController>(root);
         root.SetActive(true);
     }
 }

@@ -792,7 +792,7 @@ public partial class InGameManager : MonoBehaviour
                         singleModeInfoTop.gameObject.SetActive(true);
                     }
                         //멀티AI도 추가
-                    else if (GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_10)
+                    else if (GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5)
                     {
                         if (!MultiAIManager.Instance.isMultiAIStart)
                         {

@@ -25,7 +25,7 @@ public partial class InGameManager : MonoBehaviour {
         NetworkManager.Instance.OnDisconnected = OnDisconnected;
 
         //InGame System 이벤트 함수 등록
-        if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.OfflineBattle &&
+        if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.Multi_1 &&
             (int)GameManager.Instance.gamePlayMode <= (int)GamePlayMode.Neighbor &&
             !MultiAIManager.Instance.isMultiAIStart) {
 
@@ -42,7 +42,7 @@ public partial class InGameManager : MonoBehaviour {
             NetworkManager.Instance.SetEventRecvFunction(PacketHeader.TurnTimeOut, OnTurnTimeOut);
         }
 
-        if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.OfflineBattle &&
+        if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.Multi_1 &&
              (int)GameManager.Instance.gamePlayMode <= (int)GamePlayMode.Neighbor) {
             emoticonButton.SetActive(true);
             emoticonGroups.SetActive(false);

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+// Prefabs the lobby instantiates.
+public static class LobbyPrefabs
+{
+    public static GameObject Build(string path)
+    {
+        return null;
+    }
+}
