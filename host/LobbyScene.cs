@@ -6,7 +6,9 @@ public static class LobbyScene
     public static void Build()
     {
         GameObject root = Wiring.Root("MainLobby");
-        Wiring.Add<MainLobbyController>(root);
+        MainLobbyController lobby = Wiring.Add<MainLobbyController>(root);
+        ShopScene.Wire(lobby);
+        BattleScene.WireLobby(lobby);
         root.SetActive(true);
     }
 }
