@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,12 +16,55 @@ public static class GameHost
     public static void Start(string persistentDataPath, string firstScene = "0_Intro")
     {
         Engine.Reset(persistentDataPath);
+        ResetStatics(typeof(IntroLoading).Assembly);
         GameServer.Start();
         GameServer.MapHosts();
         Engine.SceneBuilder = Scenes.Build;
         Engine.PrefabBuilder = Prefabs.Build;
         SceneManager.LoadScene(firstScene);
         Engine.Frame();
+    }
+
+    // A new start is a new process: the game's static fields go back to their first values.
+    static Dictionary<FieldInfo, object> firstValues;
+
+    static void ResetStatics(Assembly assembly)
+    {
+        if (firstValues == null)
+        {
+            firstValues = new Dictionary<FieldInfo, object>();
+            foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral) firstValues[field] = Copy(field.GetValue(null));
+            return;
+        }
+        foreach (KeyValuePair<FieldInfo, object> first in firstValues)
+        {
+            if (!first.Key.IsInitOnly) first.Key.SetValue(null, Copy(first.Value));
+            else if (first.Value is IDictionary saved && first.Key.GetValue(null) is IDictionary now)
+            {
+                now.Clear();
+                foreach (DictionaryEntry entry in saved) now[entry.Key] = entry.Value;
+            }
+        }
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array array) return array.Clone();
+        if (value is IDictionary dictionary)
+        {
+            IDictionary copy = (IDictionary)Activator.CreateInstance(value.GetType());
+            foreach (DictionaryEntry entry in dictionary) copy[entry.Key] = entry.Value;
+            return copy;
+        }
+        if (value is IList list)
+        {
+            IList copy = (IList)Activator.CreateInstance(value.GetType());
+            foreach (object item in list) copy.Add(item);
+            return copy;
+        }
+        return value;
     }
 
     // Runs one input command; returns false on quit.
