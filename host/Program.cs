@@ -10,6 +10,10 @@ public static class Program
         string data = Environment.GetEnvironmentVariable("GAME_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EasyShot");
         Directory.CreateDirectory(data);
+        // The device: its phone network country and its language.
+        NativeAdPay.NetworkCountry = Environment.GetEnvironmentVariable("DEVICE_COUNTRY");
+        string language = Environment.GetEnvironmentVariable("DEVICE_LANGUAGE");
+        if (language != null) Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), language);
         GameHost.Start(data);
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -13,9 +13,12 @@ public static class NativeAdPay
     // Test switches: when on, a video is watched to its end / a charge is paid.
     public static bool TestFill;
     public static bool TestPay;
+    // The device's phone network country (ISO code); null: no SIM.
+    public static string NetworkCountry;
 
     private static string adHandle = string.Empty;
     private static string payHandle = string.Empty;
+    private static Rect? icon;
     // Answers the Java side posts to the Unity thread; they arrive on the next frame.
     private static readonly Queue<string[]> posted = new Queue<string[]>();
     private static Pump pump;
@@ -46,6 +49,8 @@ public static class NativeAdPay
                 return new AndroidJavaObject("android.content.pm.PackageInfo");
             case "android.content.pm.PackageManager.getLaunchIntentForPackage":
                 return Application.identifier.Equals(args[0]) ? new AndroidJavaObject("android.content.Intent") : null;
+            case "android.telephony.TelephonyManager.getNetworkCountryIso":
+                return NetworkCountry;
             case "java.util.Locale.getDefault":
                 return new AndroidJavaObject("java.util.Locale");
             case "java.util.Locale.toString":
@@ -56,6 +61,23 @@ public static class NativeAdPay
             case AdClass + ".showVideo":
                 Post(adHandle, TestFill ? "1" : "0");
                 break;
+            case AdClass + ".showFullAd":
+            case AdClass + ".toast":
+            case AdClass + ".showAlertDialog":
+            case AdClass + ".showExitDialog":
+            case AdClass + ".shareFb":
+                // What the SDK shows over the game: a full-screen ad with no fill, a toast, a dialog, the share sheet.
+                Debug.Log("native " + member + ": " + (args[args.Length - 1] as string));
+                break;
+            case AdClass + ".showVideoIcon":
+                // The floating icon: x, y from the screen's top-left (negative: at the edge), w, h in pixels.
+                icon = new Rect(Math.Max((int)args[2], 0), Math.Max((int)args[3], 0), (int)args[4], (int)args[5]);
+                break;
+            case AdClass + ".hiddenVideoIcon":
+                icon = null;
+                break;
+            case AdClass + ".checkVideoIconClick":
+                return icon.HasValue && icon.Value.Contains(new Vector2((float)args[0], Screen.height - (float)args[1]));
             case PayClass + ".setHandleName":
                 payHandle = (string)args[0];
                 break;

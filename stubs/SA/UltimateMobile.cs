@@ -57,8 +57,13 @@ public class UM_GameServiceManager : Singleton<UM_GameServiceManager>
             unlocked.Clear();
     }
 
+    // The player's best score on each leaderboard, as the service keeps it.
+    public readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+
     public void SubmitScore(string leaderboardId, long score)
     {
+        if (connected && (!scores.ContainsKey(leaderboardId) || scores[leaderboardId] < score))
+            scores[leaderboardId] = score;
     }
 
     public void ShowLeaderBoardsUI()

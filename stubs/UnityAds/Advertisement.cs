@@ -19,6 +19,8 @@ namespace UnityEngine.Advertisements
     {
         // Test switch: when on, placements of an initialized SDK are filled.
         public static bool TestFill;
+        // Test switch: how the viewer ends a filled ad.
+        public static ShowResult TestResult = ShowResult.Finished;
 
         private static bool isInitialized;
 
@@ -34,7 +36,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions options)
         {
-            ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
+            ShowResult result = IsReady(placementId) ? TestResult : ShowResult.Failed;
             if (options != null && options.resultCallback != null)
                 options.resultCallback(result);
         }

@@ -11,10 +11,17 @@ public static class Play
 {
     public static readonly StringWriter Output = new StringWriter();
 
-    // A new device: empty prefs, the engine reset, the given scene loaded.
-    public static string Start(string scene = "0_Intro")
+    // A new device (set up by `device`): empty prefs, the engine reset, the given scene loaded.
+    public static string Start(string scene = "0_Intro", Action device = null)
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Device.Reset();
+        if (device != null) device();
+        return Restart(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), scene);
+    }
+
+    // The same device started again: the save folder is kept.
+    public static string Restart(string data, string scene = "0_Intro")
+    {
         Directory.CreateDirectory(data);
         GameHost.Start(data, scene);
         return data;
@@ -42,5 +49,18 @@ public static class Play
     {
         UILabel label = Engine.FindAll<UILabel>().FirstOrDefault(l => GameHost.PathOf(l.transform).EndsWith(path));
         return label == null ? null : label.text;
+    }
+}
+
+// A new device for each start: English, no SIM country, every service stand-in at its default.
+public static class Device
+{
+    public static void Reset()
+    {
+        Application.systemLanguage = SystemLanguage.English;
+        NativeAdPay.NetworkCountry = null;
+        NativeAdPay.TestFill = false;
+        NativeAdPay.TestPay = false;
+        GameServer.Country = "US";
     }
 }

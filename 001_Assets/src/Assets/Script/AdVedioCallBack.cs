@@ -147,6 +147,7 @@ public class AdVedioCallBack : MonoBehaviour
 			Evledex4Unity.Instance.showTopVideoIcon ();
 			BulletData data = GameDataBase.GetInstance ().GetBulletData (BULLET_COUNT_VALUE.TYPE.BASIC);
 			Common.mainUserInfo.bulletCount [(int)BULLET_COUNT_VALUE.TYPE.BASIC] = data.count;
+			Common.mainUserInfo.SaveData();
 			PopupDialogController.Create (StringDatabase.GetString ("UI_AdRewardSuccessTitle"), "You obtained Hardwood Arrow", PopupType.OK, gameObject, "RewardAdsEndBGMCheck");
 			if (GameObject.Find ("EquipmentViewContainer") != null) {
 				GameObject.Find ("EquipmentViewContainer").GetComponent<EquipmentViewContainer> ().ResetMenu ();

@@ -237,8 +237,8 @@ public class IntroLoading : MonoBehaviour
 
         MoveOpenMenuManager.Instance.Initialize();
 
-        MoreGameManager.Instance.StartCoroutine(MoreGameManager.Instance.Initialize());
-        MoreGameManager.Instance.StartCoroutine(CheckCrossPromotion());
+        StartCoroutine(MoreGameManager.Instance.Initialize());
+        StartCoroutine(CheckCrossPromotion());
 
         yield return new WaitForSeconds(3.0f);
 

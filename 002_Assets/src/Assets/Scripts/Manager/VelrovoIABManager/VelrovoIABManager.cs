@@ -65,6 +65,12 @@ public class VelrovoIABManager : MonoBehaviour
                 }
             }
         }
+
+        velrovoIAB = VelrovoGoogleIAB.Instance;
+        velrovoIAB.OnSetupFinished = OnSetupFinished;
+        velrovoIAB.OnError = OnError;
+        velrovoIAB.OnPurchaseFinished = OnPurchaseFinished;
+        velrovoIAB.Initialize(1265, false, false, itemIDs, true);
     }
 
     private string itemIDs = string.Empty;
@@ -145,7 +151,7 @@ public class VelrovoIABManager : MonoBehaviour
                 break;
         }
         Evledex4Unity.Instance.Pay(chargeItemNo);
-        AdPayCallback.Instance.SetCallback(successCallback, () => OnError(VelrovoGoogleIAB.IABHELPER_USER_CANCELLED));
+        AdPayCallback.Instance.SetCallback(SuccessPurchase, () => OnError(-1));
     }
 
     public void OnBuyPackageItem(PackageData packageData, System.Action successCallback, System.Action failCallback, System.Action cancelCallback)
@@ -174,7 +180,7 @@ public class VelrovoIABManager : MonoBehaviour
                 break;
         }
         Evledex4Unity.Instance.Pay(chargeItemNo);
-        AdPayCallback.Instance.SetCallback(successCallback, () => OnError(VelrovoGoogleIAB.IABHELPER_USER_CANCELLED));
+        AdPayCallback.Instance.SetCallback(SuccessPurchase, () => OnError(-1));
     }
 
     public void OnPurchaseStart(string itemCode)

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+// Prefabs the equipment and charge/package shops instantiate.
+public static class ShopPrefabs
+{
+    public static GameObject Build(string path)
+    {
+        string name = path.Substring(path.LastIndexOf('/') + 1);
+        string folder = path.Substring(0, path.Length - name.Length);
+        if (folder != "Prefabs/UI/" && folder != "Prefabs/Bullet/" && folder != "Prefabs/Arm/" && folder != "Prefabs/Rifle/") return null;
+        GameObject go = new GameObject(name);
+        switch (path)
+        {
+            case "Prefabs/UI/ItemIconContainer":
+                go.AddComponent<UIButton>();
+                Wiring.Add<ItemIconContainer>(go).selectedLine = Wiring.Child(go, "SelectedLine");
+                Wiring.AddChild<UISprite>(go.GetComponent<ItemIconContainer>().priceLabel.gameObject, "Icon");
+                return go;
+            case "Prefabs/UI/HelpItemContainer":
+                go.AddComponent<UIButton>();
+                go.AddComponent<HelpItemContainer>().selectedLine = Wiring.Child(go, "SelectedLine");
+                Wiring.Add<HelpItemContainer>(go);
+                return go;
+            case "Prefabs/UI/ChargeItemContainer":
+                Wiring.Add<ChargeItemContainer>(go);
+                return go;
+            case "Prefabs/UI/PackageItemContainer":
+                Wiring.Add<PackageItemContainer>(go);
+                return go;
+            case "Prefabs/UI/ChargeShopContainer":
+                ShopScene.ChargeShop(Wiring.Add<ChargeShopContainer>(go));
+                return go;
+            case "Prefabs/UI/EquipmentViewContainer":
+                ShopScene.Equipment(Wiring.Add<EquipmentViewContainer>(go));
+                return go;
+        }
+        if (folder == "Prefabs/Bullet/")
+            Wiring.Child(Wiring.Child(Wiring.Child(go, "BulletHit"), "BulletResourcePoint"), "windArrow");
+        else if (folder == "Prefabs/Arm/")
+            Wiring.AddChild<Animation>(go, "Model");
+        return folder == "Prefabs/UI/" ? null : go;
+    }
+}
