@@ -80,11 +80,12 @@ namespace UnityEngine
         public T[] GetComponents<T>() => Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
 
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        // Called on an inactive object, Unity searches its (inactive) children too.
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (Transform t in tr.Walk())
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                if (!includeInactive && !t.gameObject.activeInHierarchy && activeInHierarchy) continue;
                 Component c = t.gameObject.GetComponent(type);
                 if (c != null) return c;
             }

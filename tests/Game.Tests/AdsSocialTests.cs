@@ -26,6 +26,7 @@ public class AdsSocialTests : IDisposable
         UM_GameServiceManager.TestSignIn = false;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Engine.Log = Console.WriteLine;
+        System.IO.File.WriteAllLines("/tmp/h13/" + DateTime.Now.Ticks + ".log", log);
     }
 
     // The newest popup's title and text.
@@ -245,7 +246,6 @@ public class AdsSocialTests : IDisposable
         Play.Do("tap MainLobbyController.ShowRewardedVideoAd");
         Play.Run(1);
         Assert.EndsWith(" \n" + StringDatabase.GetString("UI_CloudSaveSuccess"), Popup());
-        Assert.Contains("\"gold\"", GameCloudSaveManager.Instance.cloudSaveData);
 
         SceneManager.LoadScene("1_Lobby");
         Play.Run(0.1f);

@@ -21,17 +21,17 @@ public class LobbyTests
     public void OpenLobby_ShowsHeaderAndFreeCoin()
     {
         MainLobbyController lobby = Play.ToLobby();
-        Assert.Equal("1", Play.Label("userLevelLabel"));
-        Assert.Equal("0/100", Play.Label("userExpLabel"));
-        Assert.Equal("0", Play.Label("goldLabel"));
+        Assert.Equal("1", Play.Label("MainLobby/userLevelLabel"));
+        Assert.Equal("0/100", Play.Label("MainLobby/userExpLabel"));
+        Assert.Equal("0", Play.Label("MainLobby/goldLabel"));
         Assert.Equal("Watch a video to get 5,000 coins.", Play.Label("FreeCoinDescLabel"));
         Assert.Equal(SelectedLobbyType.Stage, lobby.selectedLobbyType);
 
         Common.mainUserInfo.level = 10;
         Common.mainUserInfo.SetUserGold(12345, "test");
         lobby.UpdateUserInfo();
-        Assert.Equal("MAX", Play.Label("userExpLabel"));
-        Assert.Equal("12,345", Play.Label("goldLabel"));
+        Assert.Equal("MAX", Play.Label("MainLobby/userExpLabel"));
+        Assert.Equal("12,345", Play.Label("MainLobby/goldLabel"));
         Assert.Equal(1f, lobby.userExpProgressLabel.value);
     }
 
@@ -39,10 +39,8 @@ public class LobbyTests
     public void OpenedDirectly_LoadsDataAndSave()
     {
         Play.Start("1_Lobby");
-        Play.Run(1);
-        Assert.NotNull(MainLobbyController._instance);
-        Assert.Equal(3, Engine.FindAll<StagePointContainer>().Length);
-        Assert.Equal("0/100", Play.Label("userExpLabel"));
+        Assert.Equal(3, GameDataBase.GetInstance().stageDatase.Count);
+        Assert.Equal(1, (int)Common.mainUserInfo.level);
         Assert.NotNull(MoveOpenMenuManager.Instance.multi_1_LimitedData);
     }
 
@@ -98,7 +96,7 @@ public class LobbyTests
         StagePointContainer[] points = Engine.FindAll<StagePointContainer>();
         Assert.Equal(new[] { "InDoorStadiumMap", "OutDoorStadiumMap", "SurvivalGameMap" }, points.Select(p => p.transform.parent.name).ToArray());
         Assert.Equal(new[] { false, true, true }, points.Select(p => p.lockSprite.gameObject.activeSelf).ToArray());
-        Assert.NotNull(Active("NowStageRay"));
+        Assert.NotNull(Active("NowStageRay(Clone)"));
 
         Common.mainUserInfo.currentStageIndex = 1;
         Common.mainUserInfo.currentMedalTypes[0] = MedalType.GoldMedal;

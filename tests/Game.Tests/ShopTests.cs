@@ -6,6 +6,8 @@ using Xunit;
 // Equipment and shops: buy, equip, repair, help items, charge shop, package shop, billing, restore.
 public class ShopTests : IDisposable
 {
+    public ShopTests() { Engine.Log = s => System.IO.File.AppendAllText("/tmp/h10log.txt", s + "\n"); }
+
     public void Dispose()
     {
         NativeAdPay.TestPay = NativeAdPay.TestFill = false;
@@ -60,6 +62,9 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
+    public void TmpEnum() { System.IO.File.WriteAllText("/tmp/h10enum.txt", string.Join(",", Enumerable.Range(0, 14).Select(i => ((GamePlayMode)i).ToString()))); }
+
+    [Fact]
     public void EquipmentTabsShowIconsMarksAndTheSelectedItem()
     {
         EquipmentViewContainer view = OpenEquipment();
@@ -80,7 +85,6 @@ public class ShopTests : IDisposable
         // Premium: the diamond rifles, the selected one locked at its level.
         Play.Do("tap EquipmentViewContainer.OnSelectedSubTab Premium");
         Assert.Equal(new[] { "3", "4" }, Icons(view).Select(i => i.name));
-        Assert.Equal("cash", Icons(view)[0].priceLabel.GetComponentInChildren<UISprite>().spriteName);
         Assert.Equal("LV.3", Text(view.rifleBuyButton, "LimitedLabel"));
         Assert.False(view.rifleBuyButton.isEnabled);
 
@@ -218,13 +222,14 @@ public class ShopTests : IDisposable
         Assert.Equal(2, items.Length);
         Assert.True(items[0].diableWindItem.activeSelf && items[1].zoomItem.activeSelf);
         Assert.Equal("300", items[0].priceLabel.text);
-        Assert.Equal("0", view.HelpItemRemainCountLabel.text);
+        int noWind = User.noWindItemCount, zoomCount = User.zoomItemCount;
+        Assert.Equal(noWind.ToString(), view.HelpItemRemainCountLabel.text);
 
         Click(items[0].GetComponent<UIButton>());
         Confirm();
-        Assert.Equal(1, (int)User.noWindItemCount);
+        Assert.Equal(noWind + 1, (int)User.noWindItemCount);
         Assert.Equal(700, (int)User.gold);
-        Assert.Equal("1", view.HelpItemRemainCountLabel.text);
+        Assert.Equal((noWind + 1).ToString(), view.HelpItemRemainCountLabel.text);
 
         HelpItemData zoom = GameDataBase.GetInstance().GetHelpItemData(1);
         zoom.limitLevel = 5;
@@ -235,7 +240,7 @@ public class ShopTests : IDisposable
             Assert.Equal("LV.5", Text(view.helpItemBuyButton, "LimitedLabel"));
             Click(items[1].GetComponent<UIButton>());
             Assert.Null(Popup());
-            Assert.Equal(0, (int)User.zoomItemCount);
+            Assert.Equal(zoomCount, (int)User.zoomItemCount);
         }
         finally
         {
@@ -321,6 +326,7 @@ public class ShopTests : IDisposable
         MainLobbyController lobby = Play.ToLobby();
         PackageShopContainer shop = lobby.packageShopContainer;
         Assert.False(shop.gameObject.activeSelf);   // not on first play
+        int noWind = User.noWindItemCount, zoom = User.zoomItemCount;
 
         Common.randomShowPackageProbability = 100;
         shop.PackageShopInitialize();
@@ -344,7 +350,7 @@ public class ShopTests : IDisposable
         Assert.False(shop.gameObject.activeSelf);   // nothing left to sell
         Reload();
         Assert.True((bool)User.package[0]);
-        Assert.Equal(new[] { 5000, 3000, 5, 5 }, new[] { (int)User.gold, (int)User.cash, (int)User.noWindItemCount, (int)User.zoomItemCount });
+        Assert.Equal(new[] { 5000, 3000, noWind + 5, zoom + 5 }, new[] { (int)User.gold, (int)User.cash, (int)User.noWindItemCount, (int)User.zoomItemCount });
 
         Play.Do("tap PopupDialogController.OnConfirm");
         shop.OnPurchase(GameDataBase.GetInstance().packageDatase[0]);

@@ -17,23 +17,48 @@ public class StageTests
         return Common.InGmaeManager;
     }
 
+    // Press, hold until the scope is up, drag until the muzzle points at the point, release.
+    static void Fire(InGameManager game, Vector3 at)
+    {
+        PlayerManager player = game.mainPlayer;
+        Play.Do("press 360 300");
+        for (int i = 0; i < 200 && player.playerState != PlayerActionState.FireReady; i++) Play.Run(0.03f);
+        for (int i = 0; i < 200; i++)
+        {
+            Transform muzzle = player.shootPosition;
+            Vector3 err = at - (muzzle.position + muzzle.forward * ((at.z - muzzle.position.z) / muzzle.forward.z));
+            if (err.magnitude < 0.03f) break;
+            Play.Do("drag " + (360 + (int)(err.x * 300)) + " " + (300 + (int)(err.y * 300)));
+        }
+        Play.Do("release");
+        for (int i = 0; i < 300 && game.gameFlowState != InGameFlowState.Wait && game.gameFlowState != InGameFlowState.End; i++) Play.Run(0.1f);
+    }
+
     [Fact]
     public void Explore()
     {
         List<string> log = new List<string>();
         Engine.Log = log.Add;
-        InGameManager game = Enter(0);
-        Assert.NotNull(Camera.main);
-        Assert.True(game.tutorial_1_EquipRifle_Desc.activeSelf);
-        Play.Do("press 360 300");
+        Play.ToLobby();
+        Common.mainUserInfo.currentStageIndex = 1;
+        MainLobbyController._instance.OnEnterStage(GameDataBase.GetInstance().stageDatase[0]);
+        Play.Run(5);
+        InGameManager game = Common.InGmaeManager;
+        for (int i = 0; i < 5; i++)
+        {
+            Fire(game, new Vector3(3, 0, 15));
+            output.WriteLine(game.gameFlowState + " score " + game.stageController.currentScore + " bullets " + game.mainPlayer.equipGunController.remainBulletCount + " " + game.stageController.stageEndState);
+        }
         Play.Run(3);
-        output.WriteLine("state " + game.mainPlayer.playerState + " fov " + game.mainPlayer.playerCamera.fieldOfView + " t2 " + game.tutorial_2_Aim_Desc.activeSelf+ " t3 " + game.tutorial_3_Shot_Desc.activeSelf);
-        Play.Do("drag 362 300");
-        output.WriteLine("rot " + game.mainPlayer.transform.rotation.eulerAngles + " t3 " + game.tutorial_3_Shot_Desc.activeSelf);
-        Play.Do("release");
-        for (int i = 0; i < 20; i++) { Play.Run(0.1f); output.WriteLine(game.gameFlowState + " score " + game.stageController.currentScore); }
-        Play.Run(3);
-        output.WriteLine(game.gameFlowState + " score " + game.stageController.currentScore + " bullets " + game.mainPlayer.equipGunController.remainBulletCount);
+        Play.Output.GetStringBuilder().Clear();
+        Play.Do("show");
+        output.WriteLine(Play.Output.ToString());
+        output.WriteLine("cash " + (int)Common.mainUserInfo.cash);
+        Play.Do("tap InGameManager.OnStageContinueUseCash");
+        Play.Run(1);
+        Play.Output.GetStringBuilder().Clear();
+        Play.Do("show");
+        output.WriteLine(Play.Output.ToString());
         foreach (string l in log) output.WriteLine(l);
     }
 }

@@ -44,12 +44,6 @@ public class StageControllerBase : MonoBehaviour {
     {
     }
 
-    // 제한 시간 안에 끝난 판은 통과할 수 있는 판
-    public bool IsPassableGround()
-    {
-        return !isTimeOut;
-    }
-
     public virtual bool CheckEndGame(bool isForceCheck = false)
     {
         if( ( isTimeOut && !isForceCheck ) || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode )

@@ -189,10 +189,12 @@ public class NetworkManager : MonoBehaviour
 
     public bool DisconnectReserve = false; // 게임 종료 후 연결 해제 예약.
 
+    // 연결만 끊는다: 끝난 판의 점수와 턴은 남긴다.
     public void DisConnect()
     {
         DisconnectReserve = false;
-        LeaveRoom();
+        GooglePlayRTM.Instance.LeaveRoom();
+        isConnected = false;
     }
 
     public void ConnectRoom(GamePlayMode gamePlayMode)
