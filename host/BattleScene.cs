@@ -42,6 +42,12 @@ public static class BattleScene
             Wiring.Child(game.emoticonGroups, i.ToString());
         foreach (GameObject hidden in new[] { game.multiResultContainer, game.setWinnerGroup, game.multiTurnTimeOut, game.confettiEffect, game.rivalTurnAlertUI })
             hidden.SetActive(false);
+        // In a battle the shooters stand at the boards' height, player 2 before the rival's board (BattlePrefabs).
+        if (GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.OfflineBattle)
+        {
+            game.mainPlayer.transform.localPosition = new Vector3(0f, 1.45f, 0f);
+            game.rivalPlayer.transform.localPosition = game.offlineBattlePlayer2.transform.localPosition = new Vector3(6f, 1.45f, 0f);
+        }
     }
 
     // Trophy sprites with their "BG"; a fourth one is the shoot-off distance label.

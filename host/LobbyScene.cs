@@ -32,8 +32,7 @@ public static class LobbyScene
         lobby.lobbyViewContainer = Wiring.Add<LobbyStageViewContainer>(stageView);
         lobby.currentViewTab = stageView;
         GameObject info = lobby.lobbyViewContainer.stageInfoPopup;
-        Wiring.Child(Wiring.Child(info, "LastMedalSprite"), "WinRay");
-        info.transform.FindChild("LastMedalSprite").gameObject.AddComponent<UISprite>();
+        Wiring.Child(Wiring.AddChild<UISprite>(info, "LastMedalSprite").gameObject, "WinRay");
         foreach (string label in new[] { "StageTitle", "GoldScoreLabel", "SilverScoreLabel", "BronzeScoreLabel", "GoldPrizeLabel", "SilverPrizeLabel",
             "BronzePrizeLabel", "GoldCompleteLabel", "SilverCompleteLabel", "BronzeCompleteLabel", "ExpLabel" })
             Wiring.AddChild<UILabel>(info, label);
@@ -47,7 +46,6 @@ public static class LobbyScene
 
         lobby.settingContainer = Setting(root, lobby.loadingTopPanel);
         Wiring.Fill(lobby, 3);
-        lobby.crossPromotionBannerPanel.gameObject.SetActive(false);
         ShopScene.Wire(lobby);
         BattleScene.WireLobby(lobby);
         root.SetActive(true);
@@ -62,7 +60,6 @@ public static class LobbyScene
         setting.loadingObject = loading;
         setting.languageTypeSelectButtonPrefab = Resources.Load<GameObject>("Prefabs/UI/LanguageTypeSelectButton");
         Wiring.Fill(setting, 3);
-        setting.languageTypeSelect.SetActive(false);
         foreach (PrefsKeys key in new[] { PrefsKeys.SettingBGM, PrefsKeys.SettingSFX, PrefsKeys.Vibrate })
         {
             GameObject button = Wiring.Child(setting.bottomButtuns.gameObject, key == PrefsKeys.Vibrate ? "VibrateButton" : key + "Button");

@@ -5,6 +5,6 @@ public static class Prefabs
 {
     public static GameObject Build(string path)
     {
-        return LobbyPrefabs.Build(path) ?? StagePrefabs.Build(path) ?? ShopPrefabs.Build(path) ?? new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+        return LobbyPrefabs.Build(path) ?? StagePrefabs.Build(path) ?? ShopPrefabs.Build(path) ?? (path.StartsWith("Prefabs/") ? new GameObject(path.Substring(path.LastIndexOf('/') + 1)) : null);
     }
 }

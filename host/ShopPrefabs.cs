@@ -5,10 +5,7 @@ public static class ShopPrefabs
 {
     public static GameObject Build(string path)
     {
-        string name = path.Substring(path.LastIndexOf('/') + 1);
-        string folder = path.Substring(0, path.Length - name.Length);
-        if (folder != "Prefabs/UI/" && folder != "Prefabs/Bullet/" && folder != "Prefabs/Arm/" && folder != "Prefabs/Rifle/") return null;
-        GameObject go = new GameObject(name);
+        GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
         switch (path)
         {
             case "Prefabs/UI/ItemIconContainer":
@@ -34,10 +31,6 @@ public static class ShopPrefabs
                 ShopScene.Equipment(Wiring.Add<EquipmentViewContainer>(go));
                 return go;
         }
-        if (folder == "Prefabs/Bullet/")
-            Wiring.Child(Wiring.Child(Wiring.Child(go, "BulletHit"), "BulletResourcePoint"), "windArrow");
-        else if (folder == "Prefabs/Arm/")
-            Wiring.AddChild<Animation>(go, "Model");
-        return folder == "Prefabs/UI/" ? null : go;
+        return null;
     }
 }

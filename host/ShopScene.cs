@@ -10,6 +10,8 @@ public static class ShopScene
         lobby.chargeShopContainer.name = "ChargeShopContainer";
         ChargeShop(lobby.chargeShopContainer);
         lobby.chargeShopContainer.gameObject.SetActive(false);
+        Wiring.Child(lobby.gameObject, "_Gold");  // the header's charge buttons, named by the shop tab they open
+        Wiring.Child(lobby.gameObject, "_Dia");
         lobby.packageShopContainer.name = "PackageShopContainer";
         lobby.packageShopContainer.eventListenerObject = null;
         lobby.packageShopContainer.gameObject.SetActive(false);

@@ -72,8 +72,7 @@ public static class StagePrefabs
         }
         else if (name.StartsWith("Stage_Multi") || name == "Stage_Offline_Battle")
         {
-            Wiring.Child(Board(stage, "NormalCircleTarget_My", new Vector3(0f, 0f, 20f), true), "BlockGuard");
-            Wiring.Child(Board(stage, "NormalCircleTarget_Rival", new Vector3(6f, 0f, 20f), true), "BlockGuard");
+            BattlePrefabs.Boards(stage, name);
         }
         else
         {
@@ -147,11 +146,12 @@ public static class StagePrefabs
         GameObject go = new GameObject(name);
         BulletController bullet = go.AddComponent<BulletController>();
         go.AddComponent<Rigidbody>().isKinematic = true;
-        bullet.bulletObject = Wiring.Child(go, "bulletObject");
-        bullet.bulletObject.AddComponent<TweenRotation>().enabled = false;
-        bullet.bulletHitObject = Wiring.Child(go, "bulletHitObject");
+        bullet.bulletHitObject = Wiring.Child(go, "BulletHit");
         bullet.bulletHitObject.AddComponent<TweenRotation>().enabled = false;
-        bullet.flyEffectObject = Wiring.Child(go, "flyEffectObject");
+        bullet.bulletObject = Wiring.Child(bullet.bulletHitObject, "BulletResourcePoint");
+        bullet.bulletObject.AddComponent<TweenRotation>().enabled = false;
+        Wiring.Child(bullet.bulletObject, "windArrow");
+        bullet.flyEffectObject = Wiring.Child(go, "FlyEffect");
         return go;
     }
 
@@ -160,7 +160,7 @@ public static class StagePrefabs
     {
         GameObject popup = new GameObject(name);
         popup.AddComponent<TweenPosition>();
-        popup.AddComponent<AutoDestroyObject>().delayTime = 1.5f;
+        popup.AddComponent<AutoDestroyObject>().delayTime = 3f;
         foreach (string label in labels)
         {
             int slash = label.LastIndexOf('/');

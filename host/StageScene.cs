@@ -21,7 +21,7 @@ public static class StageScene
         "disableWindUseItemButton/Value/BG:UILabel", "zoomUseItemButton:UIButton", "zoomUseItemButton/Value:UILabel",
         "zoomUseItemButton/Value/BG:UILabel", "bulletRemainCountGroup/BulletRemainCountLabel:UILabel",
         "bulletRemainCountGroup/BulletSprite:UISprite", "bulletRemainCountGroup/BulletNameLabel:UILabel",
-        "remainScopeTimeGameZoomUI:TweenAlpha", "warringAlertUI:TweenAlpha", "goLabel:AudoDelayDeactive",
+        "remainScopeTimeGameZoomUI:TweenAlpha", "warringAlertUI:TweenAlpha",
         "playerTurnGroup:UILabel", "playerTurnGroup/TurnLabel:UILabel", "playerTurnGroup/BG:UISprite",
         "singleModeInfoTop/nowScoreLabel/BG:UILabel", "singleModeInfoTop/miniGameMowScoreLabel/BG:UILabel",
         "stageInfoTop/scoreGageContainer/oneStar/Star:UISprite", "stageInfoTop/scoreGageContainer/twoStar/Star:UISprite",
@@ -33,6 +33,7 @@ public static class StageScene
         if (name != "InDoorStadiumMap" && name != "OutDoorStadiumMap" && name != "SurvivalGameMap") return false;
         GameObject root = Wiring.Root(name);
         InGameManager game = Wiring.Add<InGameManager>(root);
+        game.beforeStagePrefName = "";
         foreach (string entry in named)
         {
             string[] parts = entry.Split(':');
@@ -44,6 +45,14 @@ public static class StageScene
         gage.backgroundWidget.width = 500;
         MultiTurnBaseTopInfoContaier multiTop = game.multiTunbaseInfoTop;
         multiTop.playerInfos = new[] { Wiring.AddChild<PlayerInfoContainer>(multiTop.gameObject, "Player1"), Wiring.AddChild<PlayerInfoContainer>(multiTop.gameObject, "Player2") };
+        // Ready / Go and the item effects show for a moment; the notices start hidden.
+        game.readyLabel.AddComponent<AutoDeactive>().delayTime = 1.7f;
+        game.goLabel.AddComponent<AudoDelayDeactive>().lifeTime = 1f;
+        game.noWindItemEffect.AddComponent<AutoDeactive>().delayTime = 1.5f;
+        game.zoomItemEffect.AddComponent<AutoDeactive>().delayTime = 1.5f;
+        foreach (GameObject hidden in new[] { game.readyLabel, game.goLabel, game.noWindItemEffect, game.zoomItemEffect, game.changeDefaltBulletNoticeLabel.gameObject,
+            game.loadingPanel, game.debugButtonGroups, game.playerTurnGroup, game.UnlockNewItem, game.stageClearBonusCoinRewardButton })
+            hidden.SetActive(false);
         Player(game.mainPlayer, true);
         Player(game.rivalPlayer, false);
         Player(game.offlineBattlePlayer2, false);

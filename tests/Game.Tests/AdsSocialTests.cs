@@ -13,9 +13,6 @@ public class AdsSocialTests : IDisposable
 
     public AdsSocialTests()
     {
-        // a new process: the native bridge not loaded yet, no game data
-        ExtraSDKManager.Instance.Release();
-        GameDataBase.GetInstance().Initialize();
         Engine.Log = log.Add;
     }
 
@@ -26,7 +23,6 @@ public class AdsSocialTests : IDisposable
         UM_GameServiceManager.TestSignIn = false;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Engine.Log = Console.WriteLine;
-        System.IO.File.WriteAllLines("/tmp/h13/" + DateTime.Now.Ticks + ".log", log);
     }
 
     // The newest popup's title and text.
@@ -47,7 +43,8 @@ public class AdsSocialTests : IDisposable
         return Serializer.Deserialize<UserInfo>(SecurityPlayerPrefs.GetString("ArcheryChampionUserinfo", string.Empty));
     }
 
-    static void TapIcon(float x, float y)
+    // A touch at screen pixels (from the bottom-left).
+    static void Touch(float x, float y)
     {
         Play.Do("press " + x + " " + y);
         Play.Do("release");
@@ -84,7 +81,7 @@ public class AdsSocialTests : IDisposable
         // the pause ad: after 5 s with no touch; a touch starts the wait again
         Play.Do("tap AdVedioCallBack.stratPauseTimer");
         Play.Run(4);
-        TapIcon(10, 10);
+        Touch(10, 10);
         Play.Run(4);
         Assert.DoesNotContain("native showFullAd: 11", log);
         Play.Run(1.5f);
@@ -96,28 +93,28 @@ public class AdsSocialTests : IDisposable
     {
         Play.ToLobby();
         NativeAdPay.TestFill = true;
-        TapIcon(100, 10);   // below the icon at the top
+        Touch(100, 10);   // below the icon at the top
         Assert.Equal(0, PlayerPrefs.GetInt("Top_Ads_Count"));
 
-        TapIcon(100, 1200);
-        TapIcon(100, 1200);
+        Touch(100, 1200);
+        Touch(100, 1200);
         Assert.Equal(2, PlayerPrefs.GetInt("Top_Ads_Count"));
         Assert.Equal(-1, (int)Saved().riffleDurability[1]);
-        TapIcon(100, 1200);
+        Touch(100, 1200);
         Assert.Equal(GameDataBase.GetInstance().GetRifleData(1).durability, (int)Saved().riffleDurability[1]);
 
-        TapIcon(100, 1200);
-        TapIcon(100, 1200);
+        Touch(100, 1200);
+        Touch(100, 1200);
         Assert.Equal(0, (int)Saved().bulletCount[1]);
-        TapIcon(100, 1200);
+        Touch(100, 1200);
         Assert.Equal(GameDataBase.GetInstance().GetBulletData(1).count, (int)Saved().bulletCount[1]);
-        TapIcon(100, 1200);
+        Touch(100, 1200);
         Assert.Equal(2, (int)Saved().cash);
-        Assert.Equal("2", Play.Label("cashLabel"));
+        Assert.Equal("2", Play.Label("MainLobby/cashLabel"));
         Assert.Equal(6, PlayerPrefs.GetInt("Top_Ads_Count"));
 
         Evledex4Unity.Instance.HiddenVideoIcon();
-        TapIcon(100, 1200);
+        Touch(100, 1200);
         Assert.Equal(2, (int)Saved().cash);
     }
 
@@ -226,14 +223,14 @@ public class AdsSocialTests : IDisposable
         Common.mainUserInfo.expValue = 50;
         SocialManager.Instance.UpdateAchievementDatas();
         SocialManager.Instance.UpdateLeaderBoard(GamePlayMode.Single_Stage);
-        Assert.Equal(0, service.GetAchievementProgressInSteps("ACHIEVEMENT_ID_LEVEL10"));
+        Assert.Equal(0, service.GetAchievementProgressInSteps("Level10"));
         Assert.Empty(service.scores);
 
         SignIn();
         SocialManager.Instance.UpdateAchievementDatas();
         SocialManager.Instance.UpdateLeaderBoard(GamePlayMode.Single_Stage);
-        Assert.Equal(1, service.GetAchievementProgressInSteps("ACHIEVEMENT_ID_LEVEL10"));
-        Assert.Equal(0, service.GetAchievementProgressInSteps("ACHIEVEMENT_ID_LEVEL20"));
+        Assert.Equal(1, service.GetAchievementProgressInSteps("Level10"));
+        Assert.Equal(0, service.GetAchievementProgressInSteps("Level20"));
         Assert.Equal(50, service.scores["SingleStage"]);
     }
 
@@ -241,16 +238,14 @@ public class AdsSocialTests : IDisposable
     public void CloudSave_AnswersTheListenerWithItsResult()
     {
         MainLobbyController lobby = Play.ToLobby();
+        GameCloudSaveManager.Instance.SaveToCloud(lobby.gameObject, "RewardAdsEndCloudSave", true);
+        Assert.EndsWith(" \n" + StringDatabase.GetString("UI_CloudSaveFail"), Popup());
+
         NativeAdPay.TestFill = true;
         SignIn();
         Play.Do("tap MainLobbyController.ShowRewardedVideoAd");
         Play.Run(1);
         Assert.EndsWith(" \n" + StringDatabase.GetString("UI_CloudSaveSuccess"), Popup());
-
-        SceneManager.LoadScene("1_Lobby");
-        Play.Run(0.1f);
-        GameCloudSaveManager.Instance.SaveToCloud(MainLobbyController._instance.gameObject, "RewardAdsEndCloudSave", true);
-        Assert.Contains(StringDatabase.GetString("UI_CloudSaveFail"), Popup());
     }
 
     [Fact]

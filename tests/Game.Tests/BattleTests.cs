@@ -1,34 +1,340 @@
 using System;
-using System.Linq;
+using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-public class BattleTests
+// Battles: the battle tab, against the AI, two players on one device, online through the room service.
+public class BattleTests : IDisposable
 {
-    readonly ITestOutputHelper log;
-    public BattleTests(ITestOutputHelper log) { this.log = log; }
+    readonly List<string> rivalGot = new List<string>();
+    GP_Participant rival;
 
-    [Fact]
-    public void Explore()
+    public void Dispose()
+    {
+        if (rival != null) GooglePlayRTM.LeavePeer(rival);
+        UM_GameServiceManager.TestSignIn = false;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    // A new player with this much gold on the lobby's battle tab.
+    static LobbyMultiViewContainer BattleTab(int gold)
     {
         NetworkManager.packetEventHandlers.Clear();
-        Play.Start("1_Lobby");
-        Play.Run(1);
+        Play.ToLobby();
+        Common.mainUserInfo.gold = gold;
         Play.Do("tap MainLobbyController.SelectedMainLobbyButton Multi");
-        Play.Run(1);
-        Common.mainUserInfo.gold = 5000;
-        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
-        Play.Run(20);
-        var igm = Play.Find<InGameManager>();
-        for (int i = 0; i < 40 && igm != null; i++)
+        return Play.Find<LobbyMultiViewContainer>();
+    }
+
+    static InGameManager Game { get { return Common.InGmaeManager; } }
+
+    static NetworkManager Net { get { return NetworkManager.Instance; } }
+
+    static void WaitFor(Func<bool> done, float seconds = 30f)
+    {
+        for (float t = 0f; !done(); t += 0.1f)
         {
-            Play.Run(3);
-            var nm = NetworkManager.Instance;
-            log.WriteLine($"t={Time.time} state={igm.gameFlowState} myTurn={nm.isMyTurn} turn={nm.turnCount} set={nm.setTurn} score={nm.myScore}:{nm.rivalScore} win={string.Join(",", nm.turnWinInfo)} main={igm.mainPlayer.isPlayerControl}/{igm.mainPlayer.playerState} rival={igm.rivalPlayer.isPlayerControl}/{igm.rivalPlayer.playerState}");
+            Assert.True(t < seconds, "timed out");
+            Play.Run(0.1f);
         }
-        var sw = new System.IO.StringWriter();
-        GameHost.Show(sw);
-        log.WriteLine(sw.ToString());
+    }
+
+    // Hold to reload and zoom, then release to fire.
+    static void Shoot()
+    {
+        Play.Do("press 540 300");
+        Play.Run(3f);
+        Play.Do("release");
+    }
+
+    static string Popup()
+    {
+        PopupDialogController popup = Play.Find<PopupDialogController>();
+        return popup == null ? null : popup.contextLabel.text;
+    }
+
+    static UserInfo Saved()
+    {
+        return Serializer.Deserialize<UserInfo>(SecurityPlayerPrefs.GetString("ArcheryChampionUserinfo", string.Empty));
+    }
+
+    [Fact]
+    public void BattleTab_ShowsEachModesPrizeEntryFeeAndLevelLock()
+    {
+        LobbyMultiViewContainer tab = BattleTab(0);
+
+        Assert.Equal("3,000", Play.Label("MultiModeButtons/1/PrizeLabel"));
+        Assert.Equal("1,500", Play.Label("MultiModeButtons/1/OverseasGroup/EntryFeeLabel"));
+        Assert.Equal("15% OF PRIZE", Play.Label("MultiModeButtons/2/OverseasGroup/RentalFeeLabel"));
+        Assert.False(tab.multi_1_LimitedLabel.gameObject.activeSelf);
+        Assert.Equal("LV.3", tab.multi_2_LimitedLabel.text);
+        Assert.True(tab.multi_5_LimitedLabel.gameObject.activeSelf);
+        Assert.Equal("LV.5", tab.multi_5_LimitedLabel.text);
+    }
+
+    [Fact]
+    public void StartingABattle_ChecksLevelCoinCapNetworkAndEntryFee()
+    {
+        LobbyMultiViewContainer tab = BattleTab(100);
+
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/1");
+        Assert.Null(Popup());
+        Assert.False(tab.waitRoomContainer.activeSelf);
+
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Assert.Equal("You need 500 coins.", Popup());
+        Play.Do("tap PopupDialogController.OnCancel");
+
+        Common.mainUserInfo.gold = Common.multiEasyLimitCoin;
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Assert.Equal("Players with 10,000 coins or more cannot enter.", Popup());
+        Play.Do("tap PopupDialogController.OnConfirm");
+
+        Common.mainUserInfo.gold = 1000;
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Assert.Equal(StringDatabase.GetString("SYSTEM_MSG_UnableConnectNetwork"), Popup());
+        Play.Do("tap PopupDialogController.OnConfirm");
+        Assert.False(tab.waitRoomContainer.activeSelf);
+
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Assert.True(tab.waitRoomContainer.activeSelf);
+        Assert.Equal(GamePlayMode.Multi_1, GameManager.Instance.gamePlayMode);
+        Assert.Equal(900, GameManager.Instance.multiWinPrice);
+        Assert.Equal(1000, (int)Common.mainUserInfo.gold);
+    }
+
+    [Fact]
+    public void AgainstTheAI_TheRivalIsMadeUpAndTurnsAlternate()
+    {
+        LobbyMultiViewContainer tab = BattleTab(1000);
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Play.Run(MultiAIManager.Instance.multiAIWaitingTime + 0.5f);
+
+        // No rival found: the AI's name, flag and icon.
+        Assert.True(MultiAIManager.Instance.isMultiAIStart);
+        Assert.Equal(Net.rivalPlayer.DisplayName, tab.player2_NameLabel.text);
+        Assert.Contains(tab.player2_flag.spriteName, new[] { CountryCodeDatabase.GetNationalFlagName("UN"), CountryCodeDatabase.GetNationalFlagName("US") });
+        Assert.StartsWith("icon_", tab.player2_Icon.mainTexture.name);
+
+        // In the stadium the entry fee is paid and saved; I shoot first.
+        WaitFor(() => Game != null && Game.mainPlayer.isPlayerControl);
+        Assert.Equal(500, (int)Common.mainUserInfo.gold);
+        Assert.Equal(500, (int)Saved().gold);
+        Assert.Equal(Net.rivalPlayer.DisplayName, Game.multiTunbaseInfoTop.playerInfos[1].nameLabel.text);
+
+        // My turn times out: no points, and the AI's turn comes.
+        WaitFor(() => Game.multiTurnTimeOut.activeSelf);
+        Assert.Equal(0, Net.myScore);
+        WaitFor(() => Game.rivalPlayer.isPlayerControl);
+        Assert.False(Net.isMyTurn);
+        Assert.False(Game.mainPlayer.isPlayerControl);
+
+        // The AI aims and shoots: the bullet goes to its point on its board and scores.
+        WaitFor(() => Game.gameFlowState == InGameFlowState.ReachedBullet);
+        Assert.InRange(Net.rivalScore, 8, 12);
+        Assert.Equal(Net.rivalScore.ToString(), Game.multiTunbaseInfoTop.playerInfos[1].scoreLabel.text);
+        UISprite emoticon = Game.multiTunbaseInfoTop.playerInfos[1].emoticonSprite;
+        if (emoticon.gameObject.activeSelf) Assert.Contains(emoticon.spriteName, new[] { "Emoticon_32", "Emoticon_33" });
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+        Assert.True(Net.isMyTurn);
+        Assert.Equal(1f, Net.turnCount);
+    }
+
+    [Fact]
+    public void AgainstTheAI_TheResultPaysThePrizeToTheWinner()
+    {
+        BattleTab(1000);
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        WaitFor(() => Game != null);
+
+        // Best of three sets of one shot each; the result panel shows once a side has two.
+        WaitFor(() =>
+        {
+            if (Game.mainPlayer.isPlayerControl && Net.isMyTurn) Shoot();
+            return Game.multiResultContainer.activeSelf;
+        }, 400f);
+        WaitFor(() => Game.multiResultContainer.GetComponent<MultiResultController>().CloseButton.activeSelf);
+
+        MultiResultController result = Game.multiResultContainer.GetComponent<MultiResultController>();
+        bool won = Net.isMyWin;
+        if (!Net.isDeathMatch) Assert.Equal(2, Array.FindAll(Net.turnWinInfo, w => w == (won ? 0 : 1)).Length);
+        Assert.Equal(won, result.p1_winnerEffect.activeSelf);
+        Assert.Equal(!won, result.p2_winnerEffect.activeSelf);
+        Assert.Equal(won ? 1400 : 500, (int)Common.mainUserInfo.gold);
+        Assert.Equal(won ? 1400 : 500, (int)Saved().gold);
+        Assert.Equal(won ? 1000 : 0, Common.mainUserInfo.GetMultiScore());
+
+        // Back to the lobby, on the battle tab.
+        Play.Do("tap InGameManager.OnResultConfirm");
+        WaitFor(() => Play.Find<LobbyMultiViewContainer>() != null);
+        Assert.False(MultiAIManager.Instance.isMultiAIStart);
+    }
+
+    [Fact]
+    public void OfflineBattle_TwoPlayersTakeTurnsOnOneDevice()
+    {
+        BattleTab(0);
+        Play.Do("tap LobbyMultiViewContainer.OnOfflineBattle");
+        WaitFor(() => Game != null && Game.mainPlayer.isPlayerControl);
+
+        Assert.Same(Game.offlineBattlePlayer2, Game.rivalPlayer);
+        Assert.Equal("PLAYER2", Game.multiTunbaseInfoTop.playerInfos[1].nameLabel.text);
+        Assert.False(Game.multiTunbaseInfoTop.timmer.activeSelf);
+
+        // Player 1 shoots at a moving board while player 2's stands still; then the other way round.
+        Assert.True(Board("NormalCircleTarget_My").enabled);
+        Assert.False(Board("NormalCircleTarget_Rival").enabled);
+        Shoot();
+        WaitFor(() => Game.rivalPlayer.isPlayerControl);
+        Assert.False(Board("NormalCircleTarget_My").enabled);
+        Assert.True(Board("NormalCircleTarget_Rival").enabled);
+        Assert.False(Game.mainPlayer.isPlayerControl);
+        Assert.True(Game.rivalPlayer.gameObject.activeSelf);
+        Assert.False(Game.mainPlayer.gameObject.activeSelf);
+        Shoot();
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+
+        WaitFor(() =>
+        {
+            if (Game.mainPlayer.isPlayerControl || Game.rivalPlayer.isPlayerControl) Shoot();
+            return Game.multiResultContainer.activeSelf;
+        }, 400f);
+        WaitFor(() => Game.multiResultContainer.GetComponent<MultiResultController>().CloseButton.activeSelf);
+        MultiResultController result = Game.multiResultContainer.GetComponent<MultiResultController>();
+        Assert.Equal("PLAYER1", result.p1_name.text);
+        Assert.Equal(Net.isMyWin, result.p1_winnerEffect.activeSelf);
+        Assert.False(result.prizeGroup.activeSelf);
+        Assert.Equal(0, (int)Common.mainUserInfo.gold);
+    }
+
+    static TweenPosition Board(string name)
+    {
+        return Game.stageController.transform.Find(name).GetComponent<TweenPosition>();
+    }
+
+    // Signed in, matched in a room with a second phone's player, each sending the other its player info.
+    InGameManager Matched()
+    {
+        UM_GameServiceManager.TestSignIn = true;
+        LobbyMultiViewContainer tab = BattleTab(1000);
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Play.Run(0.5f);
+        rival = GooglePlayRTM.JoinPeer("Rival", 3, p => rivalGot.Add(Encoding.UTF8.GetString(p.buffer)));
+        WaitFor(() => rivalGot.Exists(p => p.Contains("\"SendPlayerInfo\"")), 5f);
+        Assert.Equal("Rival", tab.player2_NameLabel.text);
+        Send("{\"header\":\"SendPlayerInfo\",\"rifleIndex\":1,\"bulletIndex\":0,\"armIndex\":0,\"countryCode\":\"KR\"}");
+        WaitFor(() => Game != null && Game.gameFlowState == InGameFlowState.Start);
+        Send("{\"header\":\"LoadingComplete\"}");
+        return Game;
+    }
+
+    void Send(string json)
+    {
+        GooglePlayRTM.SendFromPeer(rival, Encoding.UTF8.GetBytes(json));
+        Play.Run(0.1f);
+    }
+
+    [Fact]
+    public void Online_TheRivalsActionsAreSentAndReplayed()
+    {
+        Matched();
+        Assert.Equal("KR", Net.rivalCountryCode);
+        Assert.Equal(1, (int)Common.rivalUserInfo.currentRiffleIndex);
+        Assert.Contains(rivalGot, p => p.Contains("\"FirstStartCheckNo\""));
+
+        // My turn: the wind, then my equip, aim and shot go to the rival.
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+        Assert.Contains(rivalGot, p => p.Contains("\"StartWait\""));
+        Shoot();
+        WaitFor(() => Game.gameFlowState == InGameFlowState.ReachedBullet);
+        Assert.Contains(rivalGot, p => p.Contains("\"EquipWeapon\""));
+        Assert.Contains(rivalGot, p => p.Contains("\"MoveAim\""));
+        Assert.Contains(rivalGot, p => p.Contains("\"ShootBullet\""));
+
+        // The rival's turn: its wind, weapon change, equip, aim and shot are replayed here.
+        Play.Run(2.5f);
+        Assert.False(Net.isMyTurn);
+        Send("{\"header\":\"StartWait\",\"windX\":\"0.5\",\"windY\":\"0\",\"windZ\":\"0\"}");
+        Play.Run(3f);
+        Assert.Equal("0.5", Game.windContainer.transform.Find("WindPowerLabel").GetComponent<UILabel>().text);
+        Send("{\"header\":\"ChangeWeapon\",\"rifleIndex\":2,\"bulletIndex\":0,\"armIndex\":0}");
+        Assert.Equal(2, (int)Common.rivalUserInfo.currentRiffleIndex);
+        Send("{\"header\":\"EquipWeapon\"}");
+        Assert.Equal(PlayerActionState.Equip, Game.rivalPlayer.playerState);
+        Send("{\"header\":\"MoveAim\",\"rotX\":\"1\",\"rotY\":\"2\",\"rotZ\":\"0\"}");
+        Play.Run(2f);
+        Send("{\"header\":\"ShootBullet\",\"rotX\":\"0\",\"rotY\":\"0\",\"rotZ\":\"0\",\"hitX\":\"0\",\"hitY\":\"1.45\",\"hitZ\":\"14.44\"}");
+        WaitFor(() => Net.rivalScore > 0, 10f);
+        Assert.Equal(10, Net.rivalScore);
+
+        // My next turn times out: the rival is told.
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+        WaitFor(() => Game.multiTurnTimeOut.activeSelf);
+        Assert.Contains(rivalGot, p => p.Contains("\"TurnTimeOut\""));
+    }
+
+    [Fact]
+    public void Online_TheRivalLeavingEndsTheMatchWithAWin()
+    {
+        Matched();
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+
+        GooglePlayRTM.LeavePeer(rival);
+        rival = null;
+        Play.Run(0.5f);
+        Assert.Equal(StringDatabase.GetString("SYSTEM_MSG_DisconnectedRival"), Popup());
+        Play.Do("tap PopupDialogController.OnConfirm");
+        WaitFor(() => Game.multiResultContainer.GetComponent<MultiResultController>().CloseButton.activeSelf);
+        Assert.True(Game.multiResultContainer.GetComponent<MultiResultController>().p1_winnerEffect.activeSelf);
+        Assert.Equal(1400, (int)Common.mainUserInfo.gold);
+        Assert.Equal(1400, (int)Saved().gold);
+        Assert.Equal(StringDatabase.GetString("UI_CloudSaveSuccess"), Popup());
+    }
+
+    [Fact]
+    public void Online_LeavingTheWaitingRoomFromTheLobby()
+    {
+        UM_GameServiceManager.TestSignIn = true;
+        LobbyMultiViewContainer tab = BattleTab(1000);
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Play.Run(1f);
+        Assert.True(tab.leaveRoomButton.activeSelf);
+        Assert.Equal(StringDatabase.GetString("SYSTEM_MSG_FindingRival"), tab.roomStatusLabel.text);
+
+        Play.Do("key Escape");
+        Assert.False(tab.waitRoomContainer.activeSelf);
+        Assert.Equal(GamePlayMode.Size, GameManager.Instance.gamePlayMode);
+        Assert.Empty(GooglePlayRTM.Instance.currentRoom.participants);
+        Play.Run(MultiAIManager.Instance.multiAIWaitingTime + 1f);
+        Assert.False(MultiAIManager.Instance.isMultiAIStart);
+    }
+
+    [Fact]
+    public void Emoticons_OpenPickSendReceiveAndHide()
+    {
+        Matched();
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+        Assert.True(Game.emoticonButton.activeSelf);
+
+        Play.Do("tap InGameManager.OnEmoticonOpen");
+        Assert.True(Game.emoticonGroups.activeSelf);
+        Play.Do("tap InGameManager.OnSelectedEmoticon emoticonGroups/7");
+        Assert.False(Game.emoticonGroups.activeSelf);
+        PlayerInfoContainer[] players = Game.multiTunbaseInfoTop.playerInfos;
+        Assert.Equal("Emoticon_7", players[0].emoticonSprite.spriteName);
+        Assert.True(players[0].emoticonSprite.gameObject.activeSelf);
+        Play.Run(0.1f);
+        Assert.Contains(rivalGot, p => p.Contains("\"emoticonIndex\":7"));
+
+        Send("{\"header\":\"EmoticonChat\",\"emoticonIndex\":12}");
+        Assert.Equal("Emoticon_12", players[1].emoticonSprite.spriteName);
+
+        // Opened and left alone, the panel goes away.
+        Play.Do("tap InGameManager.OnEmoticonOpen");
+        Play.Run(6f);
+        Assert.False(Game.emoticonGroups.activeSelf);
     }
 }

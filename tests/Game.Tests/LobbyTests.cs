@@ -6,6 +6,13 @@ using Xunit;
 // Issue 4: the lobby: header, tabs, stage map, time race, settings, popups, back key, menus, free coins, more games.
 public class LobbyTests
 {
+    // Each test is a new run of the app: the last one quit (its quit releases the SDK bridge, a readonly singleton
+    // the host's static reset keeps).
+    public LobbyTests()
+    {
+        ExtraSDKManager.Instance.Release();
+    }
+
     static void Reload()
     {
         SceneManager.LoadScene("1_Lobby");
@@ -109,10 +116,10 @@ public class LobbyTests
         Assert.Equal("STAGE 1", Play.Label("StageTitle"));
         Assert.Equal("30", Play.Label("GoldScoreLabel"));
         Assert.Equal("100", Play.Label("BronzePrizeLabel"));
-        Assert.True(Active("WinRay") != null);
+        Assert.NotNull(Active("WinRay"));
         Assert.Null(Active("ExpLabel"));
         Play.Do("tap LobbyStageViewContainer.OnSelectedStage 1");
-        Assert.Equal("+", Play.Label("ExpLabel").Substring(0, 1));
+        Assert.StartsWith("+", Play.Label("ExpLabel"));
         Play.Do("tap LobbyStageViewContainer.OnCloseStagePopup");
         Assert.False(lobby.lobbyViewContainer.stageInfoPopup.activeSelf);
     }
@@ -144,11 +151,11 @@ public class LobbyTests
         Assert.True(buttons[2].lockButton.activeSelf);
         Assert.Equal("STAGE 2", buttons[2].limitStageLabel.text);
 
-        buttons[2].OnTouchedButton();
+        buttons[1].OnTouchedButton();
         Play.Run(0.5f);
-        Assert.Equal("OutDoorStadiumMap", SceneManager.GetActiveScene().name);
+        Assert.Equal("InDoorStadiumMap", SceneManager.GetActiveScene().name);
         Assert.True(Common.nowStageData.isRushMode);
-        Assert.StartsWith("SingleMode_2_", (string)Common.nowStageData.stagePrefName);
+        Assert.StartsWith("SingleMode_1_", (string)Common.nowStageData.stagePrefName);
         Assert.Equal(GamePlayMode.Single_Mode, GameManager.Instance.gamePlayMode);
     }
 
@@ -163,5 +170,280 @@ public class LobbyTests
         Assert.Equal("InDoorStadiumMap", SceneManager.GetActiveScene().name);
         Assert.Equal("Stage_Mini", (string)Common.nowStageData.stagePrefName);
         Assert.Equal(GamePlayMode.Single_Mini, GameManager.Instance.gamePlayMode);
+    }
+
+    [Fact]
+    public void Settings_OpenShowsVersionDeviceIdAndLastSave_ThenCloses()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        Common.mainUserInfo.userUUID = string.Empty;
+        Play.Do("tap MainLobbyController.OnClickSetting");
+        Assert.True(lobby.settingContainer.gameObject.activeSelf);
+        Assert.StartsWith("VER.1.0", lobby.settingContainer.clientVersionLabel.text);
+        Assert.False(string.IsNullOrEmpty(Common.mainUserInfo.userUUID));
+        Assert.Null(Active("lastSaveTimeLabel"));
+        Assert.False(lobby.settingContainer.debugButtonGroup.activeSelf);
+        Play.Do("tap SettingContainer.OnClickCloseSetting");
+        Assert.False(lobby.settingContainer.gameObject.activeSelf);
+
+        Common.mainUserInfo.SetSaveDateTime(new System.DateTime(2020, 5, 1, 0, 0, 0, System.DateTimeKind.Utc));
+        Play.Do("tap MainLobbyController.OnClickSetting");
+        Assert.StartsWith("Last save: 2020-0", Play.Label("lastSaveTimeLabel"));
+    }
+
+    [Fact]
+    public void Settings_TogglesAreSavedAndApplied()
+    {
+        Play.ToLobby();
+        Play.Do("tap MainLobbyController.OnClickSetting");
+        SettingOnOffButton[] toggles = Engine.FindAll<SettingOnOffButton>();
+        Assert.Equal("BGM ON", toggles[0].GetComponentInChildren<UILabel>().text);
+        foreach (SettingOnOffButton toggle in toggles) toggle.OnSettingOnOffButton();
+        Assert.Equal("BGM OFF", toggles[0].GetComponentInChildren<UILabel>().text);
+        Assert.False(Prefs.GetBoolean(PrefsKeys.SettingBGM, true));
+        Assert.False(Prefs.GetBoolean(PrefsKeys.SettingSFX, true));
+        Assert.False(Prefs.GetBoolean(PrefsKeys.Vibrate, true));
+        Assert.False(SoundManager.Instance.isEnableBGM);
+        Assert.False(SoundManager.Instance.isEnableSFX);
+        toggles[1].OnSettingOnOffButton();
+        Assert.True(SoundManager.Instance.isEnableSFX);
+    }
+
+    [Fact]
+    public void Settings_LanguageChange_SavesPrefAndRestartsInThatLanguage()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        Play.Do("tap MainLobbyController.OnClickSetting");
+        Play.Do("tap SettingContainer.OnLanguageTypeSelect");
+        LanguageTypeSelectButton[] rows = Engine.FindAll<LanguageTypeSelectButton>();
+        Assert.Equal((int)LanguageType.Size, rows.Length);
+        Assert.False(rows[0].GetComponent<UIButton>().enabled);
+        Assert.Equal("한국어", rows[1].language.text);
+
+        rows[0].OnChangelanguage();
+        Assert.Null(Play.Find<PopupDialogController>());
+        rows[1].OnChangelanguage();
+        Play.Do("tap PopupDialogController.OnConfirm");
+        Assert.Equal("Korean", Prefs.GetString(PrefsKeys.Language, ""));
+        Play.Run(12);
+        Assert.Equal("1_Lobby", SceneManager.GetActiveScene().name);
+        Assert.Equal(LanguageType.Korean, Common.GetSystemLanguage());
+        Assert.Equal("알림", StringDatabase.GetString("UI_DialogTitleMessage"));
+    }
+
+    [Fact]
+    public void Settings_GDPRCheckAndDebugActions()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        Play.Do("tap MainLobbyController.OnClickSetting");
+        Play.Do("tap SettingContainer.OnClickGDPRButton");
+        Assert.True(lobby.settingContainer.gdprController.settingGDPRCheckObject.activeSelf);
+        Play.Do("tap GDPRController.OnDisagree");
+        Assert.True(lobby.settingContainer.gdprController.settingGDPRAppCloseObject.activeSelf);
+        Play.Do("tap GDPRController.OnClickCloseAppQuit");
+        Play.Do("tap GDPRController.OnAgrre");
+        Assert.True(Prefs.GetBoolean(PrefsKeys.isAgreeGDPR, false));
+
+        Play.Do("tap SettingContainer.OnAddGold");
+        Assert.Equal("100,000", Play.Label("MainLobby/goldLabel"));
+        Play.Do("tap SettingContainer.OnMaxLevel");
+        Assert.Equal("MAX", Play.Label("MainLobby/userExpLabel"));
+        Play.Do("tap SettingContainer.OnInitLevel");
+        Assert.Equal("1", Play.Label("MainLobby/userLevelLabel"));
+        Play.Do("tap SettingContainer.OnAddAllItem");
+        Assert.Equal(100, (int)Common.mainUserInfo.riffleDurability[4]);
+        Play.Do("tap SettingContainer.OnInitItem");
+        Assert.Equal(-1, (int)Common.mainUserInfo.riffleDurability[4]);
+        Play.Do("tap SettingContainer.OnAddHelpItem");
+        Assert.Equal(99, (int)Common.mainUserInfo.zoomItemCount);
+        Play.Do("tap SettingContainer.MultiAIWait5Sec");
+        Assert.Equal(5, (int)MultiAIManager.Instance.multiAIWaitingTime);
+        Assert.NotNull(Play.Find<PopupDialogController>());
+    }
+
+    [Fact]
+    public void Popup_OkAndOkCancelAnswerTheirListener()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        PopupDialogController.Create("Title", "Text", PopupType.MB_OK, lobby.gameObject, "SetLoading");
+        Play.Run(0.1f);
+        Assert.Equal("Title", Play.Label("titleLabel"));
+        Assert.Null(Active("CancelButton"));
+        Play.Do("tap PopupDialogController.OnConfirm");
+        Assert.True(lobby.loadingTopPanel.activeSelf);
+        Assert.Null(Play.Find<PopupDialogController>());
+
+        PopupDialogController.Create("Title", "Text", PopupType.MB_OKCancle, lobby.gameObject, "StartGameCloudSave", "SetLoading");
+        Play.Run(0.1f);
+        Assert.NotNull(Active("CancelButton"));
+        Play.Do("tap PopupDialogController.AndroidBackKey");
+        Assert.False(lobby.loadingTopPanel.activeSelf);
+        Assert.Null(Play.Find<PopupDialogController>());
+    }
+
+    [Fact]
+    public void LoadingTopPanel_ClosesAfterItsWaitAndCallsBack()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        int called = 0;
+        lobby.loadingTopPanel.SetActive(true);
+        lobby.loadingTopPanel.GetComponent<LoadingTopPanel>().closeCallback = () => called++;
+        Play.Run(Common.LoadingWaitingTime - 1);
+        Assert.True(lobby.loadingTopPanel.activeSelf);
+        Play.Run(2);
+        Assert.False(lobby.loadingTopPanel.activeSelf);
+        Assert.Equal(1, called);
+    }
+
+    [Fact]
+    public void BackKey_ClosesWhatIsOpenInOrder_ThenAsksToQuit()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        Play.Do("tap MainLobbyController.OnClickSetting");
+        Play.Do("tap SettingContainer.OnLanguageTypeSelect");
+        Play.Do("key Escape");
+        Assert.False(lobby.settingContainer.languageTypeSelect.activeSelf);
+        Assert.True(lobby.settingContainer.gameObject.activeSelf);
+        Play.Do("key Escape");
+        Assert.False(lobby.settingContainer.gameObject.activeSelf);
+        Play.Do("tap LobbyStageViewContainer.OnSelectedStage 0");
+        lobby.loadingTopPanel.SetActive(true);
+        Play.Do("key Escape");
+        Assert.True(lobby.lobbyViewContainer.stageInfoPopup.activeSelf);
+        lobby.loadingTopPanel.SetActive(false);
+        Play.Do("key Escape");
+        Assert.False(lobby.lobbyViewContainer.stageInfoPopup.activeSelf);
+
+        Play.Do("key Escape");
+        Assert.NotNull(Play.Find<PopupDialogController>());
+        Assert.NotNull(Active("MoreGameButton"));
+        Assert.NotNull(Active("CancelButton"));
+        Play.Do("key Escape");
+        Play.Run(0.1f);
+        Assert.Null(Play.Find<PopupDialogController>());
+    }
+
+    [Fact]
+    public void BackKey_ConfirmingQuitEndsTheProcess()
+    {
+        string dir = System.IO.Path.GetDirectoryName(typeof(GameHost).Assembly.Location);
+        System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + System.IO.Path.Combine(dir, "Host.dll") + "\"")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
+        };
+        start.Environment["GAME_DATA_PATH"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        using (System.Diagnostics.Process host = System.Diagnostics.Process.Start(start))
+        {
+            host.StandardInput.WriteLine("wait 12");
+            host.StandardInput.WriteLine("key Escape");
+            host.StandardInput.WriteLine("tap PopupDialogController.OnConfirm");
+            host.StandardInput.Flush();
+            string output = host.StandardOutput.ReadToEnd();
+            Assert.True(host.WaitForExit(60000));
+            Assert.Contains("MainLobbyController.awake", output);
+            Assert.NotEqual(0, host.ExitCode);
+        }
+    }
+
+    [Fact]
+    public void FreeCoins_VideoUnfilledGivesNothing_FilledAddsAndSavesGold_OfflineSaysSo()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        Play.Do("tap MainLobbyController.ShowRewardedVideoAd");
+        Play.Run(1);
+        Assert.Equal(0, (int)Common.mainUserInfo.gold);
+        Assert.Null(Play.Find<PopupDialogController>());
+
+        NativeAdPay.TestFill = true;
+        try
+        {
+            Play.Do("tap MainLobbyController.ShowRewardedVideoAd");
+            Play.Run(1);
+        }
+        finally { NativeAdPay.TestFill = false; }
+        Assert.Equal("5,000", Play.Label("MainLobby/goldLabel"));
+        Assert.Equal("Reward", Play.Label("titleLabel"));
+        Common.mainUserInfo = new UserInfo();
+        Common.mainUserInfo.LoadData();
+        Assert.Equal(5000, (int)Common.mainUserInfo.gold);
+        Play.Do("tap PopupDialogController.OnConfirm");
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try { Play.Do("tap MainLobbyController.ShowRewardedVideoAd"); }
+        finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+        Assert.Equal(StringDatabase.GetString("SYSTEM_MSG_UnableConnectNetwork"), Play.Label("contextLabel"));
+    }
+
+    [Fact]
+    public void MoreGames_ShownFromTheSecondRun_TapOpensStore_BackCloses()
+    {
+        string data = Play.Start();
+        Play.Run(12);
+        Assert.Null(Play.Find<MoreGameContainer>());
+
+        ExtraSDKManager.Instance.Release();
+        GameHost.Start(data);
+        Play.Run(12);
+        Assert.NotNull(Play.Find<MoreGameContainer>());
+        MoreGameItemContainer[] games = Engine.FindAll<MoreGameItemContainer>();
+        Assert.Equal(2, games.Length);
+        games[0].OnClickItem();
+        Play.Run(0.1f);
+        Assert.StartsWith("market://details?id=com.example.", Application.lastOpenedURL);
+        Assert.Null(Play.Find<MoreGameContainer>());
+        Assert.True(GameManager.Instance.isFirstShowMoreGame);
+
+        ExtraSDKManager.Instance.Release();
+        GameHost.Start(data);
+        Play.Run(12);
+        Assert.NotNull(Play.Find<MoreGameContainer>());
+        Play.Do("key Escape");
+        Play.Run(0.1f);
+        Assert.Null(Play.Find<MoreGameContainer>());
+        Assert.Null(Play.Find<PopupDialogController>());
+    }
+
+    [Fact]
+    public void CrossBanners_PromotionShowsAndCloses_MainBannerOpensStore()
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        CrossMainBannerController banner = Play.Find<CrossMainBannerController>();
+        Assert.False(string.IsNullOrEmpty(banner.titleLabel_1.text));
+        Play.Do("tap CrossMainBannerController.OnClickBanner");
+        Assert.StartsWith("market://details?id=com.velrovo.", Application.lastOpenedURL);
+
+        // As the intro leaves it when the more-games list came back empty.
+        MoreGameManager.Instance.moreGamePackages.Clear();
+        GameManager.Instance.crossPromotionBannerShowed = false;
+        GameManager.Instance.crossPromotionBannerImage = new Texture2D(2, 2);
+        GameManager.Instance.crossPromotionBannerImage_url = "http://moregame.example/CrossPromotion/img/slingshot";
+        Reload();
+        Assert.True(MainLobbyController._instance.crossPromotionBannerPanel.gameObject.activeSelf);
+        Play.Do("key Escape");
+        Assert.False(MainLobbyController._instance.crossPromotionBannerPanel.gameObject.activeSelf);
+        Assert.True(GameManager.Instance.crossPromotionBannerShowed);
+        Assert.Null(Play.Find<PopupDialogController>());
+    }
+
+    [Fact]
+    public void MoveOpenMenu_UnlockLevelsNewItemsAndReturnToTheShop()
+    {
+        Play.ToLobby();
+        MoveOpenMenuManager menu = MoveOpenMenuManager.Instance;
+        Assert.Equal(new[] { 1, 3, 5 }, new[] { menu.multi_1_LimitedData, menu.multi_2_LimitedData, menu.multi_3_LimitedData }.Select(d => (int)d.level).ToArray());
+        Assert.False(menu.CheckOpenMenu());
+        Common.mainUserInfo.level = 4;
+        Assert.False(menu.CheckOpenItem());
+        Common.mainUserInfo.level = 3;
+        Assert.True(menu.CheckOpenItem());
+
+        Play.Do("tap LobbyStageViewContainer.OnSelectedStage 0");
+        Play.Do("tap LobbyStageViewContainer.OnStartStage");
+        Play.Run(3);
+        Assert.NotNull(Common.InGmaeManager);
+        menu.OnMoveItemOpenMenu();
+        Play.Run(3);
+        Assert.Equal("1_Lobby", SceneManager.GetActiveScene().name);
+        Assert.Equal(SelectedLobbyType.Equipment, MainLobbyController._instance.selectedLobbyType);
     }
 }

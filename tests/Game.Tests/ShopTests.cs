@@ -6,7 +6,12 @@ using Xunit;
 // Equipment and shops: buy, equip, repair, help items, charge shop, package shop, billing, restore.
 public class ShopTests : IDisposable
 {
-    public ShopTests() { Engine.Log = s => System.IO.File.AppendAllText("/tmp/h10log.txt", s + "\n"); }
+    public ShopTests()
+    {
+        // a new process: the native bridge not loaded yet, no game data
+        ExtraSDKManager.Instance.Release();
+        GameDataBase.GetInstance().Initialize();
+    }
 
     public void Dispose()
     {
@@ -44,25 +49,29 @@ public class ShopTests : IDisposable
         Play.Run(0.1f);
     }
 
+    // The newest popup's text; its buttons.
     static string Popup()
     {
-        PopupDialogController popup = Play.Find<PopupDialogController>();
+        PopupDialogController popup = Engine.FindAll<PopupDialogController>().LastOrDefault();
         return popup == null ? null : popup.contextLabel.text;
     }
 
     static void Confirm()
     {
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Engine.FindAll<PopupDialogController>().Last().OnConfirm();
         Play.Run(0.5f);
+    }
+
+    static void Cancel()
+    {
+        Engine.FindAll<PopupDialogController>().Last().OnCancel();
+        Play.Run(0.1f);
     }
 
     static void Reload()
     {
         new UserInfo().LoadData();
     }
-
-    [Fact]
-    public void TmpEnum() { System.IO.File.WriteAllText("/tmp/h10enum.txt", string.Join(",", Enumerable.Range(0, 14).Select(i => ((GamePlayMode)i).ToString()))); }
 
     [Fact]
     public void EquipmentTabsShowIconsMarksAndTheSelectedItem()
@@ -102,6 +111,7 @@ public class ShopTests : IDisposable
         Assert.Equal("Pro Gear", view.itemBigName.text);
         Assert.Equal("+20%", Text(view.abilityWinBonusMark.transform, "Value"));
         Assert.Equal("LV.2", Text(view.defaultBuyButton, "LimitedLabel"));
+        Assert.False(view.defaultBuyButton.isEnabled);
         Play.Do("tap EquipmentViewContainer.OnOpenAbilityInfoPopup");
         Assert.True(view.abilityHelpInfoPopup.activeSelf);
         Play.Do("tap EquipmentViewContainer.OnCloseAbilityInfoPopup");
@@ -153,7 +163,7 @@ public class ShopTests : IDisposable
         Assert.Equal("You obtained 5000 coins", Popup());
 
         // Diamonds likewise, from the premium tab.
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         User.level = 3;
         Play.Do("tap EquipmentViewContainer.OnSelectedSubTab Premium");
         Click(Icons(view)[0].GetComponent<UIButton>());
@@ -205,7 +215,7 @@ public class ShopTests : IDisposable
 
         Play.Do("tap EquipmentViewContainer.OnRifleRepair");
         Assert.Equal("Watch Video To Get 5000 coins", Popup());
-        Play.Do("tap PopupDialogController.OnCancel");
+        Cancel();
         Assert.Equal(40, (int)User.riffleDurability[1]);
 
         User.riffleDurability[1] = 100;
@@ -230,6 +240,7 @@ public class ShopTests : IDisposable
         Assert.Equal(noWind + 1, (int)User.noWindItemCount);
         Assert.Equal(700, (int)User.gold);
         Assert.Equal((noWind + 1).ToString(), view.HelpItemRemainCountLabel.text);
+        Confirm();
 
         HelpItemData zoom = GameDataBase.GetInstance().GetHelpItemData(1);
         zoom.limitLevel = 5;
@@ -250,8 +261,8 @@ public class ShopTests : IDisposable
 
     static ChargeShopContainer OpenChargeShop(string type)
     {
-        MainLobbyController lobby = Play.ToLobby();
-        lobby.OnChargeButton(new GameObject(type));
+        Play.ToLobby();
+        Play.Do("tap MainLobbyController.OnChargeButton " + type);
         Play.Run(2f);
         return Play.Find<ChargeShopContainer>();
     }
@@ -280,7 +291,7 @@ public class ShopTests : IDisposable
         Assert.False(shop.loadingTopPanel.activeSelf);
         Assert.Equal(0, (int)User.cash);
 
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         NativeAdPay.TestPay = true;
         items[1].OnClickBuyItem();
         Play.Run(0.5f);
@@ -289,6 +300,11 @@ public class ShopTests : IDisposable
         Assert.Equal("11,000", shop.cashLabel.text);
         Reload();
         Assert.Equal(11000, (int)User.cash);
+
+        // A later restore is not taken for the finished purchase.
+        Confirm();
+        VelrovoIABManager.Instance.OnPurchaseFinished("archerybigm_cash_3000");
+        Assert.Equal(14000, (int)User.cash);
     }
 
     [Fact]
@@ -300,7 +316,7 @@ public class ShopTests : IDisposable
 
         items[1].OnClickBuyItem();
         Assert.Equal("Watch Video To Get 2 diamonds", Popup());
-        Play.Do("tap PopupDialogController.OnCancel");
+        Cancel();
 
         User.cash = 50;
         items[1].OnClickBuyItem();
@@ -310,7 +326,7 @@ public class ShopTests : IDisposable
         Assert.Equal("5,500", shop.goldLabel.text);
 
         // Tabs switch the list; nothing is for sale during a battle.
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         Play.Do("tap ChargeShopContainer.OnSelectedMainTab _Dia");
         items = ChargeItems(shop);
         Assert.Equal("cash", items[0].valueIcon.spriteName);
@@ -328,6 +344,9 @@ public class ShopTests : IDisposable
         Assert.False(shop.gameObject.activeSelf);   // not on first play
         int noWind = User.noWindItemCount, zoom = User.zoomItemCount;
 
+        Common.randomShowPackageProbability = 0;
+        shop.PackageShopInitialize();
+        Assert.False(shop.gameObject.activeSelf);
         Common.randomShowPackageProbability = 100;
         shop.PackageShopInitialize();
         Play.Run(2f);
@@ -342,7 +361,7 @@ public class ShopTests : IDisposable
         Assert.False(lobby.loadingTopPanel.activeSelf);
         Assert.False((bool)User.package[0]);
 
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         NativeAdPay.TestPay = true;
         item.OnClickBuyItem();
         Play.Run(0.5f);
@@ -352,13 +371,13 @@ public class ShopTests : IDisposable
         Assert.True((bool)User.package[0]);
         Assert.Equal(new[] { 5000, 3000, noWind + 5, zoom + 5 }, new[] { (int)User.gold, (int)User.cash, (int)User.noWindItemCount, (int)User.zoomItemCount });
 
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         shop.OnPurchase(GameDataBase.GetInstance().packageDatase[0]);
         Assert.Equal(StringDatabase.GetString("UI_ReBuyPackageDesc"), Popup());
         Play.Run(0.5f);
         Assert.Equal(3000, (int)User.cash);
 
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         shop.PackageShopInitialize();   // all owned: not shown
         Assert.False(shop.gameObject.activeSelf);
     }
@@ -371,13 +390,13 @@ public class ShopTests : IDisposable
         Assert.Equal(11000, (int)User.cash);
         Assert.Contains("11,000", Popup());
 
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         VelrovoIABManager.Instance.OnPurchaseFinished("archerybigm_stater_5000");
         Reload();
         Assert.True((bool)User.package[0]);
         Assert.Equal(14000, (int)User.cash);
 
-        Play.Do("tap PopupDialogController.OnConfirm");
+        Confirm();
         VelrovoIABManager.Instance.OnPurchaseFinished("unknown_sku");
         Assert.Equal(StringDatabase.GetString("UI_UnknownError"), Popup());
         Assert.False(MainLobbyController._instance.loadingTopPanel.activeSelf);
@@ -393,5 +412,47 @@ public class ShopTests : IDisposable
         lobby.packageShopContainer.PackageShopInitialize();
         Play.Run(2f);
         Assert.Equal("3,300 KRW", Play.Find<PackageItemContainer>().priceInAppLabel.text);
+    }
+
+    // A stage entered from the lobby by a player past the tutorial.
+    static InGameManager EnterStage(Action<UserInfo> arrange)
+    {
+        MainLobbyController lobby = Play.ToLobby();
+        User.currentStageIndex = 2;
+        arrange(User);
+        lobby.OnEnterStage(GameDataBase.GetInstance().stageDatase[1]);
+        Play.Run(3.5f);
+        return Common.InGmaeManager;
+    }
+
+    [Fact]
+    public void InAStageEquippingABulletRefreshesItsCount()
+    {
+        InGameManager game = EnterStage(user => user.bulletCount[1] = 50);
+        Play.Do("tap InGameManager.OnChangeItemButton");
+        EquipmentViewContainer view = Play.Find<EquipmentViewContainer>();
+        view.OnSelectedMainTab(view.mainButtons[1]);
+        view.OnSelectedSubTab(view.subButtons[2]);
+        Play.Run(0.1f);
+        Click(Icons(view)[1].GetComponent<UIButton>());
+        Play.Do("tap EquipmentViewContainer.SetEquipItem");
+        Assert.Equal(1, (int)User.currentBulletIndex);
+        Assert.True(game.bulletRemainCountGroup.gameObject.activeSelf);
+        Assert.Equal("x50", game.bulletRemainCountGroup.transform.Find("BulletRemainCountLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void InAStageTheChargeShopOpensAndAnUnpaidBuyFails()
+    {
+        EnterStage(user => { });
+        Play.Do("tap InGameManager.OnMoveCharge");
+        Play.Run(2f);
+        ChargeShopContainer shop = Play.Find<ChargeShopContainer>();
+        ChargeItemContainer item = ChargeItems(shop)[0];
+        Assert.Equal("$ 0.99", item.priceInAppLabel.text);
+        item.OnClickBuyItem();
+        Play.Run(0.5f);
+        Assert.Equal(StringDatabase.GetString("UI_PurchaseFail"), Popup());
+        Assert.False(GameManager.Instance.isPurchasing);
     }
 }

@@ -201,7 +201,7 @@ public partial class InGameManager : MonoBehaviour
 			Common.deathPoint = 0;
 
 			if (null != stageController) {
-				if (stageController.isTimeOut) {
+				if (!stageController.IsPassableGround ()) {
 					Common.deathPoint = FMPlayer.GetSafetyPoints ();
 				}
 				// 즉사상태

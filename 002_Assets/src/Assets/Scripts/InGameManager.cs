@@ -668,7 +668,7 @@ public partial class InGameManager : MonoBehaviour
             rewardVideoPrice -= stageClearCoin;
             isRewardAdsSuccess = true;
 
-            StartCoroutine(AddRewardAds());
+            StartCoroutine(GoldRewardVideoStageEnd());
         }
         else if (adResult == AdMobMediationManager.AdsResult.Closed)
         {
@@ -683,7 +683,7 @@ public partial class InGameManager : MonoBehaviour
             isRewardAdsSuccess = false;
             rewardVideoPrice = (GameDataBase.GetInstance().rewardVideoPrice / 2);
 
-            StartCoroutine(AddRewardAds());
+            StartCoroutine(GoldRewardVideoStageEnd());
         }
     }
 

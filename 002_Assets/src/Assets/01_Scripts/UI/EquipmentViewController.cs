@@ -362,13 +362,11 @@ public class EquipmentViewContainer : MonoBehaviour {
                     rifleBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "cash";
                     buyItemGold = 0;
                     buyItemCash = (int)data.dia;
-                    rifleBuyButton.isEnabled = true;
                 } else {
                     rifleBuyButton.transform.FindChild("ItemValueLabel").GetComponent<UILabel>().text = data.gold.ToString("#,###");
                     rifleBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "coin";
                     buyItemGold = (int)data.gold;
                     buyItemCash = 0;
-                    rifleBuyButton.isEnabled = true;
                 }
             }
 
@@ -568,6 +566,7 @@ public class EquipmentViewContainer : MonoBehaviour {
             }
             else {
                 defaultBuyButton.transform.FindChild("LimitedLabel").gameObject.SetActive(false);
+                defaultBuyButton.isEnabled = true;
             }
 
             if (0 == (int)itemData.gold) {
@@ -575,15 +574,11 @@ public class EquipmentViewContainer : MonoBehaviour {
                 defaultBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "cash";
                 buyItemGold = 0;
                 buyItemCash = (int)itemData.dia;
-                //구매 버튼 활성
-                defaultBuyButton.isEnabled = true;
             }else {
                 defaultBuyButton.transform.FindChild("ItemValueLabel").GetComponent<UILabel>().text = itemData.gold.ToString("#,###");
                 defaultBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "coin";
                 buyItemGold = (int)itemData.gold;
                 buyItemCash = 0;
-                //구매 버튼 활성
-                defaultBuyButton.isEnabled = true;
             }
         }
 

@@ -44,6 +44,12 @@ public class StageControllerBase : MonoBehaviour {
     {
     }
 
+    // 제한 시간 안에 끝난 판은 통과할 수 있는 판
+    public bool IsPassableGround()
+    {
+        return !isTimeOut;
+    }
+
     public virtual bool CheckEndGame(bool isForceCheck = false)
     {
         if( ( isTimeOut && !isForceCheck ) || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode )
@@ -123,7 +129,7 @@ public class StageControllerBase : MonoBehaviour {
 
     public IEnumerator LogicUpdate()
     {
-        while (!(Common.mainUserInfo.currentStageIndex == 0 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode))
+        while (!(Common.mainUserInfo.currentStageIndex == 0 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage))
         {
             if (stageEndState == StageEndState.NotYet)
             {

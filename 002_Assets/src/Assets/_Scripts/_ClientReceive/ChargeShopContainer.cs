@@ -161,7 +161,7 @@ public class ChargeShopContainer : MonoBehaviour
         if (purchaseShopData == null)
             return;
 
-		if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.MODE_MULTIPLAY_RANDOM && (int)GameManager.Instance.gamePlayMode <= (int)GamePlayMode.MODE_ONLINEtime_US)
+		if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.Multi_1 && (int)GameManager.Instance.gamePlayMode <= (int)GamePlayMode.OfflineBattle)
         {
             PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), StringDatabase.GetString("UI_MultiplayingItemCanNotBuyDesc"), PopupType.MB_OK);
             return;

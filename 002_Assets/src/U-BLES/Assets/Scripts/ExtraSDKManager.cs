@@ -5,7 +5,7 @@ public class ExtraSDKManager
 {
     public static readonly ExtraSDKManager Instance = new ExtraSDKManager();
 
-    public bool isInitialize = false;
+    public static bool isInitialize = false;
 
     /// <summary>
     ///     인트로에서 한 번. 네이티브 SDK 이름을 읽어 광고/결제 콜백(AdVedioCallBack, AdPayCallback)을 만든다.

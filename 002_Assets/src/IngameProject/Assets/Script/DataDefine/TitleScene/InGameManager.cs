@@ -422,7 +422,7 @@ public partial class InGameManager : MonoBehaviour {
 			}
 
 			foreach (Transform t in pTransform) {
-				if (!t.name.Contains("MeterSign") && !t.name.Contains("MeterSign (1)")) {
+				if (!t.name.Contains("End Wall")) {
 					Vector3 p = t.transform.position;
 					p.z = (p.z - 3.33f) * 3.0f;
 
