@@ -83,7 +83,7 @@ public static class GameHost
             case "release": Input.SetMouse(pointer, false); Engine.Frame(); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Frame(); break;
             case "show": Show(output); break;
-            case "quit": return false;
+            case "quit": Application.Quit(); return false;
             default: output.WriteLine("unknown command: " + words[0]); break;
         }
         return !Engine.QuitRequested;

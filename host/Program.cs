@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// Starts the game at 0_Intro and plays the commands read from standard input.
+// Starts the game at 0_Intro (or the scene named by the first argument) and plays the commands read from standard input.
 public static class Program
 {
     public static int Main(string[] args)
@@ -14,12 +14,13 @@ public static class Program
         NativeAdPay.NetworkCountry = Environment.GetEnvironmentVariable("DEVICE_COUNTRY");
         string language = Environment.GetEnvironmentVariable("DEVICE_LANGUAGE");
         if (language != null) Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), language);
-        GameHost.Start(data);
+        GameHost.Start(data, args.Length > 0 ? args[0] : "0_Intro");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
             if (!GameHost.Execute(line, Console.Out)) break;
         }
+        if (!Engine.QuitRequested) Application.Quit();
         GameServer.Stop();
         return 0;
     }

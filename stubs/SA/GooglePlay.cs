@@ -183,6 +183,15 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
         Leave(peer);
     }
 
+    // Test hook: this phone loses its connection; the service reports it gone from its room.
+    public static void DropLocal()
+    {
+        GP_Participant who = local;
+        Leave(who);
+        local = null;
+        pending.Enqueue(() => ActionPeersDisconnected(new[] { who.id }));
+    }
+
     private static GP_RTM_Room Join(GP_Participant who, int variant, int capacity, Action<GP_RTM_Network_Package> inbox, out bool created)
     {
         GP_RTM_Room room = rooms.Find(r => r.variant == variant && r.status == GP_RTM_RoomStatus.ROOM_STATUS_AUTO_MATCHING);

@@ -13,6 +13,7 @@ public class BattleTests : IDisposable
     public void Dispose()
     {
         if (rival != null) GooglePlayRTM.LeavePeer(rival);
+        NetworkManager.Instance.ResetBattleInfo();
         UM_GameServiceManager.TestSignIn = false;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
@@ -270,10 +271,18 @@ public class BattleTests : IDisposable
         WaitFor(() => Net.rivalScore > 0, 10f);
         Assert.Equal(10, Net.rivalScore);
 
-        // My next turn times out: the rival is told.
+        // My next turn times out: the rival is told; then the rival's turn times out.
         WaitFor(() => Game.mainPlayer.isPlayerControl);
         WaitFor(() => Game.multiTurnTimeOut.activeSelf);
         Assert.Contains(rivalGot, p => p.Contains("\"TurnTimeOut\""));
+        WaitFor(() => !Game.multiTurnTimeOut.activeSelf);
+        Send("{\"header\":\"StartWait\",\"windX\":\"0\",\"windY\":\"1\",\"windZ\":\"0\"}");
+        Play.Run(3f);
+        Send("{\"header\":\"TurnTimeOut\"}");
+        Assert.True(Game.multiTurnTimeOut.activeSelf);
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+        Assert.Equal(10, Net.rivalScore);
+        Assert.Equal(2f, Net.turnCount);
     }
 
     [Fact]
@@ -292,6 +301,21 @@ public class BattleTests : IDisposable
         Assert.Equal(1400, (int)Common.mainUserInfo.gold);
         Assert.Equal(1400, (int)Saved().gold);
         Assert.Equal(StringDatabase.GetString("UI_CloudSaveSuccess"), Popup());
+    }
+
+    [Fact]
+    public void Online_TheConnectionLostEndsTheMatch()
+    {
+        Matched();
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+
+        GooglePlayRTM.DropLocal();
+        Play.Run(0.5f);
+        Assert.False(Net.isConnected);
+        Assert.Equal(StringDatabase.GetString("SYSTEM_MSG_ConnectionClosed"), Popup());
+        Play.Do("tap PopupDialogController.OnConfirm");
+        WaitFor(() => Play.Find<LobbyMultiViewContainer>() != null);
+        Assert.Equal(500, (int)Saved().gold);
     }
 
     [Fact]

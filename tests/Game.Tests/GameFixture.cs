@@ -62,5 +62,9 @@ public static class Device
         NativeAdPay.TestFill = false;
         NativeAdPay.TestPay = false;
         GameServer.Country = "US";
+        UnityEngine.Advertisements.Advertisement.TestFill = false;
+        UM_GameServiceManager.TestSignIn = false;
+        VelrovoGoogleIAB.TestPay = false;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 }
