@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // The battle stages' two swaying boards, the rival's 6 m right of the player's (where a replayed shot lands), at each mode's
-// distance: body rings 1..10 round MultiAIManager's 10-point aim, the head rings 11 and 12 round its 12-point aim.
+// distance: body rings 1..10 round MultiAIManager's 10-point aim, the head rings 11 and 12 round its 12-point aim;
+// a hit swells the head or body model, not the rings.
 public static class BattlePrefabs
 {
     public static void Boards(GameObject stage, string name)
@@ -20,7 +21,9 @@ public static class BattlePrefabs
         sway.to = new Vector3(x + 0.02f, 0f, z);
         sway.style = UITweener.Style.PingPong;
         board.AddComponent<TargetBoardContatiner>();
-        board.AddComponent<TargetBoardBase>();
+        TargetBoardBase target = board.AddComponent<TargetBoardBase>();
+        target.multiTargetResourceBaseHead = Wiring.Child(board, "Head");
+        target.multiTargetResourceBaseBody = Wiring.Child(board, "Body");
         Wiring.Child(board, "BlockGuard");
         GameObject core = Wiring.Child(board, "TargetCore");
         for (int point = 1; point <= 12; point++)

@@ -40,7 +40,7 @@ public static class BattleScene
         result.p2_trophys = Trophies(result.gameObject, 4);
         for (int i = 0; i < GameDateBaseHelper.emoticonCount; i++)
             Wiring.Child(game.emoticonGroups, i.ToString());
-        foreach (GameObject hidden in new[] { game.multiResultContainer, game.setWinnerGroup, game.multiTurnTimeOut, game.confettiEffect, game.rivalTurnAlertUI })
+        foreach (GameObject hidden in new[] { game.multiResultContainer, result.CloseButton, game.setWinnerGroup, game.multiTurnTimeOut, game.confettiEffect, game.rivalTurnAlertUI })
             hidden.SetActive(false);
         // In a battle the shooters stand at the boards' height, player 2 before the rival's board (BattlePrefabs).
         if (GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.OfflineBattle)

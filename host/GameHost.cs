@@ -28,6 +28,12 @@ public static class GameHost
     // A new start is a new process: the game's static fields go back to their first values.
     static Dictionary<FieldInfo, object> firstValues;
 
+    // Takes the first values now, before any game code runs (the tests' module initializer calls it).
+    public static void KeepFirstValues()
+    {
+        if (firstValues == null) ResetStatics(typeof(IntroLoading).Assembly);
+    }
+
     static void ResetStatics(Assembly assembly)
     {
         if (firstValues == null)

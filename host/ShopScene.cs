@@ -50,6 +50,7 @@ public static class ShopScene
     {
         shop.mainButtons = Tabs(shop.gameObject, new[] { "_Dia", "_Gold" }, "SelectedBG", "UnSelectedBG");
         shop.eventListenerObject = null;
+        shop.chargeItemContainer.gameObject.SetActive(false);  // an unused row template
     }
 
     static GameObject[] Tabs(GameObject parent, string[] names, params string[] marks)

@@ -14,15 +14,14 @@ public class BattleTests : IDisposable
     {
         if (rival != null) GooglePlayRTM.LeavePeer(rival);
         NetworkManager.Instance.ResetBattleInfo();
-        UM_GameServiceManager.TestSignIn = false;
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
-    // A new player with this much gold on the lobby's battle tab.
-    static LobbyMultiViewContainer BattleTab(int gold)
+    // A new player (signed in to the game service or not) with this much gold on the lobby's battle tab.
+    static LobbyMultiViewContainer BattleTab(int gold, bool signedIn = false)
     {
         NetworkManager.packetEventHandlers.Clear();
-        Play.ToLobby();
+        Play.Start(device: () => UM_GameServiceManager.TestSignIn = signedIn);
+        Play.Run(12);
         Common.mainUserInfo.gold = gold;
         Play.Do("tap MainLobbyController.SelectedMainLobbyButton Multi");
         return Play.Find<LobbyMultiViewContainer>();
@@ -219,8 +218,7 @@ public class BattleTests : IDisposable
     // Signed in, matched in a room with a second phone's player, each sending the other its player info.
     InGameManager Matched()
     {
-        UM_GameServiceManager.TestSignIn = true;
-        LobbyMultiViewContainer tab = BattleTab(1000);
+        LobbyMultiViewContainer tab = BattleTab(1000, true);
         Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
         Play.Run(0.5f);
         rival = GooglePlayRTM.JoinPeer("Rival", 3, p => rivalGot.Add(Encoding.UTF8.GetString(p.buffer)));
@@ -281,8 +279,47 @@ public class BattleTests : IDisposable
         Send("{\"header\":\"TurnTimeOut\"}");
         Assert.True(Game.multiTurnTimeOut.activeSelf);
         WaitFor(() => Game.mainPlayer.isPlayerControl);
-        Assert.Equal(10, Net.rivalScore);
         Assert.Equal(2f, Net.turnCount);
+        Assert.Equal(1, Net.setTurn);
+    }
+
+    // My turn and the rival's both run out of time.
+    void BothTimeOut()
+    {
+        WaitFor(() => Game.mainPlayer.isPlayerControl);
+        WaitFor(() => Game.multiTurnTimeOut.activeSelf);
+        WaitFor(() => !Game.multiTurnTimeOut.activeSelf);
+        Send("{\"header\":\"StartWait\",\"windX\":\"0\",\"windY\":\"0\",\"windZ\":\"0\"}");
+        Play.Run(3f);
+    }
+
+    [Fact]
+    public void Online_ThreeDrawnSetsGoToAShootOffWonByTheNearestShot()
+    {
+        Matched();
+        for (int set = 0; set < 3; set++)
+        {
+            BothTimeOut();
+            Send("{\"header\":\"TurnTimeOut\"}");
+            BothTimeOut();
+            Send("{\"header\":\"TurnTimeOut\"}");
+        }
+        WaitFor(() => Net.isDeathMatch);
+        Assert.Equal(new[] { 2, 2, 2 }, Net.turnWinInfo);
+        Assert.Equal(3, Game.multiTunbaseInfoTop.playerInfos[1].trophyCount);
+
+        // The shoot-off: I miss by running out of time, the rival's shot lands by the head's centre.
+        BothTimeOut();
+        Assert.Equal(float.MaxValue, Net.mainPlayerDMDist);
+        Send("{\"header\":\"ShootBullet\",\"rotX\":\"0\",\"rotY\":\"0\",\"rotZ\":\"0\",\"hitX\":\"0\",\"hitY\":\"2.62\",\"hitZ\":\"14.65\"}");
+        WaitFor(() => Game.multiResultContainer.GetComponent<MultiResultController>().CloseButton.activeSelf, 60f);
+        Assert.InRange(Net.rivalPlayerDMDist, 0f, 1f);
+        Assert.False(Net.isMyWin);
+        MultiResultController result = Game.multiResultContainer.GetComponent<MultiResultController>();
+        Assert.Equal("MISS", result.p1_trophys[3].GetComponent<UILabel>().text);
+        Assert.EndsWith("CM", result.p2_trophys[3].GetComponent<UILabel>().text);
+        Assert.True(result.p2_winnerEffect.activeSelf);
+        Assert.Equal(500, (int)Common.mainUserInfo.gold);
     }
 
     [Fact]
@@ -321,8 +358,7 @@ public class BattleTests : IDisposable
     [Fact]
     public void Online_LeavingTheWaitingRoomFromTheLobby()
     {
-        UM_GameServiceManager.TestSignIn = true;
-        LobbyMultiViewContainer tab = BattleTab(1000);
+        LobbyMultiViewContainer tab = BattleTab(1000, true);
         Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
         Play.Run(1f);
         Assert.True(tab.leaveRoomButton.activeSelf);

@@ -6,6 +6,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+static class FirstValues
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Keep() { GameHost.KeepFirstValues(); }
+}
+
 // Drives the host in-process: a fresh save folder for each test, then scenes, frames and taps.
 public static class Play
 {

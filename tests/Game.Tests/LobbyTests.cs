@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -254,6 +256,11 @@ public class LobbyTests
         Assert.Equal(100, (int)Common.mainUserInfo.riffleDurability[4]);
         Play.Do("tap SettingContainer.OnInitItem");
         Assert.Equal(-1, (int)Common.mainUserInfo.riffleDurability[4]);
+        Common.mainUserInfo.currentStageIndex = 2;
+        Common.mainUserInfo.currentMedalTypes[0] = MedalType.GoldMedal;
+        Play.Do("tap SettingContainer.OnInitStage");
+        Assert.Equal(0, (int)Common.mainUserInfo.currentStageIndex);
+        Assert.Equal(MedalType.Size, Common.mainUserInfo.currentMedalTypes[0]);
         Play.Do("tap SettingContainer.OnAddHelpItem");
         Assert.Equal(99, (int)Common.mainUserInfo.zoomItemCount);
         Play.Do("tap SettingContainer.MultiAIWait5Sec");
@@ -326,18 +333,18 @@ public class LobbyTests
     [Fact]
     public void BackKey_ConfirmingQuitEndsTheProcess()
     {
-        string dir = System.IO.Path.GetDirectoryName(typeof(GameHost).Assembly.Location);
-        System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + System.IO.Path.Combine(dir, "Host.dll") + "\"")
+        string dir = Path.GetDirectoryName(typeof(GameHost).Assembly.Location);
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Host.dll") + "\"")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
         };
-        start.Environment["GAME_DATA_PATH"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-        using (System.Diagnostics.Process host = System.Diagnostics.Process.Start(start))
+        start.Environment["GAME_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        using (Process host = Process.Start(start))
         {
             host.StandardInput.WriteLine("wait 12");
             host.StandardInput.WriteLine("key Escape");
             host.StandardInput.WriteLine("tap PopupDialogController.OnConfirm");
-            host.StandardInput.Flush();
+            host.StandardInput.Close();   // at the end of input the host would quit normally (exit code 0)
             string output = host.StandardOutput.ReadToEnd();
             Assert.True(host.WaitForExit(60000));
             Assert.Contains("MainLobbyController.awake", output);
@@ -418,6 +425,7 @@ public class LobbyTests
         GameManager.Instance.crossPromotionBannerImage = new Texture2D(2, 2);
         GameManager.Instance.crossPromotionBannerImage_url = "http://moregame.example/CrossPromotion/img/slingshot";
         Reload();
+        Play.Run(2);   // past the package shop's billing wait, which may come up on a later visit
         Assert.True(MainLobbyController._instance.crossPromotionBannerPanel.gameObject.activeSelf);
         Play.Do("key Escape");
         Assert.False(MainLobbyController._instance.crossPromotionBannerPanel.gameObject.activeSelf);

@@ -8,16 +8,12 @@ public class ShopTests : IDisposable
 {
     public ShopTests()
     {
-        // a new process: the native bridge not loaded yet, no game data
-        ExtraSDKManager.Instance.Release();
-        GameDataBase.GetInstance().Initialize();
+        ExtraSDKManager.Instance.Release(); // a new process: the SDK bridge starts again
     }
 
     public void Dispose()
     {
-        NativeAdPay.TestPay = NativeAdPay.TestFill = false;
         VelrovoGoogleIAB.TestPrices.Clear();
-        Common.randomShowPackageProbability = 30;
     }
 
     static UserInfo User { get { return Common.mainUserInfo; } }
@@ -242,21 +238,13 @@ public class ShopTests : IDisposable
         Assert.Equal((noWind + 1).ToString(), view.HelpItemRemainCountLabel.text);
         Confirm();
 
-        HelpItemData zoom = GameDataBase.GetInstance().GetHelpItemData(1);
-        zoom.limitLevel = 5;
-        try
-        {
-            Click(items[1].GetComponent<UIButton>());
-            Assert.False(view.helpItemBuyButton.isEnabled);
-            Assert.Equal("LV.5", Text(view.helpItemBuyButton, "LimitedLabel"));
-            Click(items[1].GetComponent<UIButton>());
-            Assert.Null(Popup());
-            Assert.Equal(zoomCount, (int)User.zoomItemCount);
-        }
-        finally
-        {
-            zoom.limitLevel = 1;
-        }
+        GameDataBase.GetInstance().GetHelpItemData(1).limitLevel = 5;
+        Click(items[1].GetComponent<UIButton>());
+        Assert.False(view.helpItemBuyButton.isEnabled);
+        Assert.Equal("LV.5", Text(view.helpItemBuyButton, "LimitedLabel"));
+        Click(items[1].GetComponent<UIButton>());
+        Assert.Null(Popup());
+        Assert.Equal(zoomCount, (int)User.zoomItemCount);
     }
 
     static ChargeShopContainer OpenChargeShop(string type)

@@ -304,7 +304,7 @@ public class StageTests
     public void TheStageClearBonusVideoMultipliesTheCoins()
     {
         InGameManager game = Enter(2, user => { Replay(user); user.noWindItemCount = 99; });
-        while (game.gameFlowState != InGameFlowState.End)
+        for (int i = 0; i < 20 && game.gameFlowState != InGameFlowState.End; i++)
         {
             Play.Do("tap InGameManager.OnUseNoWindItem");
             Fire(game, new Vector3(0f, 0f, 25f));
