@@ -42,17 +42,31 @@ public static class GameHost
             foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!field.IsLiteral) firstValues[field] = Copy(field.GetValue(null));
+            foreach (FieldInfo field in firstValues.Keys.Where(f => f.IsInitOnly && f.FieldType.Assembly == assembly).ToList())
+                if (firstValues[field] != null) firstValues[field] = FieldsOf(firstValues[field]);
             return;
         }
         foreach (KeyValuePair<FieldInfo, object> first in firstValues)
         {
             if (!first.Key.IsInitOnly) first.Key.SetValue(null, Copy(first.Value));
+            else if (first.Value is Dictionary<FieldInfo, object> fields)
+            {
+                object instance = first.Key.GetValue(null);
+                foreach (KeyValuePair<FieldInfo, object> field in fields) field.Key.SetValue(instance, Copy(field.Value));
+            }
             else if (first.Value is IDictionary saved && first.Key.GetValue(null) is IDictionary now)
             {
                 now.Clear();
                 foreach (DictionaryEntry entry in saved) now[entry.Key] = entry.Value;
             }
         }
+    }
+
+    // A single instance kept in a readonly field (a plain-class singleton): its fields' first values.
+    static Dictionary<FieldInfo, object> FieldsOf(object instance)
+    {
+        return instance.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .ToDictionary(f => f, f => Copy(f.GetValue(instance)));
     }
 
     static object Copy(object value)
@@ -83,7 +97,11 @@ public static class GameHost
         switch (words[0])
         {
             case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "tap": Tap(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); Engine.Frame(); break;
+            case "tap":
+                try { Tap(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                Engine.Frame();
+                break;
             case "press": Touch(words, true); break;
             case "drag": Touch(words, true); break;
             case "release": Input.SetMouse(pointer, false); Engine.Frame(); break;

@@ -283,6 +283,27 @@ public class BattleTests : IDisposable
         Assert.Equal(1, Net.setTurn);
     }
 
+    [Fact]
+    public void Online_JoiningTheRivalsRoomRepliesWithMyInfoAndPlaysSecond()
+    {
+        LobbyMultiViewContainer tab = BattleTab(1000, true);
+        rival = GooglePlayRTM.JoinPeer("Rival", 3, p => rivalGot.Add(Encoding.UTF8.GetString(p.buffer)));
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        Play.Run(2f);
+        Assert.False(Net.isFirstPlayer);
+        Assert.DoesNotContain(rivalGot, p => p.Contains("\"SendPlayerInfo\""));
+
+        Send("{\"header\":\"SendPlayerInfo\",\"rifleIndex\":0,\"bulletIndex\":0,\"armIndex\":0,\"countryCode\":\"JP\"}");
+        Assert.Contains(rivalGot, p => p.Contains("\"SendPlayerInfo\""));
+        WaitFor(() => Game != null && Game.gameFlowState == InGameFlowState.Start);
+        Send("{\"header\":\"LoadingComplete\"}");
+        Send("{\"header\":\"StartWait\",\"windX\":\"0\",\"windY\":\"0\",\"windZ\":\"0\"}");
+        Play.Run(3f);
+        Assert.False(Net.isMyTurn);
+        Assert.True(Game.rivalTurnAlertUI.activeSelf);
+        Assert.False(Game.mainPlayer.isPlayerControl);
+    }
+
     // My turn and the rival's both run out of time.
     void BothTimeOut()
     {

@@ -8,13 +8,6 @@ using Xunit;
 // Issue 4: the lobby: header, tabs, stage map, time race, settings, popups, back key, menus, free coins, more games.
 public class LobbyTests
 {
-    // Each test is a new run of the app: the last one quit (its quit releases the SDK bridge, a readonly singleton
-    // the host's static reset keeps).
-    public LobbyTests()
-    {
-        ExtraSDKManager.Instance.Release();
-    }
-
     static void Reload()
     {
         SceneManager.LoadScene("1_Lobby");
@@ -388,7 +381,6 @@ public class LobbyTests
         Play.Run(12);
         Assert.Null(Play.Find<MoreGameContainer>());
 
-        ExtraSDKManager.Instance.Release();
         GameHost.Start(data);
         Play.Run(12);
         Assert.NotNull(Play.Find<MoreGameContainer>());
@@ -400,7 +392,6 @@ public class LobbyTests
         Assert.Null(Play.Find<MoreGameContainer>());
         Assert.True(GameManager.Instance.isFirstShowMoreGame);
 
-        ExtraSDKManager.Instance.Release();
         GameHost.Start(data);
         Play.Run(12);
         Assert.NotNull(Play.Find<MoreGameContainer>());

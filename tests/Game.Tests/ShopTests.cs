@@ -6,11 +6,6 @@ using Xunit;
 // Equipment and shops: buy, equip, repair, help items, charge shop, package shop, billing, restore.
 public class ShopTests : IDisposable
 {
-    public ShopTests()
-    {
-        ExtraSDKManager.Instance.Release(); // a new process: the SDK bridge starts again
-    }
-
     public void Dispose()
     {
         VelrovoGoogleIAB.TestPrices.Clear();

@@ -22,7 +22,7 @@ public class StageTests
     static void Replay(UserInfo user) { user.currentStageIndex = 2; }
 
     // Press, hold until the scope is up, drag until the muzzle points at the point, release; wait for the next turn.
-    static void Fire(InGameManager game, Vector3 at)
+    static void Fire(InGameManager game, Vector3 at, InGameFlowState until = InGameFlowState.Wait)
     {
         PlayerManager player = game.mainPlayer;
         Play.Do("press 360 300");
@@ -35,7 +35,7 @@ public class StageTests
             Play.Do("drag " + (360 + (int)(err.x * 300)) + " " + (300 + (int)(err.y * 300)));
         }
         Play.Do("release");
-        for (int i = 0; i < 900 && game.gameFlowState != InGameFlowState.Wait && game.gameFlowState != InGameFlowState.End; i++) Play.Run(0.1f);
+        for (int i = 0; i < 900 && game.gameFlowState != until && game.gameFlowState != InGameFlowState.End; i++) Play.Run(0.1f);
     }
 
     static string Text(GameObject group, string path) { return group.transform.Find(path).GetComponent<UILabel>().text; }
@@ -61,13 +61,20 @@ public class StageTests
     public void HoldAimAndReleaseScoresTheRingHit()
     {
         InGameManager game = Enter(0);
-        Fire(game, new Vector3(0f, 0f, 15f));
+        Fire(game, new Vector3(0f, 0f, 15f), InGameFlowState.ReachedBullet);
+        FollowCamera bulletCamera = game.mainPlayer.bulletFollowCamera;
+        Assert.True(bulletCamera.gameObject.activeSelf && bulletCamera.isZoomView);
+        Play.Run(0.1f);
+        Assert.False(game.mainPlayer.playerCamera.gameObject.activeSelf);
+        Assert.False(game.tutorial_3_Shot_Desc.activeSelf);
         Assert.Equal(10, game.stageController.currentScore);
         Assert.Equal("[FFB800FF]10[-]/30", game.stageInfoTop.scoreGageContainer.scoreLabel.text);
         Assert.Equal("4", game.stageInfoTop.remainBulletLabel.text);
         Assert.Equal("10", Text(GameObject.Find("ScorePointPopup(Clone)"), "ScoreLabel"));
         Assert.Contains(Engine.FindAll<BulletController>(), b => b.transform.parent != null && b.transform.parent.name == "TargetCore");
+        Play.Run(2.5f);
         Assert.Equal(InGameFlowState.Wait, game.gameFlowState);
+        Assert.False(bulletCamera.gameObject.activeSelf);
     }
 
     [Fact]
@@ -323,5 +330,26 @@ public class StageTests
         Assert.Equal(cash, (int)Common.mainUserInfo.cash);
         Assert.False(game.loadingTopPanel.activeSelf);
         Assert.Equal("400", Text(game.stageSuccessResultGroup, "PrizeLabel"));
+    }
+
+    [Fact]
+    public void TargetsMoveOnTheirPathAndAKnockedOutGroupComesBack()
+    {
+        InGameManager game = Enter(2, Replay);
+        Transform mover = game.stageController.transform.Find("MovingTarget");
+        float x = mover.position.x;
+        Play.Run(1);
+        Assert.NotEqual(x, mover.position.x);
+
+        GameObject[] group = game.stageController.GetComponentInChildren<TargetBoardGroupContatiner>().targetObjectList;
+        foreach (GameObject target in group)
+        {
+            Play.Do("tap InGameManager.OnUseNoWindItem");
+            Fire(game, target.transform.position, InGameFlowState.ReachedBullet);
+            Assert.False(target.activeSelf);
+            Play.Run(2.5f);
+        }
+        Assert.Equal(20, game.stageController.currentScore);
+        Assert.All(group, target => Assert.True(target.activeSelf));
     }
 }
