@@ -8,7 +8,6 @@ public static class BattleScene
     public static void WireLobby(MainLobbyController lobby)
     {
         LobbyMultiViewContainer multi = lobby.multiViewContainer;
-        multi.name = "LobbyMultiViewContainer";
         multi.prizeLabel.gameObject.AddComponent<IncreaseCountLabel>();
         GameObject group = Wiring.Child(lobby.gameObject, "MultiModeButtons");
         multi.multiTypeButtons = new GameObject[5];

@@ -54,7 +54,7 @@ public static class StagePrefabs
         {
             controller.isRandomStage = true;
             controller.randomFixTargetResources = new GameObject[0];
-            controller.randomTargetResource = Board(null, "RandomTarget", Vector3.zero, false);
+            controller.randomTargetResource = Board(null, "RandomTarget", Vector3.zero);
             controller.minDist = 15f;
             controller.maxDist = 25f;
             controller.randomMaxCount = 3;
@@ -65,7 +65,7 @@ public static class StagePrefabs
             controller.randomFixTargetResources = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {
-                GameObject board = Board(stage, "PopUpTarget" + i, new Vector3(i * 2f - 2f, 0f, 15f), false);
+                GameObject board = Board(stage, "PopUpTarget" + i, new Vector3(i * 2f - 2f, 0f, 15f));
                 board.AddComponent<Animator>();
                 controller.randomFixTargetResources[i] = board;
             }
@@ -77,11 +77,11 @@ public static class StagePrefabs
         else
         {
             float z = name == "Stage_2" ? 20f : name == "Stage_3" ? 25f : 15f;
-            controller.stageTarget_Group = new[] { Board(stage, "NormalCircleTarget", new Vector3(0f, 0f, z), false).GetComponent<TargetBoardBase>() };
+            controller.stageTarget_Group = new[] { Board(stage, "NormalCircleTarget", new Vector3(0f, 0f, z)).GetComponent<TargetBoardBase>() };
             if (name == "Stage_3")
             {
                 // A board sliding along a path, and a group of small boards that come back once all are down.
-                GameObject mover = Board(stage, "MovingTarget", Vector3.zero, false);
+                GameObject mover = Board(stage, "MovingTarget", Vector3.zero);
                 TargetBoardContatiner moving = mover.GetComponent<TargetBoardContatiner>();
                 moving.objectPivot = mover;
                 moving.pathContainer = Wiring.Child(stage, "MovingPath");
@@ -93,7 +93,7 @@ public static class StagePrefabs
                 rebuild.targetObjectList = new GameObject[2];
                 for (int i = 0; i < 2; i++)
                 {
-                    GameObject small = Board(group, "GroupTarget" + i, new Vector3(i * 2f - 1f, -1.5f, 18f), false);
+                    GameObject small = Board(group, "GroupTarget" + i, new Vector3(i * 2f - 1f, -1.5f, 18f));
                     small.GetComponent<TargetBoardContatiner>().isReBuildTargetGroup = true;
                     small.GetComponent<TargetBoardContatiner>().damagedDestroyTime = 0f;
                     small.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
@@ -105,16 +105,16 @@ public static class StagePrefabs
     }
 
     // A round board: rings named by their points under "TargetCore", the inner ones a little nearer the shooter.
-    static GameObject Board(GameObject parent, string name, Vector3 position, bool headRing)
+    static GameObject Board(GameObject parent, string name, Vector3 position)
     {
         GameObject board = parent == null ? new GameObject(name) : Wiring.Child(parent, name);
         board.transform.localPosition = position;
         board.AddComponent<TargetBoardContatiner>();
         board.AddComponent<TargetBoardBase>();
         GameObject core = Wiring.Child(board, "TargetCore");
-        for (int point = headRing ? 12 : 10; point >= 1; point--)
+        for (int point = 10; point >= 1; point--)
         {
-            float size = point > 10 ? 0.1f : 0.2f * (11 - point);
+            float size = 0.2f * (11 - point);
             Hit(core, point.ToString(), new Vector3(size, size, 0.01f), -0.01f * point);
         }
         return board;

@@ -31,7 +31,7 @@ public static class StageScene
     public static bool Build(string name)
     {
         if (name != "InDoorStadiumMap" && name != "OutDoorStadiumMap" && name != "SurvivalGameMap") return false;
-        GameObject root = Wiring.Root(name);
+        GameObject root = Wiring.Root("InGameControllerContainer");
         InGameManager game = Wiring.Add<InGameManager>(root);
         game.beforeStagePrefName = "";
         foreach (string entry in named)

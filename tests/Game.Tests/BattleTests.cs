@@ -12,14 +12,15 @@ public class BattleTests : IDisposable
 
     public void Dispose()
     {
+        // The rival's phone leaves and its news is played out here, not in the next test's device.
         if (rival != null) GooglePlayRTM.LeavePeer(rival);
+        Play.Run(0.1f);
         NetworkManager.Instance.ResetBattleInfo();
     }
 
     // A new player (signed in to the game service or not) with this much gold on the lobby's battle tab.
     static LobbyMultiViewContainer BattleTab(int gold, bool signedIn = false)
     {
-        NetworkManager.packetEventHandlers.Clear();
         Play.Start(device: () => UM_GameServiceManager.TestSignIn = signedIn);
         Play.Run(12);
         Common.mainUserInfo.gold = gold;
@@ -216,7 +217,7 @@ public class BattleTests : IDisposable
     }
 
     // Signed in, matched in a room with a second phone's player, each sending the other its player info.
-    InGameManager Matched()
+    void Matched()
     {
         LobbyMultiViewContainer tab = BattleTab(1000, true);
         Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
@@ -227,7 +228,6 @@ public class BattleTests : IDisposable
         Send("{\"header\":\"SendPlayerInfo\",\"rifleIndex\":1,\"bulletIndex\":0,\"armIndex\":0,\"countryCode\":\"KR\"}");
         WaitFor(() => Game != null && Game.gameFlowState == InGameFlowState.Start);
         Send("{\"header\":\"LoadingComplete\"}");
-        return Game;
     }
 
     void Send(string json)
@@ -244,9 +244,12 @@ public class BattleTests : IDisposable
         Assert.Equal(1, (int)Common.rivalUserInfo.currentRiffleIndex);
         Assert.Contains(rivalGot, p => p.Contains("\"FirstStartCheckNo\""));
 
-        // My turn: the wind, then my equip, aim and shot go to the rival.
+        // My turn: the wind, a look at my equipment, then my equip, aim and shot go to the rival.
         WaitFor(() => Game.mainPlayer.isPlayerControl);
         Assert.Contains(rivalGot, p => p.Contains("\"StartWait\""));
+        Play.Do("tap InGameManager.OnChangeItemButton");
+        Play.Do("tap EquipmentViewContainer.OnClose");
+        Assert.Contains(rivalGot, p => p.Contains("\"ChangeWeapon\""));
         Shoot();
         WaitFor(() => Game.gameFlowState == InGameFlowState.ReachedBullet);
         Assert.Contains(rivalGot, p => p.Contains("\"EquipWeapon\""));
@@ -265,6 +268,7 @@ public class BattleTests : IDisposable
         Assert.Equal(PlayerActionState.Equip, Game.rivalPlayer.playerState);
         Send("{\"header\":\"MoveAim\",\"rotX\":\"1\",\"rotY\":\"2\",\"rotZ\":\"0\"}");
         Play.Run(2f);
+        Assert.InRange(Game.rivalPlayer.transform.rotation.eulerAngles.y, 1f, 2.01f);
         Send("{\"header\":\"ShootBullet\",\"rotX\":\"0\",\"rotY\":\"0\",\"rotZ\":\"0\",\"hitX\":\"0\",\"hitY\":\"1.45\",\"hitZ\":\"14.44\"}");
         WaitFor(() => Net.rivalScore > 0, 10f);
         Assert.Equal(10, Net.rivalScore);

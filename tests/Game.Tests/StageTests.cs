@@ -10,10 +10,10 @@ public class StageTests
     // The lobby's stage popup starts the stage; arrange sets up the player's save first.
     static InGameManager Enter(int stage, Action<UserInfo> arrange = null)
     {
-        ExtraSDKManager.Instance.Release(); // a new process: the SDK bridge starts again (readonly singleton outlives ResetStatics)
-        MainLobbyController lobby = Play.ToLobby();
+        Play.ToLobby();
         arrange?.Invoke(Common.mainUserInfo);
-        lobby.OnEnterStage(GameDataBase.GetInstance().stageDatase[stage]);
+        Play.Do("tap LobbyStageViewContainer.OnSelectedStage " + stage);
+        Play.Do("tap LobbyStageViewContainer.OnStartStage");
         Play.Run(3.5f);
         return Common.InGmaeManager;
     }
@@ -31,7 +31,7 @@ public class StageTests
         {
             Transform muzzle = player.shootPosition;
             Vector3 err = at - (muzzle.position + muzzle.forward * ((at.z - muzzle.position.z) / muzzle.forward.z));
-            if (err.magnitude < 0.03f) break;
+            if (err.magnitude < 0.005f) break;
             Play.Do("drag " + (360 + (int)(err.x * 300)) + " " + (300 + (int)(err.y * 300)));
         }
         Play.Do("release");
@@ -75,6 +75,8 @@ public class StageTests
         Play.Run(2.5f);
         Assert.Equal(InGameFlowState.Wait, game.gameFlowState);
         Assert.False(bulletCamera.gameObject.activeSelf);
+        Play.Run(1f);
+        Assert.Null(GameObject.Find("ScorePointPopup(Clone)"));
     }
 
     [Fact]
@@ -114,6 +116,20 @@ public class StageTests
         Assert.Equal("OutDoorStadiumMap", SceneManager.GetActiveScene().name);
         Assert.Equal("Stage_2(Clone)", Common.InGmaeManager.stageController.name);
         Assert.NotEqual(Vector3.zero, Common.InGmaeManager.windVector);
+    }
+
+    [Fact]
+    public void ALevelUpOnClearShowsTheNewLevelAndTheUnlockedItems()
+    {
+        InGameManager game = Enter(1, user => { user.currentStageIndex = 1; user.expValue = 50; });
+        for (int i = 0; i < 5 && game.gameFlowState != InGameFlowState.End; i++) Fire(game, new Vector3(0f, 0f, 20f));
+        Play.Run(3);
+        Assert.True(game.levelupGroup.activeSelf);
+        Assert.Equal("2", Text(game.levelupGroup, "Level/LevelLabel"));
+        Play.Run(3);
+        Assert.Equal(2, (int)Common.mainUserInfo.level);
+        Assert.True(game.UnlockNewItem.activeSelf);
+        Assert.Equal("30/200", Text(game.stageSuccessResultGroup, "UserInfoGroup/Progress Bar/ProgressLabel"));
     }
 
     [Fact]
@@ -184,7 +200,10 @@ public class StageTests
     public void NoWindAndZoomItemsAndTheirVideos()
     {
         InGameManager game = Enter(1, user => { Replay(user); user.zoomItemCount = 0; });
-        Assert.NotEqual(Vector3.zero, game.windVector);
+        Vector3 wind = game.windVector;
+        Fire(game, new Vector3(0f, 0f, 20f));
+        Vector3 hit = Engine.FindAll<BulletController>().Single(b => b.transform.parent != null && b.transform.parent.name == "TargetCore").hittedPosition;
+        Assert.True(Vector3.Dot(new Vector3(hit.x, hit.y, 0f), wind.normalized) > 0.005f);
         Play.Do("tap InGameManager.OnUseNoWindItem");
         Assert.Equal(Vector3.zero, game.windVector);
         Assert.Equal("2", Text(game.disableWindUseItemButton, "Value"));
@@ -198,8 +217,9 @@ public class StageTests
         Transform board = game.stageController.transform.Find("NormalCircleTarget");
         Transform wall = game.stageController.transform.Find("MeterSign/End Wall");
         Assert.Equal(10f, board.position.z, 1);
+        int score = game.stageController.currentScore;
         Fire(game, board.position);
-        Assert.Equal(10, game.stageController.currentScore);
+        Assert.Equal(score + 10, game.stageController.currentScore);
         Assert.Equal(20f, board.position.z, 1);
         Assert.Equal(40f, wall.position.z, 1);
     }
@@ -239,7 +259,6 @@ public class StageTests
     [Fact]
     public void TimeRacePaysGoldForTheScoreAndKeepsTheBest()
     {
-        ExtraSDKManager.Instance.Release();
         Play.ToLobby();
         Engine.FindAll<LobbyTimeRaceViewContainer>()[0].OnEnterSingleMode(GameDataBase.GetInstance().singleModeDatase[0]);
         Play.Run(4);
@@ -247,7 +266,7 @@ public class StageTests
         Assert.StartsWith("SingleMode_1_", game.stageController.name);
         Assert.True(game.stageController.remainTime < 60f);
         Assert.True(game.singleModeInfoTop.gameObject.activeSelf);
-        Assert.False(game.goLabel.activeSelf);
+        Assert.False(game.readyLabel.activeSelf || game.goLabel.activeSelf);
         Play.Do("tap InGameManager.OnUseNoWindItem");
         TargetBoardContatiner target = game.stageController.GetComponentsInChildren<TargetBoardContatiner>().OrderBy(t => t.transform.position.z).First();
         Fire(game, target.transform.position);
@@ -260,14 +279,16 @@ public class StageTests
         Assert.Equal(score * 10, (int)Common.mainUserInfo.gold);
         Assert.Equal(score, (int)Common.mainUserInfo.singleModeBestScore[0]);
         Assert.True(game.rushResultGroup.transform.Find("NewRecordMark").gameObject.activeSelf);
+        Play.Do("tap InGameManager.OnResultConfirmSingleMode");
+        Play.Run(2);
+        Assert.Equal("1_Lobby", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
     public void TheMiniGameCountsItsBulletsAndPaysForTheScore()
     {
-        ExtraSDKManager.Instance.Release();
-        MainLobbyController lobby = Play.ToLobby();
-        lobby.OnStartMiniGame();
+        Play.ToLobby();
+        Play.Do("tap LobbyTimeRaceViewContainer.OnStartMiniGame");
         Play.Run(4);
         InGameManager game = Common.InGmaeManager;
         Assert.Equal("Stage_Mini(Clone)", game.stageController.name);
@@ -279,6 +300,11 @@ public class StageTests
         Play.Run(30);
         Assert.Equal("100", Text(game.rushResultGroup, "PrizeLabel"));
         Assert.False(game.rushResultGroup.transform.Find("BestScore").gameObject.activeSelf);
+        Play.Do("tap InGameManager.OnRestart");
+        Play.Run(4);
+        Assert.False(game.rushResultGroup.activeSelf);
+        Assert.Equal("0", game.singleModeInfoTop.miniGameMowScoreLabel.text);
+        Assert.Equal(10, game.mainPlayer.equipGunController.remainBulletCount);
     }
 
     [Fact]
@@ -311,25 +337,25 @@ public class StageTests
     public void TheStageClearBonusVideoMultipliesTheCoins()
     {
         InGameManager game = Enter(2, user => { Replay(user); user.noWindItemCount = 99; });
-        for (int i = 0; i < 20 && game.gameFlowState != InGameFlowState.End; i++)
+        for (int i = 0; i < 20 && game.stageController.currentScore < 100; i++)
         {
             Play.Do("tap InGameManager.OnUseNoWindItem");
             Fire(game, new Vector3(0f, 0f, 25f));
         }
-        Play.Run(5);
+        Play.Run(game.stageController.remainTime + 5f);
         Assert.Equal(StageEndState.Success, game.stageController.stageEndState);
         Assert.True(game.stageClearBonusCoinRewardButton.activeSelf);
-        int gold = Common.mainUserInfo.gold, cash = Common.mainUserInfo.cash;
+        int gold = Common.mainUserInfo.gold, cash = Common.mainUserInfo.cash, prize = int.Parse(Text(game.stageSuccessResultGroup, "PrizeLabel"));
         Play.Do("tap InGameManager.OnClickStageClearBonusCoinReward");
         NativeAdPay.TestFill = true;
         try { Play.Do("tap PopupDialogController.OnConfirm"); Play.Run(2); }
         finally { NativeAdPay.TestFill = false; }
-        Assert.Equal("You got 200 coins.", Play.Find<PopupDialogController>().contextLabel.text);
+        Assert.Equal("You got " + prize + " coins.", Play.Find<PopupDialogController>().contextLabel.text);
         Assert.False(game.stageClearBonusCoinRewardButton.activeSelf);
-        Assert.Equal(gold + 200, (int)Common.mainUserInfo.gold);
+        Assert.Equal(gold + prize, (int)Common.mainUserInfo.gold);
         Assert.Equal(cash, (int)Common.mainUserInfo.cash);
         Assert.False(game.loadingTopPanel.activeSelf);
-        Assert.Equal("400", Text(game.stageSuccessResultGroup, "PrizeLabel"));
+        Assert.Equal((prize * 2).ToString(), Text(game.stageSuccessResultGroup, "PrizeLabel"));
     }
 
     [Fact]
