@@ -7,9 +7,9 @@ public class ArcadeRewardResultPanel : MonoBehaviour
     public UILabel stageLabel;
     public UILabel nextModeLabel;
 
-    private Action onMoveGame;
-    private Action onMoveLobby;
-    private Action onMoveMenu;
+    protected Action onMoveGame;
+    protected Action onMoveLobby;
+    protected Action onMoveMenu;
 
     public static void Create(StageData stageData, InGameModeType? nextMode, InGameModeType? afterNextMode, Action moveGame, Action moveLobby, Action moveMenu)
     {

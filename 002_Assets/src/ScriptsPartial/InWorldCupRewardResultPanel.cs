@@ -1,15 +1,11 @@
 using UnityEngine;
 using System;
 
-// World cup round result: the round's spot and whether it was cleared; play on, lobby or menu.
-public class InWorldCupRewardResultPanel : MonoBehaviour
+// World cup round result: the round's spot and whether it was cleared; play on, lobby or menu as the arcade result.
+public class InWorldCupRewardResultPanel : ArcadeRewardResultPanel
 {
     public UILabel spotLabel;
     public GameObject clearMark;
-
-    private Action onMoveGame;
-    private Action onMoveLobby;
-    private Action onMoveMenu;
 
     public static void Create(WorldCupData data, InGameModeType nextMode, InGameModeType afterNextMode, Action moveGame, Action moveLobby, Action moveMenu)
     {
@@ -23,28 +19,5 @@ public class InWorldCupRewardResultPanel : MonoBehaviour
         panel.onMoveGame = moveGame;
         panel.onMoveLobby = moveLobby;
         panel.onMoveMenu = moveMenu;
-    }
-
-    public void OnMoveGame()
-    {
-        Close(onMoveGame);
-    }
-
-    public void OnMoveLobby()
-    {
-        Close(onMoveLobby);
-    }
-
-    public void OnMoveMenu()
-    {
-        Close(onMoveMenu);
-    }
-
-    private void Close(Action action)
-    {
-        Destroy(gameObject);
-
-        if (null != action)
-            action();
     }
 }

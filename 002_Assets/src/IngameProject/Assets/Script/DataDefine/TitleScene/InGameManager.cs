@@ -23,7 +23,7 @@ public partial class InGameManager : MonoBehaviour {
 			if (tempAttachObjcet != null && tempAttachObjcet.transform.parent.gameObject.transform.FindChild("12") == null)
 				tempAttachObjcet = null;
 
-			if (addScore > 0 || tempAttachObjcet != null) {
+			if (addScore > 0 && tempAttachObjcet != null) {
 				float offsetValue = Vector3.Distance(tempAttachObjcet.transform.parent.FindChild("12").transform.position, bulletController.GetComponent<BulletController>().hittedPosition) * 30.0f;
 				offsetValue = (int)(offsetValue * 100.0f) / 100.0f;
 				GameObject offPointPopup = (GameObject)Instantiate(Common.ResourceLoad("Prefabs/UI/ShootOffPointPopup", FileType.prefab, true), Vector3.zero, Quaternion.identity, uiPopupCenterPanel.transform);
