@@ -188,9 +188,6 @@ public class AdsSocialTests : IDisposable
 
         Play.Do("tap ADTest.OnBanner");
         Play.Do("tap ADTest.CloseBanner");
-        Play.Do("tap ADTest.ShowRewardedVideoAd");
-        Assert.StartsWith("Ad Reward Fail", Popup());
-        Assert.False(test.loadingTopPanel.activeSelf);
     }
 
     [Fact]

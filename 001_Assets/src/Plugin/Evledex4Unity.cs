@@ -111,8 +111,7 @@ public class Evledex4Unity : MonoBehaviour
 	public void ShowVideoAd (string type)
 	{
 		Debug.Log ("+++ ShowVideoAd: " + type);
-		if (mAndroidAdClass != null)
-			mAndroidAdClass.CallStatic ("showVideo", mActivity, type);
+		mAndroidAdClass.CallStatic ("showVideo", mActivity, type);
 	}
 
 	public void ExitGame ()
@@ -175,8 +174,7 @@ public class Evledex4Unity : MonoBehaviour
 	{
 		isShowVideoIcon = false;
 		curIcon = string.Empty;
-		if (mAndroidAdClass != null)
-			mAndroidAdClass.CallStatic ("hiddenVideoIcon");
+		mAndroidAdClass.CallStatic ("hiddenVideoIcon");
 	}
 
 	private bool isShowVideoIcon = false;

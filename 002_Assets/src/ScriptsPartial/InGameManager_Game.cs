@@ -6,7 +6,49 @@ using Assets.Scripts.Util;
 
 public partial class InGameManager : MonoBehaviour
 {
+	#region emoticon
+	protected IEnumerator OnSendEmoticon(int point)
+	{
+		int emoticonNumber = 0;
+		MultiAIManager.Instance.GetTargetNo ();
+		emoticonNumber = 1;
+		if (point < 10) {
+			emoticonNumber = Random.Range (0, 2) != 0 ? 5 : 4;
+		} else {
+			emoticonNumber = Random.Range (0, 2) != 0 ? 3 : 1;
+		}
+
+		yield return new WaitForSeconds (2.0f);
+		multiTunbaseInfoTop.playerInfos [1].SetEmoticon (emoticonNumber);
+	}
+	#endregion
+
 	#region load new stage level
+	//<summary>
+	//씬과 스테이지를 다시 불러온다
+	//<summary>
+	private IEnumerator LoadNewSceneAndStageLevel(StageData stageData)
+	{
+		loadingTopPanel.SetActive (true);
+		AsyncOperation async = SceneManager.LoadSceneAsync (stageData.mapSceneName);
+
+		async.allowSceneActivation = false;
+
+		while (!async.isDone) {
+			if (async.progress >= 0.9f) {
+				Common.nowStageData = stageData;
+				async.allowSceneActivation = true;
+				SoundManager.Instance.StopBGM ();
+				break;
+			} else {
+				yield return null;
+			}
+		}
+
+		loadingTopPanel.SetActive (false);
+		Restart ();
+	}
+
 	//<summary>
 	//스테이지 레벨을 리로드한다
 	//<summary>
@@ -20,6 +62,44 @@ public partial class InGameManager : MonoBehaviour
 	#endregion
 
 	#region reward ads
+	private IEnumerator GoldRewardEnd()
+	{
+		yield return new WaitForSeconds (0.5f);
+
+		((UILabel)stageSuccessResultGroup.transform.FindChild ("PrizeLabel").GetComponent("UILabel")).text = (stageClearCoin + rewardVideoPrice).ToString();
+
+		//코인 획득
+		Common.mainUserInfo.SetUserGold (rewardVideoPrice, "ShowGoldRewardVideoStage");
+
+		if (UM_ConnectionState.CONNECTED != SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.ConnectionSate) {
+			loadingTopPanel.SetActive (false);
+
+			//은행에 돈 보너스 받았다는 팝업 띄우기.
+			if (isRewardAdsSuccess) {
+				PopupDialogController.Create (StringDatabase.GetString("UI_AdRewardSuccessTitle"), string.Format (StringDatabase.GetString ("UI_AdRewardSuccessDesc"), FMUtil.FormatComma(rewardVideoPrice)),
+					PopupType.MB_OK, gameObject, "RewardAdsEndBGMCheck", string.Empty);
+			} else {
+				PopupDialogController.Create (StringDatabase.GetString("UI_VideoAdFailTitle"), string.Format (StringDatabase.GetString ("UI_VideoAdFailDesc"), FMUtil.FormatComma(rewardVideoPrice)),
+					PopupType.MB_OK, gameObject, "RewardAdsEndBGMCheck", string.Empty);
+			}
+		} else {
+			GameCloudSaveManager.Instance.SaveToCloud (gameObject, "RewardAdsEndCloudSave");
+		}
+	}
+
+	private IEnumerator AdsResourceLoad()
+	{
+		yield return new WaitForSeconds (0.1f);
+		//플레이 시간 체크 / 인터스티셜
+		if (AdMobMediationManager.Instance._Interstitial_Adx != null)
+		{
+			AdMobMediationManager.Instance.ShowInterstitialAdx(GoMoveLobby);
+		}
+		else
+		{
+			AdMobMediationManager.Instance.ShowInterstitial(GoMoveLobby);
+		}
+	}
 	private IEnumerator MoveLobby()
 	{
 		Evledex4Unity.Instance.plusLog ("InGameManager.MoveLobby(IE)");

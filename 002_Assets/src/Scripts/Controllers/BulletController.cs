@@ -478,7 +478,7 @@ public class BulletController : MonoBehaviour
                     SoundManager.Instance.PlaySFX(targetrParent.targetHitSoundName);
                 }
 
-                if (null != targetrParent && targetrParent.targetDestoryScore > 0)
+                if (targetrParent.targetDestoryScore > 0)
                 {
                     if (addScore > 0)
                     {

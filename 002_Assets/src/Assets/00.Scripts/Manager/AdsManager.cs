@@ -219,7 +219,6 @@ public class AdsManager : MonoBehaviour
     /// <param name="closeCallback">광고 끄기 콜백</param>
     public void ShowAD(System.Action<AdResult, string> resultCallback, System.Action closeCallback)
     {
-        resultCallback(AdResult.LoadFail, "No fill");
     }
 
     /// <summary>

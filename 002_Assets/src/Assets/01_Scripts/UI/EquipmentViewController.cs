@@ -881,13 +881,13 @@ public class EquipmentViewContainer : MonoBehaviour {
         isBuyItem = true;
         if (MainMenuTab.HelpItem != currentMainTab) {
             Common.mainUserInfo.BuyItem(currentMainTab, int.Parse(nowSelectedItem.name));
-            if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+            MainLobbyController._instance.UpdateUserInfo();
             OnSelectedItem(nowSelectedItem);
             nowSelectedItem.GetComponent<ItemIconContainer>().ResetItemIcon(currentMainTab, int.Parse(nowSelectedItem.name));
         }
         else {
             Common.mainUserInfo.BuyItem(currentMainTab, (int)nowSelectedItem.GetComponent<HelpItemContainer>().helpItemData.index);
-            if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+            MainLobbyController._instance.UpdateUserInfo();
             OnSelectedHelpItem(nowSelectedItem);
         }
 
@@ -963,7 +963,7 @@ public class EquipmentViewContainer : MonoBehaviour {
     public void RifleRepair() {
         Common.mainUserInfo.rifleRepair(repairRifleData, rifleRepairBuyType, rifleRepairPrice);
         OnSelectedItem(nowSelectedItem);
-        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+        MainLobbyController._instance.UpdateUserInfo();
         PopupDialogController.Create(
                 StringDatabase.GetString("UI_DialogTitleMessage"),
                 StringDatabase.GetString("UI_RifleRepairBuyCompleteDesc"),
@@ -1152,7 +1152,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         {
             Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+        MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
         UpdateUserCoin();
         PopupDialogController.Create(
@@ -1173,7 +1173,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         {
             Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+        MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
         PopupDialogController.Create(
             StringDatabase.GetString("UI_AdRewardSuccessTitle"),

@@ -146,7 +146,7 @@ public class TargetBoardBase : MonoBehaviour {
 		else
 			material = targetResourceBase.GetComponent<MeshRenderer>().materials[1];
 
-		if(null != material && null != alertTextures && alertTextures.Length > point && 0 <= point)
+		if(null != material && null != alertTextures && alertTextures.Length > point)
 			material.SetTexture("_MainTex", alertTextures[point]);
 		else
 			yield break;

@@ -128,7 +128,7 @@ public class ChargeItemContainer : MonoBehaviour
             Evledex4Unity.Instance.plusLog("EquipmentViewContainer==NULL");
         }
 
-        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+        MainLobbyController._instance.UpdateUserInfo();
         PopupDialogController.Create(StringDatabase.GetString("UI_AdRewardSuccessTitle"), "You obtained 2 diamonds", PopupType.MB_OK, this.gameObject,"RewardAdsEndBGMCheck");
 
 

@@ -187,7 +187,7 @@ public class ChargeShopContainer : MonoBehaviour
                 PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), StringDatabase.GetString("UI_BuyDialogSuccess"), PopupType.MB_OK);
             }
 
-            if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+            MainLobbyController._instance.UpdateUserInfo();
             UpdateUserCoin();
             purchaseShopData = null;
         } 
@@ -212,7 +212,7 @@ public class ChargeShopContainer : MonoBehaviour
             loadingTopPanel.SetActive(false);
             Common.mainUserInfo.SetUserCash(purchaseShopData.totalValue, "ChargeShopCash");
             PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), StringDatabase.GetString("UI_BuyDialogSuccess"), PopupType.MB_OK);
-            if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+            MainLobbyController._instance.UpdateUserInfo();
             UpdateUserCoin();
         }
     }
@@ -238,7 +238,7 @@ public class ChargeShopContainer : MonoBehaviour
         GameManager.Instance.isPurchasing = false;
         loadingTopPanel.SetActive(false);
         PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), StringDatabase.GetString("UI_BuyDialogSuccess")+" \n"+endCloudSaveResultDesc, PopupType.MB_OK);
-        if(null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
+        MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
     }
 
