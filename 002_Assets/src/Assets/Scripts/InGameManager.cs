@@ -105,7 +105,9 @@ public partial class InGameManager : MonoBehaviour
     //-------------------------------
 
     //debug message
+#if !UNITY_EDITOR
     public GameObject debugButtonGroups;
+#endif
     public UITextList debugView;
     //-------------------------------
 
