@@ -36,7 +36,8 @@ public static class StagePrefabs
     static GameObject Stage(string name)
     {
         GameObject stage = new GameObject(name);
-        StageControllerBase controller = stage.AddComponent<StageControllerBase>();
+        // The second time race steps to its next target at each reload.
+        StageControllerBase controller = name.StartsWith("SingleMode_2") ? stage.AddComponent<TargetPointInTimeStageController>() : stage.AddComponent<StageControllerBase>();
         GameObject meters = Wiring.Child(stage, "MeterSign");
         for (int d = 15; d <= 30; d += 5)
         {
@@ -50,7 +51,13 @@ public static class StagePrefabs
         wall.transform.localScale = new Vector3(80f, 40f, 1f);
         Wiring.Child(stage, "TutorialPointSphere").transform.localPosition = new Vector3(0f, 0f, 14.8f);
 
-        if (name.StartsWith("SingleMode"))
+        if (name.StartsWith("SingleMode_2"))
+        {
+            controller.stageTarget_Group = new TargetBoardBase[3];
+            for (int i = 0; i < 3; i++)
+                controller.stageTarget_Group[i] = Board(stage, "StepTarget" + i, new Vector3(i * 2f - 2f, 0f, 15f + 5f * i)).GetComponent<TargetBoardBase>();
+        }
+        else if (name.StartsWith("SingleMode"))
         {
             controller.isRandomStage = true;
             controller.randomFixTargetResources = new GameObject[0];

@@ -285,6 +285,22 @@ public class StageTests
     }
 
     [Fact]
+    public void ATargetPointTimeRaceStepsToTheNextTargetAtEachReload()
+    {
+        Play.ToLobby();
+        Common.mainUserInfo.currentStageIndex = 2;
+        Engine.FindAll<LobbyTimeRaceViewContainer>()[0].OnEnterSingleMode(GameDataBase.GetInstance().singleModeDatase[1]);
+        Play.Run(4);
+        InGameManager game = Common.InGmaeManager;
+        Assert.IsType<TargetPointInTimeStageController>(game.stageController);
+        Assert.Equal(0, game.stageController.currentStep);
+        Play.Do("tap InGameManager.OnUseNoWindItem");
+        Fire(game, game.stageController.stageTarget_Group[0].transform.position);
+        Assert.Equal(1, game.stageController.currentStep);
+        Assert.True(game.stageController.currentScore > 0);
+    }
+
+    [Fact]
     public void TheMiniGameCountsItsBulletsAndPaysForTheScore()
     {
         Play.ToLobby();

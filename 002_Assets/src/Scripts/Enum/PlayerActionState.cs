@@ -1,8 +1,8 @@
 public enum PlayerActionState
 {
     Wait,
-    Reload,
     Equip,
+    Reload = Equip,     // holding to reload is the equip state
     Zoom,
     FireReady,
     FireZoomReady,

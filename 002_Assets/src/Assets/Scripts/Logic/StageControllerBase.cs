@@ -133,6 +133,7 @@ public class StageControllerBase : MonoBehaviour {
         {
             if (stageEndState == StageEndState.NotYet)
             {
+                if (CheckNextTarget()) StartCoroutine(GoNextTarget());
                 if (Common.nowStageData.limitTime != 0 && !isRemainTimeStop)
                 {
                     remainTime -= Time.deltaTime;
