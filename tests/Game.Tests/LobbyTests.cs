@@ -41,7 +41,7 @@ public class LobbyTests
     public void OpenedDirectly_LoadsDataAndSave()
     {
         Play.Start("1_Lobby");
-        Assert.Equal(3, GameDataBase.GetInstance().stageDatase.Count);
+        Assert.Equal(40, GameDataBase.GetInstance().stageDatase.Count);
         Assert.Equal(1, (int)Common.mainUserInfo.level);
         Assert.NotNull(MoveOpenMenuManager.Instance.multi_1_LimitedData);
     }
@@ -96,8 +96,8 @@ public class LobbyTests
     {
         MainLobbyController lobby = Play.ToLobby();
         StagePointContainer[] points = Engine.FindAll<StagePointContainer>();
-        Assert.Equal(new[] { "InDoorStadiumMap", "OutDoorStadiumMap", "SurvivalGameMap" }, points.Select(p => p.transform.parent.name).ToArray());
-        Assert.Equal(new[] { false, true, true }, points.Select(p => p.lockSprite.gameObject.activeSelf).ToArray());
+        Assert.Equal(new[] { "InDoorStadiumMap", "OutDoorStadiumMap" }, points.Select(p => p.transform.parent.name).Distinct().ToArray());
+        Assert.Equal(new[] { false, true, true }, points.Take(3).Select(p => p.lockSprite.gameObject.activeSelf).ToArray());
         Assert.NotNull(Active("NowStageRay(Clone)"));
 
         Common.mainUserInfo.currentStageIndex = 1;

@@ -98,16 +98,16 @@ public class StageTests
     [Fact]
     public void StageClearPaysTheMedalAndGoesOnToTheNextMap()
     {
-        InGameManager game = Enter(0);
+        InGameManager game = Enter(19, user => user.currentStageIndex = 19);
         for (int i = 0; i < 3; i++) Fire(game, new Vector3(0f, 0f, 15f));
         Assert.Equal(StageEndState.Success, game.stageController.stageEndState);
         Play.Run(5);
         Assert.Equal("30", Text(game.stageSuccessResultGroup, "ScoreLabel"));
         Assert.Equal("200", Text(game.stageSuccessResultGroup, "PrizeLabel"));
-        Assert.Equal(MedalType.GoldMedal, Common.mainUserInfo.currentMedalTypes[0]);
+        Assert.Equal(MedalType.GoldMedal, Common.mainUserInfo.currentMedalTypes[19]);
         Assert.Equal(200, (int)Common.mainUserInfo.gold);
         Assert.Equal(50, (int)Common.mainUserInfo.expValue);
-        Assert.Equal(1, (int)Common.mainUserInfo.currentStageIndex);
+        Assert.Equal(20, (int)Common.mainUserInfo.currentStageIndex);
         Assert.Equal("50/100", Text(game.stageSuccessResultGroup, "UserInfoGroup/Progress Bar/ProgressLabel"));
         Assert.True(game.stageSuccessResultGroup.transform.Find("Buttons").gameObject.activeSelf);
 

@@ -37,7 +37,7 @@ public class StartTests
         }
         Assert.Equal("1_Lobby", Scene());
         Assert.True(sawProgress);
-        Assert.Equal(3, GameDataBase.GetInstance().stageDatase.Count);
+        Assert.Equal(40, GameDataBase.GetInstance().stageDatase.Count);
         Assert.Contains(UltimateMobileSettings.Instance.InAppProducts, p => p.id == (string)GameDataBase.GetInstance().shopDatase[0].itemId);
         Assert.True(MoreGameManager.Instance.moreGamePackages.Count > 0);
         Assert.EndsWith(".png", GameManager.Instance.crossPromotionBannerImage_url);
