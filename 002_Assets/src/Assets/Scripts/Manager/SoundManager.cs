@@ -13,8 +13,6 @@ public class SoundManager : MonoBehaviour
     public bool isEnableSFX = true;
 
     public bool isPlayBGM = false;
-    public AudioClip bgmClip;   // 재생 중인 BGM
-    public string lastSFX = string.Empty;   // 마지막으로 재생한 효과음
     public List<string> loopSFX = new List<string>();   // 반복 재생 중인 효과음
 
     private Dictionary<string, AudioClip> sfxClips = new Dictionary<string, AudioClip>();
@@ -51,7 +49,6 @@ public class SoundManager : MonoBehaviour
 
     public void PlayBGM(BGMSound bgmSound)
     {
-        bgmClip = Resources.Load<AudioClip>(ResourcePath.BGMDataPath + "/" + bgmSound);
         isPlayBGM = true;
     }
 
@@ -89,9 +86,7 @@ public class SoundManager : MonoBehaviour
 
         if (delay > 0f)
             StartCoroutine(DelayPlaySFX(sfxName, delay, isLoop));
-        else if (!isLoop)
-            lastSFX = sfxName;
-        else if (!loopSFX.Contains(sfxName))
+        else if (isLoop && !loopSFX.Contains(sfxName))
             loopSFX.Add(sfxName);
     }
 
