@@ -165,6 +165,17 @@ public class StageTests
     }
 
     [Fact]
+    public void TheLastBulletOfAnUntimedStageLandsWithinSeconds()
+    {
+        InGameManager game = Enter(1, Replay);
+        for (int i = 0; i < 4; i++) Fire(game, new Vector3(5f, 0f, 20f));
+        Fire(game, new Vector3(5f, 0f, 20f), InGameFlowState.FlyBullet);
+        Play.Run(6);
+        Assert.Equal(StageEndState.Fail, game.stageController.stageEndState);
+        Assert.True(game.stageFailResultGroup.activeSelf);
+    }
+
+    [Fact]
     public void OutOfBulletsWithTheFirstStarScoreIsABronzeClear()
     {
         InGameManager game = Enter(0, Replay);

@@ -50,7 +50,7 @@ public static class Common
     public static int multiNomalLimitCoin = 50000;
     public static float multiMaxTime = 20f;
 
-    public static float flyAdjustValue = 30f;
+    public static float flyAdjustValue = 1f;
     public static float windPowerAdjustValue = 0.01f;
     public static float reloadDefaultSpeed = 1f;
     public static float contiComboLimitTime = 10f;

@@ -10,6 +10,7 @@ public class GunBaseController : MonoBehaviour
     public GameObject bulletResourceObject;  // 장전된 총알 (BulletController)
 
     public int remainBulletCount = 0;
+    public float bulletSpeed = 30f;          // 총알 속도 (m/s): 발사 방향 × 속도
 
     private int armIndex = -1;
     private int rifleIndex = -1;
@@ -78,7 +79,7 @@ public class GunBaseController : MonoBehaviour
 
         BulletController bulletController = bullet.GetComponent<BulletController>();
         bulletController.bulletFollowCamera = owner.bulletFollowCamera != null ? owner.bulletFollowCamera : Common.InGmaeManager.mainPlayer.bulletFollowCamera;
-        bulletController.ShotBullet(shootPosition.forward, 1f + owner.userInfo.GetAddBulletSpeed(), windDir, remainBulletCount == 0, hitPosition);
+        bulletController.ShotBullet(shootPosition.forward * bulletSpeed, 1f + owner.userInfo.GetAddBulletSpeed(), windDir, remainBulletCount == 0, hitPosition);
 
         // 내 샷: 총 내구도와 특수 총알 소모
         if (owner == Common.InGmaeManager.mainPlayer && hitPosition == Vector3.zero)
