@@ -98,8 +98,11 @@ public static class GameHost
         {
             case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "tap":
-                try { Tap(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); }
+                int at = Array.FindIndex(words, w => w.StartsWith("@"));
+                string[] args = words.Skip(2).Take((at < 0 ? words.Length : at) - 2).ToArray();
+                try { Tap(words[1], args.Length > 0 ? string.Join(" ", args) : null, at < 0 ? null : string.Join(" ", words.Skip(at)).Substring(1), output); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormatException) { output.WriteLine("tap: " + e.Message); }
                 Engine.Frame();
                 break;
             case "press": Touch(words, true); break;
@@ -120,17 +123,45 @@ public static class GameHost
         Engine.Frame();
     }
 
-    // What the button wired to Type.Method does: call it on the active component of that type.
-    public static object Tap(string target, string arg)
+    // What the button wired to Type.Method does: call it on the active component of that type, or, with
+    // text, on the one that the button showing that text belongs to. A disabled button does nothing.
+    public static object Tap(string target, string arg, string text = null, TextWriter output = null)
     {
         int dot = target.LastIndexOf('.');
         Type type = FindType(target.Substring(0, dot));
         string methodName = target.Substring(dot + 1);
-        Component component = Engine.FindAll<Component>().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
-            ?? Engine.FindAll<Component>().FirstOrDefault(c => type.IsInstanceOfType(c));
-        if (component == null) throw new InvalidOperationException("no " + type.Name + " in the scene");
+        Component component = null;
+        Transform pressed = null;
+        if (text != null)
+        {
+            // Of the labels reading the text, the one nearest to a component of that type.
+            int nearest = int.MaxValue;
+            foreach (UILabel label in Engine.FindAll<UILabel>().Where(l => l.text == text && l.enabled && l.gameObject.activeInHierarchy))
+            {
+                int depth = 0;
+                Component found = null;
+                for (Transform t = label.transform; t != null && found == null; t = t.parent, depth++) found = t.GetComponent(type);
+                if (found != null && depth < nearest) { component = found; pressed = label.transform; nearest = depth; }
+            }
+            if (component == null) throw new InvalidOperationException("no " + type.Name + " showing \"" + text + "\"");
+        }
+        else
+        {
+            component = Engine.FindAll<Component>().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
+                ?? Engine.FindAll<Component>().FirstOrDefault(c => type.IsInstanceOfType(c));
+            if (component == null) throw new InvalidOperationException("no " + type.Name + " in the scene");
+            pressed = component.transform;
+        }
         MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .Where(m => m.Name == methodName).OrderBy(m => Math.Abs(m.GetParameters().Length - (arg == null ? 0 : 1))).First();
+            .Where(m => m.Name == methodName).OrderBy(m => Math.Abs(m.GetParameters().Length - (arg == null ? 0 : 1))).FirstOrDefault();
+        if (method == null) throw new InvalidOperationException("no method " + methodName + " in " + type.Name);
+        for (Transform t = pressed; t != component.transform.parent; t = t.parent)
+        {
+            UIButton button = t.GetComponent<UIButton>();
+            if (button == null || button.isEnabled) continue;
+            output?.WriteLine("tap: the button " + PathOf(t) + " is disabled");
+            return null;
+        }
         object[] args = method.GetParameters().Select(p => Convert(p.ParameterType, arg)).ToArray();
         object result = method.Invoke(component, args);
         if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)component).StartCoroutine(routine);
@@ -156,11 +187,14 @@ public static class GameHost
         throw new ArgumentException("unknown type " + name);
     }
 
-    // Each active label's path and text: the text on the screen.
+    // Each active label's path and text, and each active sprite's path and [sprite name]: what is on the screen.
     public static void Show(TextWriter output)
     {
-        foreach (UILabel label in Engine.FindAll<UILabel>().Where(l => l.gameObject.activeInHierarchy))
-            output.WriteLine(PathOf(label.transform) + ": " + label.text);
+        foreach (UIWidget widget in Engine.FindAll<UIWidget>().Where(w => w.gameObject.activeInHierarchy))
+        {
+            if (widget is UILabel label) output.WriteLine(PathOf(label.transform) + ": " + label.text);
+            else if (widget is UISprite sprite) output.WriteLine(PathOf(sprite.transform) + ": [" + sprite.spriteName + "]");
+        }
     }
 
     public static string PathOf(Transform t)

@@ -391,6 +391,7 @@ public class BattleTests : IDisposable
 
         Play.Do("key Escape");
         Assert.False(tab.waitRoomContainer.activeSelf);
+        Assert.False(tab.player1_NameLabel.gameObject.activeInHierarchy || tab.prizeLabel.gameObject.activeInHierarchy);
         Assert.Equal(GamePlayMode.Size, GameManager.Instance.gamePlayMode);
         Assert.Empty(GooglePlayRTM.Instance.currentRoom.participants);
         Play.Run(MultiAIManager.Instance.multiAIWaitingTime + 1f);

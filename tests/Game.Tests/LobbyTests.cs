@@ -146,7 +146,9 @@ public class LobbyTests
         Assert.True(buttons[2].lockButton.activeSelf);
         Assert.Equal("STAGE 2", buttons[2].limitStageLabel.text);
 
-        buttons[1].OnTouchedButton();
+        Play.Do("tap SingleModeButtonController.OnTouchedButton @RUSH");
+        Assert.Equal("1_Lobby", SceneManager.GetActiveScene().name);
+        Play.Do("tap SingleModeButtonController.OnTouchedButton @TIME RACE");
         Play.Run(0.5f);
         Assert.Equal("InDoorStadiumMap", SceneManager.GetActiveScene().name);
         Assert.True(Common.nowStageData.isRushMode);
@@ -159,7 +161,7 @@ public class LobbyTests
     {
         Play.ToLobby();
         Play.Do("tap MainLobbyController.SelectedMainLobbyButton TimeRace");
-        Engine.FindAll<SingleModeButtonController>()[0].OnTouchedButton();
+        Play.Do("tap SingleModeButtonController.OnTouchedButton @MINIGAME");
         Assert.Equal(MainLobbyMenu.TimeRace, MoveOpenMenuManager.Instance.moveMainLobbyMenu);
         Play.Run(0.5f);
         Assert.Equal("InDoorStadiumMap", SceneManager.GetActiveScene().name);
@@ -215,9 +217,9 @@ public class LobbyTests
         Assert.False(rows[0].GetComponent<UIButton>().enabled);
         Assert.Equal("한국어", rows[1].language.text);
 
-        rows[0].OnChangelanguage();
+        Play.Do("tap LanguageTypeSelectButton.OnChangelanguage @English");
         Assert.Null(Play.Find<PopupDialogController>());
-        rows[1].OnChangelanguage();
+        Play.Do("tap LanguageTypeSelectButton.OnChangelanguage @한국어");
         Play.Do("tap PopupDialogController.OnConfirm");
         Assert.Equal("Korean", Prefs.GetString(PrefsKeys.Language, ""));
         Play.Run(12);

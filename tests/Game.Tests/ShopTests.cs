@@ -137,6 +137,18 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
+    public void ALevelLockedRiflesDisabledBuyButtonDoesNothing()
+    {
+        EquipmentViewContainer view = OpenEquipment(100000);
+        Click(Icons(view)[1].GetComponent<UIButton>());
+        Assert.Equal("Hunter Rifle", view.itemBigName.text);
+        Play.Do("tap EquipmentViewContainer.OnBuyItem @LV.2");
+        Assert.Null(Popup());
+        Assert.Equal(100000, (int)User.gold);
+        Assert.Contains("tap: the button MainLobby/EquipmentViewContainer/rifleBuyButton is disabled", Play.Output.ToString());
+    }
+
+    [Fact]
     public void TooLittleMoneyOffersAVideoThatGrantsOnlyWhenWatched()
     {
         EquipmentViewContainer view = OpenEquipment();
