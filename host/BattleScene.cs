@@ -10,9 +10,8 @@ public static class BattleScene
         LobbyMultiViewContainer multi = lobby.multiViewContainer;
         multi.prizeLabel.gameObject.AddComponent<IncreaseCountLabel>();
         // The waiting room holds its status, its players, the prize and the leave button.
-        foreach (Component part in new Component[] { multi.roomStatusLabel, multi.leaveRoomButton.transform, multi.player1_Icon, multi.player1_NameLabel, multi.player1_flag,
-            multi.player2_Icon, multi.player2_NameLabel, multi.player2_flag, multi.player2_waitObjects.transform, multi.player2_RollingSprite.transform, multi.prizeLabel, multi.coinEffect.transform })
-            part.transform.SetParent(multi.waitRoomContainer.transform, false);
+        Wiring.Under(multi.waitRoomContainer, multi.roomStatusLabel, multi.leaveRoomButton.transform, multi.player1_Icon, multi.player1_NameLabel, multi.player1_flag,
+            multi.player2_Icon, multi.player2_NameLabel, multi.player2_flag, multi.player2_waitObjects.transform, multi.player2_RollingSprite.transform, multi.prizeLabel, multi.coinEffect.transform);
         GameObject group = Wiring.Child(lobby.gameObject, "MultiModeButtons");
         multi.multiTypeButtons = new GameObject[5];
         for (int i = 0; i < 5; i++)

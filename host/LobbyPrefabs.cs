@@ -17,6 +17,7 @@ public static class LobbyPrefabs
             case "Prefabs/UI/SingleModeButton":
                 go.AddComponent<UIButton>();
                 Wiring.Add<SingleModeButtonController>(go).eventListener = null;
+                Wiring.Under(go.GetComponent<SingleModeButtonController>().lockButton, go.GetComponent<SingleModeButtonController>().limitStageLabel);
                 break;
             case "Prefabs/UI/LanguageTypeSelectButton":
                 go.AddComponent<UIButton>();

@@ -13,7 +13,8 @@ public static class Scenes
     static void Intro()
     {
         GameObject root = Wiring.Root("IntroLoading");
-        Wiring.Add<IntroLoading>(root);
+        IntroLoading intro = Wiring.Add<IntroLoading>(root);
+        Wiring.Under(intro.initLoadingUIGroup, intro.loadingLabel, intro.loadingLabelDesc);
         root.SetActive(true);
     }
 }

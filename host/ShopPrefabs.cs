@@ -17,9 +17,11 @@ public static class ShopPrefabs
                 go.AddComponent<UIButton>();
                 go.AddComponent<HelpItemContainer>().selectedLine = Wiring.Child(go, "SelectedLine");
                 Wiring.Add<HelpItemContainer>(go);
+                Wiring.Under(go.GetComponent<HelpItemContainer>().limitedBG, go.GetComponent<HelpItemContainer>().limitedLevelLabel);
                 return go;
             case "Prefabs/UI/ChargeItemContainer":
                 Wiring.Add<ChargeItemContainer>(go);
+                Wiring.Under(go.GetComponent<ChargeItemContainer>().bonusValue, go.GetComponent<ChargeItemContainer>().bonusLabel);
                 return go;
             case "Prefabs/UI/PackageItemContainer":
                 Wiring.Add<PackageItemContainer>(go);

@@ -14,6 +14,7 @@ public static class ShopScene
         Wiring.Child(lobby.gameObject, "_Dia");
         lobby.packageShopContainer.name = "PackageShopContainer";
         lobby.packageShopContainer.eventListenerObject = null;
+        Wiring.Under(lobby.packageShopContainer.mainObject, lobby.packageShopContainer.itemGrid, lobby.packageShopContainer.scrollView);
         lobby.packageShopContainer.gameObject.SetActive(false);
     }
 
@@ -44,6 +45,10 @@ public static class ShopScene
             mark.transform.SetParent(view.abilityGrid.transform, false);
             Labels(mark, "Value", "DownDiffLabel", "UPDiffLabel");
         }
+        // The item tabs' parts and the help item tab's parts, each under its group.
+        Wiring.Under(view.mainItemGroup, view.itemIconScrollView, view.itemIconGrid, view.itemBigName, view.bulletRemainCountLabel, view.rifleUseButton, view.rifleBuyButton,
+            view.defaultUseButton, view.defaultBuyButton, view.autoRepairButton, view.repairButton, view.abilityGrid, view.abilityBG.transform);
+        Wiring.Under(view.helpItemGroup, view.helpItemDescLabel, view.HelpItemRemainCountLabel, view.helpItemBuyButton, view.helpItemGrid);
     }
 
     public static void ChargeShop(ChargeShopContainer shop)
@@ -51,6 +56,7 @@ public static class ShopScene
         shop.mainButtons = Tabs(shop.gameObject, new[] { "_Dia", "_Gold" }, "SelectedBG", "UnSelectedBG");
         shop.eventListenerObject = null;
         shop.chargeItemContainer.gameObject.SetActive(false);  // an unused row template
+        Wiring.Under(shop.mainObject, shop.itemGrid, shop.scrollView, shop.goldLabel, shop.cashLabel);
     }
 
     static GameObject[] Tabs(GameObject parent, string[] names, params string[] marks)

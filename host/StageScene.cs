@@ -40,10 +40,18 @@ public static class StageScene
             GameObject go = Path(root, parts[0]);
             if (parts.Length > 1 && go.GetComponent(GameHost.FindType(parts[1])) == null) go.AddComponent(GameHost.FindType(parts[1]));
         }
+        // Each panel's labels under it: the time race's and the mini game's scores, the battle timers, the stage timer, the bonus video's reward.
+        SingleModeTopInfoContainer single = game.singleModeInfoTop;
+        Wiring.Under(single.singleMode, single.bestScoreLabel, single.nowScoreLabel);
+        Wiring.Under(single.miniGame, single.miniGameMowScoreLabel, single.remainBulletLabel);
+        MultiTurnBaseTopInfoContaier multiTop = game.multiTunbaseInfoTop;
+        Wiring.Under(multiTop.timmer, multiTop.timmerSprite, multiTop.timmerLabel, multiTop.setLabel);
+        Wiring.Under(multiTop.offLineBattleTimmer, multiTop.offlineBattleSetLabel);
+        Wiring.Under(game.inGameTimmerObject, game.remainTimeLabel);
+        Wiring.Under(game.stageClearBonusCoinRewardButton, game.stageClearBonusCoinReward);
         UIProgressBar gage = game.stageInfoTop.scoreGageContainer.scoreProgress;
         gage.backgroundWidget = Wiring.AddChild<UIWidget>(gage.gameObject, "BG");
         gage.backgroundWidget.width = 500;
-        MultiTurnBaseTopInfoContaier multiTop = game.multiTunbaseInfoTop;
         multiTop.playerInfos = new[] { Wiring.AddChild<PlayerInfoContainer>(multiTop.gameObject, "Player1"), Wiring.AddChild<PlayerInfoContainer>(multiTop.gameObject, "Player2") };
         // Ready / Go and the item effects show for a moment; the notices start hidden.
         game.readyLabel.AddComponent<AutoDeactive>().delayTime = 1.7f;

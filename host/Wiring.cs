@@ -34,6 +34,12 @@ public static class Wiring
         return Add<T>(Child(parent, name));
     }
 
+    // Puts the parts under the panel that the scripts show and hide them with.
+    public static void Under(GameObject panel, params Component[] parts)
+    {
+        foreach (Component part in parts) part.transform.SetParent(panel.transform, false);
+    }
+
     public static void Fill(Component component, int depth)
     {
         for (Type type = component.GetType(); type != null && type.Assembly == game; type = type.BaseType)

@@ -145,7 +145,7 @@ public class ShopTests : IDisposable
         Play.Do("tap EquipmentViewContainer.OnBuyItem @LV.2");
         Assert.Null(Popup());
         Assert.Equal(100000, (int)User.gold);
-        Assert.Contains("tap: the button MainLobby/EquipmentViewContainer/rifleBuyButton is disabled", Play.Output.ToString());
+        Assert.Contains("rifleBuyButton is disabled", Play.Output.ToString());
     }
 
     [Fact]
