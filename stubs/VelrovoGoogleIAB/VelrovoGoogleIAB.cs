@@ -1,6 +1,7 @@
-// Stand-in for the VelrovoGoogleIAB billing plugin (Google Play in-app billing): purchases are cancelled unless a test sets TestPay.
+// Stand-in for the VelrovoGoogleIAB billing plugin (Google Play in-app billing): purchases are cancelled unless a test sets TestPay; nothing is restored.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public class VelrovoGoogleIAB
 {
@@ -24,6 +25,8 @@ public class VelrovoGoogleIAB
     public Action<int> OnError;
     public Action<string> OnPurchaseFinished;
     public Action<string> OnMessage;
+    public Action<string> OnRecivedSKUPrice;
+    public Action<string> OnRecoveryPurchaseStart;
 
     public Dictionary<string, string> itemPrices = new Dictionary<string, string>();
 
@@ -45,6 +48,8 @@ public class VelrovoGoogleIAB
             if (TestPrices.ContainsKey(sku))
                 itemPrices[sku] = TestPrices[sku];
         }
+        if (OnRecivedSKUPrice != null)
+            OnRecivedSKUPrice(string.Join(",", itemPrices.Select(price => price.Key + ":" + price.Value)));
     }
 
     public void PurchaseItem(string sku)
@@ -63,8 +68,10 @@ public class VelrovoGoogleIAB
         }
     }
 
-    // Nothing was bought before, so there is nothing to restore.
+    // Nothing was bought before, so there is nothing to restore: no item code.
     public void CheckRecoveryPurchase()
     {
+        if (OnRecoveryPurchaseStart != null)
+            OnRecoveryPurchaseStart(string.Empty);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,9 +7,17 @@ using Xunit;
 // Equipment and shops: buy, equip, repair, help items, charge shop, package shop, billing, restore.
 public class ShopTests : IDisposable
 {
+    readonly List<string> log = new List<string>();
+
+    public ShopTests()
+    {
+        Engine.Log = log.Add;
+    }
+
     public void Dispose()
     {
         VelrovoGoogleIAB.TestPrices.Clear();
+        Engine.Log = Console.WriteLine;
     }
 
     static UserInfo User { get { return Common.mainUserInfo; } }
@@ -288,6 +297,19 @@ public class ShopTests : IDisposable
         Confirm();
         VelrovoIABManager.Instance.OnPurchaseFinished("archerybigm_cash_3000");
         Assert.Equal(14000, (int)User.cash);
+    }
+
+    [Fact]
+    public void BillingIsSetUpOnceAndEachShopOpeningFindsNothingToRestore()
+    {
+        OpenChargeShop("_Dia");
+        Play.Do("tap ChargeShopContainer.OnClose");
+        Play.Do("tap MainLobbyController.OnChargeButton _Gold");
+        Play.Run(2f);
+        Assert.Single(log, "Ready GoogleIAB");
+        Assert.Equal(2, log.Count(line => line == "Check Recovery Purchase"));
+        Assert.Null(Popup());
+        Assert.Equal(0, (int)User.cash);
     }
 
     [Fact]

@@ -70,6 +70,8 @@ public class VelrovoIABManager : MonoBehaviour
         velrovoIAB.OnSetupFinished = OnSetupFinished;
         velrovoIAB.OnError = OnError;
         velrovoIAB.OnPurchaseFinished = OnPurchaseFinished;
+        velrovoIAB.OnRecivedSKUPrice = OnRecivedSKUPrice;
+        velrovoIAB.OnRecoveryPurchaseStart = OnRecoveryPurchaseStart;
         velrovoIAB.Initialize(1265, false, false, itemIDs, true);
     }
 
