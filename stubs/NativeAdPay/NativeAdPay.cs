@@ -1,6 +1,8 @@
 // Stand-in for the native Android ad & pay SDK behind Evledex4Unity, and the Android system calls the game makes through AndroidJavaClass.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -54,7 +56,7 @@ public static class NativeAdPay
             case "java.util.Locale.getDefault":
                 return new AndroidJavaObject("java.util.Locale");
             case "java.util.Locale.toString":
-                return "en_US";
+                return Locale();
             case AdClass + ".setHandleName":
                 adHandle = (string)args[1];
                 break;
@@ -86,6 +88,13 @@ public static class NativeAdPay
                 break;
         }
         return null;
+    }
+
+    // The device's language and country as java.util.Locale names them, e.g. ko_KR (unset: en_US).
+    private static string Locale()
+    {
+        CultureInfo language = CultureInfo.GetCultures(CultureTypes.NeutralCultures).FirstOrDefault(c => Application.systemLanguage.ToString().StartsWith(c.EnglishName));
+        return (language == null ? "en" : language.TwoLetterISOLanguageName) + "_" + (NetworkCountry ?? "US").ToUpperInvariant();
     }
 
     private static void Post(string handle, string result)

@@ -1,6 +1,7 @@
 // Stand-in for Stan's Assets Ultimate Mobile (UM_*): sign-in to game services fails unless a test sets TestSignIn.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SA.Common.Models;
 using SA.Common.Pattern;
 using UnityEngine;
@@ -149,9 +150,10 @@ public class UM_Location : Singleton<UM_Location>
 {
     public static event Action<UM_LocaleInfo> OnLocaleLoaded = delegate { };
 
-    // The device locale, as the phone reports it.
+    // The device locale, as the phone reports it: the device's country and language (unset: US, English).
     public void GetLocale()
     {
-        OnLocaleLoaded(new UM_LocaleInfo { CountryCode = "US", DisplayCountry = "United States", DisplayLanguage = "English" });
+        RegionInfo country = new RegionInfo(NativeAdPay.NetworkCountry ?? "US");
+        OnLocaleLoaded(new UM_LocaleInfo { CountryCode = country.TwoLetterISORegionName, DisplayCountry = country.EnglishName, DisplayLanguage = Application.systemLanguage.ToString() });
     }
 }

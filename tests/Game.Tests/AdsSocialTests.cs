@@ -191,6 +191,15 @@ public class AdsSocialTests : IDisposable
     }
 
     [Fact]
+    public void UnityAdsTestScene_ShowsTheDevicesLocale()
+    {
+        Play.Start("ADTest", () => { NativeAdPay.NetworkCountry = "kr"; Application.systemLanguage = SystemLanguage.Korean; });
+        Play.Run(0.1f);
+        Assert.Equal("Country: CountryCode : KR, DisplayCountry : South Korea, DisplayLanguage : Korean", Popup());
+        Assert.Equal(CountryCodeDatabase.GetNationalFlagName("KR"), Play.Find<ADTest>().flag.spriteName);
+    }
+
+    [Fact]
     public void BillingTestScene_ShowsThePluginsAnswers()
     {
         Play.Start("VelrovoGoogleIABTest");
