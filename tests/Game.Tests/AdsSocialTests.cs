@@ -56,6 +56,7 @@ public class AdsSocialTests : IDisposable
     {
         MainLobbyController lobby = Play.ToLobby();
         int price = GameDataBase.GetInstance().rewardVideoPrice;
+        Assert.Single(Engine.FindAll<AdVedioCallBack>());   // the intro loads the native bridge once
         Play.Do("tap MainLobbyController.ShowRewardedVideoAd");
         Play.Run(1);
         Assert.Equal(0, (int)Common.mainUserInfo.gold);
@@ -144,13 +145,16 @@ public class AdsSocialTests : IDisposable
     public void AdMobTestScene_ButtonsAndRewardPopup()
     {
         Play.Start("AdMobMediationTest");
-        Evledex4Unity.Instance.Load();
         Play.Run(0.1f);
         foreach (string button in new[] { "OnRequestSmallBanner", "OnRequestMiddleBanner", "OnHideBanner", "OnDestroyBanner", "OnRequestInterstitial", "OnReqeustRewarded" })
             Play.Do("tap AdMobMediationTest." + button);
         Play.Do("tap AdMobMediationTest.OnShowInterstitial");
         Assert.Equal("Interstitial Close: Interstitial Close", Popup());
 
+        // the scene's start loads the native bridge: the video is not filled
+        Play.Do("tap AdMobMediationTest.OnShowRewardBasedVideo");
+        Play.Run(1);
+        Assert.Contains("+++AdVedioCallBack handleResult: 0", log);
         NativeAdPay.TestFill = true;
         Play.Do("tap AdMobMediationTest.OnShowRewardBasedVideo");
         Play.Run(1);

@@ -79,7 +79,7 @@ public class AdMobMediationManager : MonoBehaviour
 
     public void Initialize()
     {
-
+        ExtraSDKManager.Instance.Initialize();
     }
 
     #region ===KOREA===
