@@ -10,8 +10,12 @@ public static class AdScenes
         root.AddComponent<UIRoot>();
         if (name == "AdMobMediationTest") Wiring.Add<AdMobMediationTest>(root).loadingTopPanel.SetActive(false);
         else if (name == "ADTest") Wiring.Add<ADTest>(root).loadingTopPanel.SetActive(false);
-        else // a buy button named after each item id
-            foreach (string sku in Wiring.Add<VelrovoGoogleIABTestController>(root).itemIDs.Split(',')) Wiring.Child(root, sku);
+        else // the answers' list with its label, a buy button named after each item id
+        {
+            VelrovoGoogleIABTestController test = Wiring.Add<VelrovoGoogleIABTestController>(root);
+            test.stateList.gameObject.AddComponent<UILabel>();
+            foreach (string sku in test.itemIDs.Split(',')) Wiring.Child(root, sku);
+        }
         root.SetActive(true);
         return true;
     }

@@ -208,17 +208,14 @@ public class AdsSocialTests : IDisposable
     {
         Play.Start("VelrovoGoogleIABTest");
         Play.Run(0.1f);
-        List<string> lines = Play.Find<VelrovoGoogleIABTestController>().stateList.paragraphs;
-        Assert.Equal(new[] { "OnSetupFinished >  > 0" }, lines);
-
         Play.Do("tap VelrovoGoogleIABTestController.OnBuyItem archerybigm_cash_3000");
-        Assert.Equal("OnPurchaseStart > archerybigm_cash_3000 > archerybigm_cash_3000", lines[1]);
-        Assert.Equal("OnError > archerybigm_cash_3000 > Error : -1005", lines[2]);
+        Assert.Equal("OnSetupFinished >  > 0\nOnPurchaseStart > archerybigm_cash_3000 > archerybigm_cash_3000\nOnError > archerybigm_cash_3000 > Error : -1005",
+            Play.Label("VelrovoGoogleIABTest/stateList"));
 
         VelrovoGoogleIAB.TestPay = true;
         try { Play.Do("tap VelrovoGoogleIABTestController.OnBuyItem archerybigm_cash_5000"); }
         finally { VelrovoGoogleIAB.TestPay = false; }
-        Assert.Equal("OnPurchaseFinished > archerybigm_cash_5000 selectedItem archerybigm_cash_5000", lines.Last());
+        Assert.EndsWith("\nOnPurchaseFinished > archerybigm_cash_5000 selectedItem archerybigm_cash_5000", Play.Label("VelrovoGoogleIABTest/stateList"));
     }
 
     [Fact]
