@@ -363,6 +363,7 @@ public class BattleTests : IDisposable
         Assert.Equal(1400, (int)Common.mainUserInfo.gold);
         Assert.Equal(1400, (int)Saved().gold);
         Assert.Equal(StringDatabase.GetString("UI_CloudSaveSuccess"), Popup());
+        Assert.Equal(1000, UM_GameServiceManager.Instance.scores["Battle"]);   // the battle leaderboard
     }
 
     [Fact]

@@ -361,6 +361,7 @@ public class SocialManager : MonoBehaviour
                 UM_GameServiceManager.Instance.SubmitScore("SingleMode", Common.mainUserInfo.GetTotalSingleModeScore());
                 break;
 
+            case GamePlayMode.Multi_1:
             case GamePlayMode.Multi_Normal:
             case GamePlayMode.Multi_Speed:
             case GamePlayMode.Multi_Bubble:
