@@ -146,6 +146,15 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
+    public void EquipmentIsNotForSaleDuringABattle()
+    {
+        OpenEquipment(1500);
+        GameManager.Instance.gamePlayMode = GamePlayMode.Multi_1;
+        Play.Do("tap EquipmentViewContainer.OnBuyItem");
+        Assert.Equal(StringDatabase.GetString("UI_MultiplayingItemCanNotBuyDesc"), Popup());
+    }
+
+    [Fact]
     public void TooLittleMoneyOffersAVideoThatGrantsOnlyWhenWatched()
     {
         EquipmentViewContainer view = OpenEquipment();

@@ -767,11 +767,7 @@ public class EquipmentViewContainer : MonoBehaviour {
     public void OnBuyItem() {
         Evledex4Unity.Instance.plusLog("EquipmentViewContainer.OnBuyItem\ncurrentMainTab== " + currentMainTab + " ,nowSelectedItemName== " + nowSelectedItem.name);
 
-        if (GamePlayMode.Multi_Start_Infinity == GameManager.Instance.gamePlayMode ||
-            GamePlayMode.Multi_Start_Time == GameManager.Instance.gamePlayMode ||
-            GamePlayMode.Multi_Start_Round == GameManager.Instance.gamePlayMode ||
-            GamePlayMode.Multi_PVP == GameManager.Instance.gamePlayMode ||
-            GamePlayMode.Multi_Clan_Infinity == GameManager.Instance.gamePlayMode) {
+        if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.Multi_1 && (int)GameManager.Instance.gamePlayMode <= (int)GamePlayMode.OfflineBattle) {
             PopupDialogController.Create(
                 StringDatabase.GetString("UI_DialogTitleMessage"),
                 StringDatabase.GetString("UI_MultiplayingItemCanNotBuyDesc"),
