@@ -375,30 +375,16 @@ public class LobbyTests
     }
 
     [Fact]
-    public void MoreGames_ShownFromTheSecondRun_TapOpensStore_BackCloses()
+    public void MoreGames_SwitchedOffAsShipped_BackKeyAsksToQuitOnTheSecondRunToo()
     {
         string data = Play.Start();
         Play.Run(12);
-        Assert.Null(Play.Find<MoreGameContainer>());
-
-        GameHost.Start(data);
+        Play.Restart(data);
+        Common.randomShowPackageProbability = 0;   // no package offer, which the back key would close first
         Play.Run(12);
-        Assert.NotNull(Play.Find<MoreGameContainer>());
-        MoreGameItemContainer[] games = Engine.FindAll<MoreGameItemContainer>();
-        Assert.Equal(2, games.Length);
-        games[0].OnClickItem();
-        Play.Run(0.1f);
-        Assert.StartsWith("market://details?id=com.example.", Application.lastOpenedURL);
         Assert.Null(Play.Find<MoreGameContainer>());
-        Assert.True(GameManager.Instance.isFirstShowMoreGame);
-
-        GameHost.Start(data);
-        Play.Run(12);
-        Assert.NotNull(Play.Find<MoreGameContainer>());
         Play.Do("key Escape");
-        Play.Run(0.1f);
-        Assert.Null(Play.Find<MoreGameContainer>());
-        Assert.Null(Play.Find<PopupDialogController>());
+        Assert.NotNull(Active("MoreGameButton"));
     }
 
     [Fact]

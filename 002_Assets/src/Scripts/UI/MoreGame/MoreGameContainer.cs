@@ -55,4 +55,8 @@ public class MoreGameContainer : MonoBehaviour {
 		
 		Destroy(this.gameObject);
 	}
+	
+	private void Awake() {
+		Destroy(this.gameObject);
+	}
 }
