@@ -56,6 +56,7 @@ public class AdsSocialTests : IDisposable
     {
         MainLobbyController lobby = Play.ToLobby();
         int price = GameDataBase.GetInstance().rewardVideoPrice;
+        Assert.Single(Engine.FindAll<AdVedioCallBack>());   // the intro loads the native bridge once
         Play.Do("tap MainLobbyController.ShowRewardedVideoAd");
         Play.Run(1);
         Assert.Equal(0, (int)Common.mainUserInfo.gold);
@@ -144,13 +145,16 @@ public class AdsSocialTests : IDisposable
     public void AdMobTestScene_ButtonsAndRewardPopup()
     {
         Play.Start("AdMobMediationTest");
-        Evledex4Unity.Instance.Load();
         Play.Run(0.1f);
         foreach (string button in new[] { "OnRequestSmallBanner", "OnRequestMiddleBanner", "OnHideBanner", "OnDestroyBanner", "OnRequestInterstitial", "OnReqeustRewarded" })
             Play.Do("tap AdMobMediationTest." + button);
         Play.Do("tap AdMobMediationTest.OnShowInterstitial");
         Assert.Equal("Interstitial Close: Interstitial Close", Popup());
 
+        // the scene's start loads the native bridge: the video is not filled
+        Play.Do("tap AdMobMediationTest.OnShowRewardBasedVideo");
+        Play.Run(1);
+        Assert.Contains("+++AdVedioCallBack handleResult: 0", log);
         NativeAdPay.TestFill = true;
         Play.Do("tap AdMobMediationTest.OnShowRewardBasedVideo");
         Play.Run(1);
@@ -191,21 +195,27 @@ public class AdsSocialTests : IDisposable
     }
 
     [Fact]
+    public void UnityAdsTestScene_ShowsTheDevicesLocale()
+    {
+        Play.Start("ADTest", () => { NativeAdPay.NetworkCountry = "kr"; Application.systemLanguage = SystemLanguage.Korean; });
+        Play.Run(0.1f);
+        Assert.Equal("Country: CountryCode : KR, DisplayCountry : South Korea, DisplayLanguage : Korean", Popup());
+        Assert.Equal(CountryCodeDatabase.GetNationalFlagName("KR"), Play.Find<ADTest>().flag.spriteName);
+    }
+
+    [Fact]
     public void BillingTestScene_ShowsThePluginsAnswers()
     {
         Play.Start("VelrovoGoogleIABTest");
         Play.Run(0.1f);
-        List<string> lines = Play.Find<VelrovoGoogleIABTestController>().stateList.paragraphs;
-        Assert.Equal(new[] { "OnSetupFinished >  > 0" }, lines);
-
         Play.Do("tap VelrovoGoogleIABTestController.OnBuyItem archerybigm_cash_3000");
-        Assert.Equal("OnPurchaseStart > archerybigm_cash_3000 > archerybigm_cash_3000", lines[1]);
-        Assert.Equal("OnError > archerybigm_cash_3000 > Error : -1005", lines[2]);
+        Assert.Equal("OnSetupFinished >  > 0\nOnPurchaseStart > archerybigm_cash_3000 > archerybigm_cash_3000\nOnError > archerybigm_cash_3000 > Error : -1005",
+            Play.Label("VelrovoGoogleIABTest/stateList"));
 
         VelrovoGoogleIAB.TestPay = true;
         try { Play.Do("tap VelrovoGoogleIABTestController.OnBuyItem archerybigm_cash_5000"); }
         finally { VelrovoGoogleIAB.TestPay = false; }
-        Assert.Equal("OnPurchaseFinished > archerybigm_cash_5000 selectedItem archerybigm_cash_5000", lines.Last());
+        Assert.EndsWith("\nOnPurchaseFinished > archerybigm_cash_5000 selectedItem archerybigm_cash_5000", Play.Label("VelrovoGoogleIABTest/stateList"));
     }
 
     [Fact]

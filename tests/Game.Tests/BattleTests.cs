@@ -145,6 +145,17 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
+    public void InABattleTheEquipmentShopSellsNothing()
+    {
+        BattleTab(1000);
+        Play.Do("tap LobbyMultiViewContainer.OnStartMultiPlay MultiModeButtons/0");
+        WaitFor(() => Game != null && Game.mainPlayer.isPlayerControl, 60f);
+        Play.Do("tap InGameManager.OnChangeItemButton");
+        Play.Do("tap EquipmentViewContainer.OnBuyItem");
+        Assert.Equal(StringDatabase.GetString("UI_MultiplayingItemCanNotBuyDesc"), Popup());
+    }
+
+    [Fact]
     public void AgainstTheAI_TheResultPaysThePrizeToTheWinner()
     {
         BattleTab(1000);
@@ -363,6 +374,7 @@ public class BattleTests : IDisposable
         Assert.Equal(1400, (int)Common.mainUserInfo.gold);
         Assert.Equal(1400, (int)Saved().gold);
         Assert.Equal(StringDatabase.GetString("UI_CloudSaveSuccess"), Popup());
+        Assert.Equal(1000, UM_GameServiceManager.Instance.scores["Battle"]);   // the battle leaderboard
     }
 
     [Fact]
