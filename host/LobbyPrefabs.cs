@@ -16,8 +16,9 @@ public static class LobbyPrefabs
                 break;
             case "Prefabs/UI/SingleModeButton":
                 go.AddComponent<UIButton>();
-                Wiring.Add<SingleModeButtonController>(go).eventListener = null;
-                Wiring.Under(go.GetComponent<SingleModeButtonController>().lockButton, go.GetComponent<SingleModeButtonController>().limitStageLabel);
+                SingleModeButtonController mode = Wiring.Add<SingleModeButtonController>(go);
+                mode.eventListener = null;
+                Wiring.Under(mode.lockButton, mode.limitStageLabel);
                 break;
             case "Prefabs/UI/LanguageTypeSelectButton":
                 go.AddComponent<UIButton>();

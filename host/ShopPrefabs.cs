@@ -16,12 +16,12 @@ public static class ShopPrefabs
             case "Prefabs/UI/HelpItemContainer":
                 go.AddComponent<UIButton>();
                 go.AddComponent<HelpItemContainer>().selectedLine = Wiring.Child(go, "SelectedLine");
-                Wiring.Add<HelpItemContainer>(go);
-                Wiring.Under(go.GetComponent<HelpItemContainer>().limitedBG, go.GetComponent<HelpItemContainer>().limitedLevelLabel);
+                HelpItemContainer help = Wiring.Add<HelpItemContainer>(go);
+                Wiring.Under(help.limitedBG, help.limitedLevelLabel);
                 return go;
             case "Prefabs/UI/ChargeItemContainer":
-                Wiring.Add<ChargeItemContainer>(go);
-                Wiring.Under(go.GetComponent<ChargeItemContainer>().bonusValue, go.GetComponent<ChargeItemContainer>().bonusLabel);
+                ChargeItemContainer charge = Wiring.Add<ChargeItemContainer>(go);
+                Wiring.Under(charge.bonusValue, charge.bonusLabel);
                 return go;
             case "Prefabs/UI/PackageItemContainer":
                 Wiring.Add<PackageItemContainer>(go);
