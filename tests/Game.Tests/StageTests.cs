@@ -322,10 +322,12 @@ public class StageTests
         Assert.Equal("10", game.singleModeInfoTop.remainBulletLabel.text);
         Play.Do("tap InGameManager.OnUseNoWindItem");
         Fire(game, game.stageController.transform.Find("PopUpTarget1").position);
-        Assert.Equal("9", game.singleModeInfoTop.remainBulletLabel.text);
-        Assert.Equal("10", game.singleModeInfoTop.miniGameMowScoreLabel.text);
+        Fire(game, game.stageController.transform.Find("PopUpTarget0").position);
+        Assert.Equal("8", game.singleModeInfoTop.remainBulletLabel.text);
+        Assert.Equal("20", game.singleModeInfoTop.miniGameMowScoreLabel.text);
+        Assert.Equal(InGameFlowState.Wait, game.gameFlowState);
         Play.Run(30);
-        Assert.Equal("100", Text(game.rushResultGroup, "PrizeLabel"));
+        Assert.Equal("200", Text(game.rushResultGroup, "PrizeLabel"));
         Assert.False(game.rushResultGroup.transform.Find("BestScore").gameObject.activeSelf);
         Play.Do("tap InGameManager.OnRestart");
         Play.Run(4);

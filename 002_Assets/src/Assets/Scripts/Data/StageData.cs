@@ -15,7 +15,7 @@ public class StageData
     public int rewardExp;
     public int score0;
     public int score1;
-    public int score2;
+    public int score2 = int.MaxValue; // a stage built in code (the mini game) has no score that ends it early
     public int limitBullet;
     public int limitTime;
     public bool isRushMode;
