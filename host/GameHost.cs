@@ -124,7 +124,8 @@ public static class GameHost
     }
 
     // What the button wired to Type.Method does: call it on the active component of that type, or, with
-    // text, on the one that the button showing that text belongs to. A disabled button does nothing.
+    // text (a label's text or a sprite's name), on the one that the button showing it belongs to, with
+    // that button as a missing GameObject argument. A disabled button does nothing.
     public static object Tap(string target, string arg, string text = null, TextWriter output = null)
     {
         int dot = target.LastIndexOf('.');
@@ -132,16 +133,17 @@ public static class GameHost
         string methodName = target.Substring(dot + 1);
         Component component = null;
         Transform pressed = null;
+        GameObject button = null;
         if (text != null)
         {
-            // Of the labels reading the text, the one nearest to a component of that type.
+            // Of the labels reading the text and the sprites of that name, the one nearest to a component of that type.
             int nearest = int.MaxValue;
-            foreach (UILabel label in Engine.FindAll<UILabel>().Where(l => l.text == text && l.enabled && l.gameObject.activeInHierarchy))
+            foreach (UIWidget shown in Engine.FindAll<UIWidget>().Where(w => ((w as UILabel)?.text ?? (w as UISprite)?.spriteName) == text && w.enabled && w.gameObject.activeInHierarchy))
             {
                 int depth = 0;
                 Component found = null;
-                for (Transform t = label.transform; t != null && found == null; t = t.parent, depth++) found = t.GetComponent(type);
-                if (found != null && depth < nearest) { component = found; pressed = label.transform; nearest = depth; }
+                for (Transform t = shown.transform; t != null && found == null; t = t.parent, depth++) found = t.GetComponent(type);
+                if (found != null && depth < nearest) { component = found; pressed = shown.transform; nearest = depth; }
             }
             if (component == null) throw new InvalidOperationException("no " + type.Name + " showing \"" + text + "\"");
         }
@@ -157,12 +159,13 @@ public static class GameHost
         if (method == null) throw new InvalidOperationException("no method " + methodName + " in " + type.Name);
         for (Transform t = pressed; t != component.transform.parent; t = t.parent)
         {
-            UIButton button = t.GetComponent<UIButton>();
-            if (button == null || button.isEnabled) continue;
+            UIButton uiButton = t.GetComponent<UIButton>();
+            if (uiButton != null && button == null && text != null) button = uiButton.gameObject;
+            if (uiButton == null || uiButton.isEnabled) continue;
             output?.WriteLine("tap: the button " + PathOf(t) + " is disabled");
             return null;
         }
-        object[] args = method.GetParameters().Select(p => Convert(p.ParameterType, arg)).ToArray();
+        object[] args = method.GetParameters().Select(p => arg == null && p.ParameterType == typeof(GameObject) ? button : Convert(p.ParameterType, arg)).ToArray();
         object result = method.Invoke(component, args);
         if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)component).StartCoroutine(routine);
         return result;

@@ -10,10 +10,11 @@ public static class Program
         string data = Environment.GetEnvironmentVariable("GAME_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EasyShot");
         Directory.CreateDirectory(data);
-        // The device: its phone network country and its language.
+        // The device: its phone network country, its language, and whether it is signed in to the game service.
         NativeAdPay.NetworkCountry = Environment.GetEnvironmentVariable("DEVICE_COUNTRY");
         string language = Environment.GetEnvironmentVariable("DEVICE_LANGUAGE");
         if (language != null) Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), language);
+        if (Environment.GetEnvironmentVariable("DEVICE_SIGNED_IN") == "1") UM_GameServiceManager.TestSignIn = true;
         GameHost.Start(data, args.Length > 0 ? args[0] : "0_Intro");
         string line;
         while ((line = Console.ReadLine()) != null)

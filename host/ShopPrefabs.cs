@@ -18,6 +18,9 @@ public static class ShopPrefabs
                 go.AddComponent<HelpItemContainer>().selectedLine = Wiring.Child(go, "SelectedLine");
                 HelpItemContainer help = Wiring.Add<HelpItemContainer>(go);
                 Wiring.Under(help.limitedBG, help.limitedLevelLabel);
+                // The item's picture (placeholder art: the sprite is named after the object).
+                help.diableWindItem.AddComponent<UISprite>().spriteName = help.diableWindItem.name;
+                help.zoomItem.AddComponent<UISprite>().spriteName = help.zoomItem.name;
                 return go;
             case "Prefabs/UI/ChargeItemContainer":
                 ChargeItemContainer charge = Wiring.Add<ChargeItemContainer>(go);

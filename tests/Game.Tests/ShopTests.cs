@@ -263,6 +263,23 @@ public class ShopTests : IDisposable
         Assert.Equal(zoomCount, (int)User.zoomItemCount);
     }
 
+    // Issue 17: the rows read alike; the zoom row is told by its picture, as on a phone.
+    [Fact]
+    public void TheZoomRowIsPickedByItsPictureAndBought()
+    {
+        EquipmentViewContainer view = OpenEquipment(1000);
+        Play.Do("tap EquipmentViewContainer.OnSelectedMainTab HelpItem");
+        int zoomCount = User.zoomItemCount;
+        Play.Do("tap EquipmentViewContainer.OnSelectedHelpItem @zoomItem");
+        Assert.Equal("Zooms in for one shot.", view.helpItemDescLabel.text);
+        Assert.Equal(zoomCount.ToString(), view.HelpItemRemainCountLabel.text);
+        Play.Do("tap EquipmentViewContainer.OnBuyItem");
+        Play.Do("tap PopupDialogController.OnConfirm");
+        Assert.Equal(zoomCount + 1, (int)User.zoomItemCount);
+        Assert.Equal(700, (int)User.gold);
+        Assert.Equal((zoomCount + 1).ToString(), view.HelpItemRemainCountLabel.text);
+    }
+
     static ChargeShopContainer OpenChargeShop(string type)
     {
         Play.ToLobby();
