@@ -59,6 +59,12 @@ public static class GameHost
                 now.Clear();
                 foreach (DictionaryEntry entry in saved) now[entry.Key] = entry.Value;
             }
+            else if (first.Value is Array savedArray && first.Key.GetValue(null) is Array nowArray) Array.Copy(savedArray, nowArray, savedArray.Length);
+            else if (first.Value is IList savedList && first.Key.GetValue(null) is IList nowList)
+            {
+                nowList.Clear();
+                foreach (object item in savedList) nowList.Add(item);
+            }
         }
     }
 
@@ -118,7 +124,7 @@ public static class GameHost
 
     static void Touch(string[] words, bool down)
     {
-        pointer = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0f);
+        pointer = new Vector3(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), 0f);
         Input.SetMouse(pointer, down);
         Engine.Frame();
     }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -202,5 +203,17 @@ public class StartTests
         Assert.Equal(2, (int)user.level);
         user.level = 10;
         Assert.False(user.SetUserExpIsLevelUp(100000));
+    }
+
+    [Fact]
+    public void ATouchAtFractionalPixelsIsReadAlikeWhateverTheDecimalMark()
+    {
+        Play.Start();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Play.Do("press 360.5 300"); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(360.5f, Input.mousePosition.x);
+        Play.Do("release");
     }
 }
