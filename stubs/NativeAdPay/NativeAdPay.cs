@@ -51,6 +51,10 @@ public static class NativeAdPay
                 return new AndroidJavaObject("android.content.pm.PackageInfo");
             case "android.content.pm.PackageManager.getLaunchIntentForPackage":
                 return Application.identifier.Equals(args[0]) ? new AndroidJavaObject("android.content.Intent") : null;
+            case "android.app.Activity.getSystemService":
+                return "phone".Equals(args[0]) ? new AndroidJavaObject("android.telephony.TelephonyManager") : null;
+            case "android.telephony.TelephonyManager.<init>":
+                throw new AndroidJavaException("java.lang.NoSuchMethodError: no public constructor for android.telephony.TelephonyManager");
             case "android.telephony.TelephonyManager.getNetworkCountryIso":
                 return NetworkCountry;
             case "java.util.Locale.getDefault":

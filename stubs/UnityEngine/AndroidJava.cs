@@ -18,7 +18,10 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         public string className { get; }
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        // A new Java object: its class's constructor runs on the Java side.
+        public AndroidJavaObject(string className, params object[] args) : this(className) { AndroidJava.Dispatch(className, "<init>", args); }
+        // An object the Java side hands back.
+        internal AndroidJavaObject(string className) { this.className = className; }
         public void Call(string methodName, params object[] args) => AndroidJava.Dispatch(className, methodName, args);
         public T Call<T>(string methodName, params object[] args) => AndroidJava.Dispatch<T>(className, methodName, args);
         public void CallStatic(string methodName, params object[] args) => AndroidJava.Dispatch(className, methodName, args);
@@ -28,6 +31,11 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName) => AndroidJava.Dispatch<T>(className, fieldName, null);
         public void SetStatic<T>(string fieldName, T val) => AndroidJava.Dispatch(className, fieldName, new object[] { val });
         public void Dispose() { }
+    }
+
+    public class AndroidJavaException : Exception
+    {
+        public AndroidJavaException(string message) : base(message) { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -138,7 +139,7 @@ public class BattleTests : IDisposable
         Assert.InRange(Net.rivalScore, 8, 12);
         Assert.Equal(Net.rivalScore.ToString(), Game.multiTunbaseInfoTop.playerInfos[1].scoreLabel.text);
         UISprite emoticon = Game.multiTunbaseInfoTop.playerInfos[1].emoticonSprite;
-        if (emoticon.gameObject.activeSelf) Assert.Contains(emoticon.spriteName, new[] { "Emoticon_32", "Emoticon_33" });
+        if (emoticon.gameObject.activeSelf) Assert.Contains(emoticon.spriteName, new[] { "Emoticon_32", "Emoticon_33", "Emoticon_12", "Emoticon_18" });
         WaitFor(() => Game.mainPlayer.isPlayerControl);
         Assert.True(Net.isMyTurn);
         Assert.Equal(1f, Net.turnCount);
@@ -296,6 +297,26 @@ public class BattleTests : IDisposable
         WaitFor(() => Game.mainPlayer.isPlayerControl);
         Assert.Equal(2f, Net.turnCount);
         Assert.Equal(1, Net.setTurn);
+    }
+
+    [Fact]
+    public void Online_APhoneWritingCommaDecimalsSendsAndReadsTheSameNumbers()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Matched();
+            WaitFor(() => Game.mainPlayer.isPlayerControl);
+            Assert.Matches("\"windX\":\"-?[0-9.]+(E-?[0-9]+)?\"", rivalGot.Find(p => p.Contains("\"StartWait\"")));
+            Shoot();
+            WaitFor(() => Game.gameFlowState == InGameFlowState.ReachedBullet);
+            Play.Run(2.5f);
+            Send("{\"header\":\"StartWait\",\"windX\":\"0.5\",\"windY\":\"0\",\"windZ\":\"0\"}");
+            Play.Run(3f);
+            Assert.Equal("0,5", Game.windContainer.transform.Find("WindPowerLabel").GetComponent<UILabel>().text);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

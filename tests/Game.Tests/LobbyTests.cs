@@ -173,11 +173,14 @@ public class LobbyTests
     public void Settings_OpenShowsVersionDeviceIdAndLastSave_ThenCloses()
     {
         MainLobbyController lobby = Play.ToLobby();
+        string deviceId = Common.mainUserInfo.userUUID;
         Common.mainUserInfo.userUUID = string.Empty;
         Play.Do("tap MainLobbyController.OnClickSetting");
         Assert.True(lobby.settingContainer.gameObject.activeSelf);
         Assert.StartsWith("VER.1.0", lobby.settingContainer.clientVersionLabel.text);
-        Assert.False(string.IsNullOrEmpty(Common.mainUserInfo.userUUID));
+        // The device id is the device's: asked again, it is the same.
+        Assert.False(string.IsNullOrEmpty(deviceId));
+        Assert.Equal(deviceId, Common.mainUserInfo.userUUID);
         Assert.Null(Active("lastSaveTimeLabel"));
         Assert.False(lobby.settingContainer.debugButtonGroup.activeSelf);
         Play.Do("tap SettingContainer.OnClickCloseSetting");

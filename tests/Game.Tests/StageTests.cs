@@ -165,6 +165,24 @@ public class StageTests
     }
 
     [Fact]
+    public void AVideoContinuesTheFirstWindStageToo()
+    {
+        InGameManager game = Enter(1, user => user.currentStageIndex = 1);
+        for (int i = 0; i < 5; i++) Fire(game, new Vector3(5f, 0f, 20f));
+        Assert.True(game.stageFailResultGroup.activeSelf);
+        NativeAdPay.TestFill = true;
+        try
+        {
+            Play.Do("tap InGameManager.OnStageContinueUseAD");
+            Play.Run(1);
+        }
+        finally { NativeAdPay.TestFill = false; }
+        Assert.True(Common.mainUserInfo.isUsedContinue_FistWindFin);
+        Assert.False(game.stageFailResultGroup.activeSelf);
+        Assert.Equal(5, game.mainPlayer.equipGunController.remainBulletCount);
+    }
+
+    [Fact]
     public void TheLastBulletOfAnUntimedStageLandsWithinSeconds()
     {
         InGameManager game = Enter(1, Replay);
@@ -309,6 +327,10 @@ public class StageTests
         Fire(game, game.stageController.stageTarget_Group[0].transform.position);
         Assert.Equal(1, game.stageController.currentStep);
         Assert.True(game.stageController.currentScore > 0);
+        // After the last target the first comes again.
+        Fire(game, game.stageController.stageTarget_Group[1].transform.position);
+        Fire(game, game.stageController.stageTarget_Group[2].transform.position);
+        Assert.Equal(0, game.stageController.currentStep);
     }
 
     [Fact]

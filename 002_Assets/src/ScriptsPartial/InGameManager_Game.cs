@@ -195,7 +195,7 @@ public partial class InGameManager : MonoBehaviour
 
 			stageController.isRemainTimeStop = true;
 			mainPlayer.playerState = PlayerActionState.Wait;
-			rivalPlayer.playerState = PlayerActionState.Wait;
+			if (null != rivalPlayer) rivalPlayer.playerState = PlayerActionState.Wait;
 
 			mainPlayer.bulletFollowCamera.ShakeCamera (1f);
 
@@ -301,9 +301,9 @@ public partial class InGameManager : MonoBehaviour
 					Common.deathPoint = FMPlayer.GetSafetyPoints ();
 				}
 			}
-			stageController.isRemainTimeStop = true;
+			if (null != stageController) stageController.isRemainTimeStop = true;
 			mainPlayer.playerState = PlayerActionState.Wait;
-			rivalPlayer.playerState = PlayerActionState.Wait;
+			if (null != rivalPlayer) rivalPlayer.playerState = PlayerActionState.Wait;
 			yield return new WaitForSeconds(0.01f);
 			ScreenCapture.CaptureScreenshot("screenshot.png");
 
@@ -319,7 +319,7 @@ public partial class InGameManager : MonoBehaviour
 
 			if (global::GamePlayMode.Single_Mode == GameManager.Instance.gamePlayMode) {
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
-				Destroy(stageController.gameObject);
+				if (null != stageController) Destroy(stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
 				ArcadeRewardResultPanel.Create (Common.nowStageData, null, null, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
@@ -327,7 +327,7 @@ public partial class InGameManager : MonoBehaviour
 				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
 
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
-				Destroy(stageController.gameObject);
+				if (null != stageController) Destroy(stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
 				InWorldCupRewardResultPanel.Create (data, InGameModeType.MODE_WIND_OFF, InGameModeType.MODE_WIND_OFF, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			}

@@ -119,6 +119,11 @@ public class LobbyMultiViewContainer : MonoBehaviour
 		SetFindRivalSound(false);
 	}
 
+	void OnDestroy()
+	{
+		UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
+	}
+
 	public void OnStartMultiPlay(GameObject selected)
 	{
 		if (int.Parse(selected.name) + GamePlayMode.Multi_1 == GamePlayMode.Multi_1 && MoveOpenMenuManager.Instance.multi_1_LimitedData.level > Common.mainUserInfo.level)

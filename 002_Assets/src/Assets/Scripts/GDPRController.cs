@@ -279,6 +279,9 @@ public class GDPRController : MonoBehaviour {
 
         try { System.Diagnostics.Process.GetCurrentProcess().Kill(); }
         catch { }
+#else
+        yield return new WaitForEndOfFrame();
+        Application.Quit();
 #endif
     }
 }

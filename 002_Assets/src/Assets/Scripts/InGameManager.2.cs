@@ -599,7 +599,7 @@ public partial class InGameManager : MonoBehaviour
                             {
                                 SoundManager.Instance.PlaySFX("std_levelup");
 
-                                levelupGroup.transform.FindChild("Level/LevelLabel").GetComponent<UILabel>().text = (int)Common.mainUserInfo.level + 1 + "";
+                                levelupGroup.transform.FindChild("Level/LevelLabel").GetComponent<UILabel>().text = currentLevel + 1 + "";
 
                                 stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = GameDataBase.GetInstance().DisplayNextExp(currentLevel).ToString("#,##0") + " / " + GameDataBase.GetInstance().DisplayNextExp(currentLevel).ToString("#,##0");
 
@@ -830,7 +830,11 @@ public partial class InGameManager : MonoBehaviour
                     windMaxValue = Common.nowStageData.windMax;
                     windMinValue = Common.nowStageData.windMin;
 
-                    StartCoroutine(SetGameState(InGameFlowState.Start));
+                    // Against the computer, the check below starts it.
+                    if (!((GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_10)
+                    && !NetworkManager.Instance.isConnected
+                    && MultiAIManager.Instance.isMultiAIStart))
+                        StartCoroutine(SetGameState(InGameFlowState.Start));
 
                     IntializeDebugInfo();
 

@@ -338,8 +338,6 @@ public partial class InGameManager : MonoBehaviour
                 Common.mainUserInfo.isUsedContinue_FistWindFin = true;
                 Common.mainUserInfo.SaveUserInfo();
             }
-
-            yield break;
         }
         //-------------------------------
         isGamePlaying = true;

@@ -17,9 +17,12 @@ public class PlayerInfoContainer : MonoBehaviour
     public UISprite emoticonSprite;
     public UISprite flagSprite;
 
+    string winTrophySpriteName;
+
     void Awake()
     {
         emoticonSprite.gameObject.SetActive(false);
+        winTrophySpriteName = trophys[0].GetComponent<UISprite>().spriteName;
     }
 
     public void Initialize(string name, Texture2D icon, string flagName)
@@ -33,12 +36,13 @@ public class PlayerInfoContainer : MonoBehaviour
         foreach (GameObject e in trophys)
         {
             e.SetActive(false);
+            e.GetComponent<UISprite>().spriteName = winTrophySpriteName;
+            e.transform.FindChild("BG").gameObject.SetActive(true);
         }
 
         if (flagName != string.Empty)
             flagSprite.spriteName = flagName;
-        else
-            flagSprite.gameObject.SetActive(false);
+        flagSprite.gameObject.SetActive(flagName != string.Empty);
 
         shootOffLabel.gameObject.SetActive(false);
         shootOffLabel.text = string.Empty;

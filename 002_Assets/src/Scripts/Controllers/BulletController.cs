@@ -180,7 +180,7 @@ public class BulletController : MonoBehaviour
 
                     GameObject bullethole = Instantiate(Common.ResourceLoad("Prefabs/BulletHole/default_bullethole", FileType.prefab, true), hit.point, Quaternion.identity, hit.collider.gameObject.transform.parent) as GameObject;
 
-                    if (targetrParent.targetHitEffect == null)
+                    if (null == targetrParent || targetrParent.targetHitEffect == null)
                     {
                         Instantiate(Common.ResourceLoad("Prefabs/Effect/BulletHit_Brick", FileType.prefab, true), hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
                     }
@@ -189,7 +189,7 @@ public class BulletController : MonoBehaviour
                         Instantiate(targetrParent.targetHitEffect, hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
                     }
 
-                    if (targetrParent.targetHitSoundName == null || targetrParent.targetHitSoundName.Length == 0)
+                    if (null == targetrParent || targetrParent.targetHitSoundName == null || targetrParent.targetHitSoundName.Length == 0)
                     {
                         SoundManager.Instance.PlaySFX("std_target_default");
                     }
@@ -198,7 +198,7 @@ public class BulletController : MonoBehaviour
                         SoundManager.Instance.PlaySFX(targetrParent.targetHitSoundName);
                     }
 
-                    if (targetrParent.targetDestoryScore > 0)
+                    if (null != targetrParent && targetrParent.targetDestoryScore > 0)
                     {
                         if (addScore > 0)
                         {
@@ -478,7 +478,7 @@ public class BulletController : MonoBehaviour
                     SoundManager.Instance.PlaySFX(targetrParent.targetHitSoundName);
                 }
 
-                if (targetrParent.targetDestoryScore > 0)
+                if (null != targetrParent && targetrParent.targetDestoryScore > 0)
                 {
                     if (addScore > 0)
                     {

@@ -34,7 +34,7 @@ public class HUDFPS : MonoBehaviour
         while (true)
         {
             // Update the FPS
-            float fps = accum / frames;
+            float fps = frames > 0 ? accum / frames : 0f;
             sFPS  = fps.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
 
             color = (fps >= 30) ? Color.green : ((fps > 10) ? Color.red : Color.yellow);

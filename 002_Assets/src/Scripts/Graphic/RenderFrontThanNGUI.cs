@@ -16,7 +16,9 @@ public class RenderFrontThanNGUI : MonoBehaviour
         Transform tr = transform;
         for (int i = 0; i < tr.childCount; ++i)
         {
-            tr.GetChild(i).gameObject.GetComponent<Renderer>().material.renderQueue = rQueue;
+            Renderer childRenderer = tr.GetChild(i).gameObject.GetComponent<Renderer>();
+            if (null != childRenderer)
+                childRenderer.material.renderQueue = rQueue;
         }
     }
 }

@@ -37,11 +37,11 @@ public class ObjectPoolManager : MonoBehaviour
     public static UnityEngine.Object GetResource(string path, string fileName, FileType fileType = FileType.prefab)
     {
         UnityEngine.Object targetResource = null;
-        resourcePoolDatabase.TryGetValue(fileName, out targetResource);
+        resourcePoolDatabase.TryGetValue(path + "/" + fileName, out targetResource);
         if (null == targetResource)
         {
             targetResource = ResourceLoad(path + "/" + fileName, fileType);
-            resourcePoolDatabase[fileName] = targetResource;
+            resourcePoolDatabase[path + "/" + fileName] = targetResource;
         }
 
         return targetResource;
@@ -56,12 +56,12 @@ public class ObjectPoolManager : MonoBehaviour
 
             string diskPatchPath = ResourcePath.PatchFileFullPathFromDisk + "/" ;
             AssetBundle assetBundle = null;
-            byte[] bytes;
+            byte[] bytes = null;
             if (Common.IsEncryptDir(diskPatchPath + filePath))
             {
                 bytes = DecryptFile(diskPatchPath + filePath + "", cryptoProvider);
             }
-            else
+            else if (File.Exists(diskPatchPath + filePath))
             {
                 FileStream fs = File.Open(diskPatchPath + filePath, FileMode.Open);
                 BinaryReader br = new BinaryReader(fs);

@@ -229,7 +229,7 @@ public class AdMobMediationManager : MonoBehaviour
             closeCallback = null;
         }
 
-        LoadInterstitialAdx();
+        LoadInterstitial();
     }
 
     /// <summary>

@@ -877,13 +877,13 @@ public class EquipmentViewContainer : MonoBehaviour {
         isBuyItem = true;
         if (MainMenuTab.HelpItem != currentMainTab) {
             Common.mainUserInfo.BuyItem(currentMainTab, int.Parse(nowSelectedItem.name));
-            MainLobbyController._instance.UpdateUserInfo();
+            if (null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
             OnSelectedItem(nowSelectedItem);
             nowSelectedItem.GetComponent<ItemIconContainer>().ResetItemIcon(currentMainTab, int.Parse(nowSelectedItem.name));
         }
         else {
             Common.mainUserInfo.BuyItem(currentMainTab, (int)nowSelectedItem.GetComponent<HelpItemContainer>().helpItemData.index);
-            MainLobbyController._instance.UpdateUserInfo();
+            if (null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
             OnSelectedHelpItem(nowSelectedItem);
         }
 
@@ -959,7 +959,7 @@ public class EquipmentViewContainer : MonoBehaviour {
     public void RifleRepair() {
         Common.mainUserInfo.rifleRepair(repairRifleData, rifleRepairBuyType, rifleRepairPrice);
         OnSelectedItem(nowSelectedItem);
-        MainLobbyController._instance.UpdateUserInfo();
+        if (null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         PopupDialogController.Create(
                 StringDatabase.GetString("UI_DialogTitleMessage"),
                 StringDatabase.GetString("UI_RifleRepairBuyCompleteDesc"),
@@ -1140,15 +1140,15 @@ public class EquipmentViewContainer : MonoBehaviour {
 
     public void OnAdCallbackGold() {
         Common.mainUserInfo.SetUserGold(5000, "ShowGoldRewardVideo");
-        if (GameObject.Find("ChargeShopContainer") != null)
+        if (FindObjectOfType<ChargeShopContainer>() != null)
         {
-            GameObject.Find("ChargeShopContainer").GetComponent<ChargeShopContainer>().UpdateUserCoin();
+            FindObjectOfType<ChargeShopContainer>().UpdateUserCoin();
         }
         else
         {
             Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        MainLobbyController._instance.UpdateUserInfo();
+        if (null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
         UpdateUserCoin();
         PopupDialogController.Create(
@@ -1161,15 +1161,15 @@ public class EquipmentViewContainer : MonoBehaviour {
 
     public void OnAdCallbackCash() {
         Common.mainUserInfo.SetUserCash(2, "ShowGoldRewardVideo");
-        if (GameObject.Find("ChargeShopContainer") != null)
+        if (FindObjectOfType<ChargeShopContainer>() != null)
         {
-            GameObject.Find("ChargeShopContainer").GetComponent<ChargeShopContainer>().UpdateUserCoin();
+            FindObjectOfType<ChargeShopContainer>().UpdateUserCoin();
         }
         else
         {
             Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        MainLobbyController._instance.UpdateUserInfo();
+        if (null != MainLobbyController._instance) MainLobbyController._instance.UpdateUserInfo();
         UpdateUserCoin();
         PopupDialogController.Create(
             StringDatabase.GetString("UI_AdRewardSuccessTitle"),

@@ -105,7 +105,8 @@ public class TargetBoardContatiner : MonoBehaviour {
 		FMUtil.GetAllChilds(ref childObjects, this.gameObject, typeof(UITweener));
 		foreach(GameObject obj in childObjects.ToArray())
 		{
-			obj.GetComponent<UITweener>().enabled = (!isStop);
+			foreach(UITweener tweener in obj.GetComponents<UITweener>())
+				tweener.enabled = (!isStop);
 		}
 
 		childObjects.Clear();
@@ -120,7 +121,8 @@ public class TargetBoardContatiner : MonoBehaviour {
 		FMUtil.GetAllChilds(ref childObjects, this.gameObject, typeof(TweenPosition));
 		foreach(GameObject obj in childObjects.ToArray())
 		{
-			obj.GetComponent<TweenPosition>().enabled = (!isStop);
+			foreach(TweenPosition tweener in obj.GetComponents<TweenPosition>())
+				tweener.enabled = (!isStop);
 		}
 
 		childObjects.Clear();

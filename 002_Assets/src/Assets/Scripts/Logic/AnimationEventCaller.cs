@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class AnimationEventCaller : MonoBehaviour {
@@ -12,8 +13,8 @@ public class AnimationEventCaller : MonoBehaviour {
         char[] charSpliter = { ',' };
         string[] paramArray = param.Split(charSpliter);//, 로 구분..
                 
-        Vector3 createLocalPos = new Vector3(float.Parse(paramArray[1]), float.Parse(paramArray[2]), float.Parse(paramArray[3]));
-        Quaternion createLocalRot = Quaternion.Euler(float.Parse(paramArray[4]), float.Parse(paramArray[5]), float.Parse(paramArray[6]));
+        Vector3 createLocalPos = new Vector3(float.Parse(paramArray[1], CultureInfo.InvariantCulture), float.Parse(paramArray[2], CultureInfo.InvariantCulture), float.Parse(paramArray[3], CultureInfo.InvariantCulture));
+        Quaternion createLocalRot = Quaternion.Euler(float.Parse(paramArray[4], CultureInfo.InvariantCulture), float.Parse(paramArray[5], CultureInfo.InvariantCulture), float.Parse(paramArray[6], CultureInfo.InvariantCulture));
 
         GameObject go = Instantiate(Common.ResourceLoad("Prefabs/Effect/" + paramArray[0], FileType.prefab), transform) as GameObject;
         go.transform.localPosition = createLocalPos;

@@ -25,7 +25,7 @@ public class TargetPointInTimeStageController : StageControllerBase {
     public override IEnumerator GoNextTarget()
     {
         StartCoroutine(stageTarget_Group[currentStep].DisapearTargetBoard());
-        currentStep++;
+        currentStep = (currentStep + 1) % stageTarget_Group.Length;
         if (CheckEndGame() == false)
         {
             yield return new WaitForSeconds(nextTargetWaitSec);

@@ -201,6 +201,7 @@ public class NetworkManager : MonoBehaviour
     {
         GameManager.Instance.gamePlayMode = gamePlayMode;
 
+        UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
         UM_GameServiceManager.OnPlayerDisconnected += OnPlayerDisconnected;
 
         int serverVariantVal = 0;

@@ -123,6 +123,7 @@ public class PlatformToolsManager : MonoBehaviour
             if (launchIntent == null)
                 return false;
 
+            launchIntent.Dispose();
             return true;
         }
     }
@@ -134,7 +135,7 @@ public class PlatformToolsManager : MonoBehaviour
     public string GetDeviceUUID()
     {
         string retStr = String.Empty;
-        retStr = System.Guid.NewGuid().ToString().ToUpper();
+        retStr = SystemInfo.deviceUniqueIdentifier.ToUpper();
         return retStr;
     }
 
@@ -172,10 +173,11 @@ public class PlatformToolsManager : MonoBehaviour
     {
         string countryCode = "none";
 
-        AndroidJavaObject localTeleManager = new AndroidJavaObject("android.telephony.TelephonyManager");
-
-        //String networkCountryIso가 nil일 경우, nil로 return.
-        countryCode = localTeleManager.Call<string>("getNetworkCountryIso");
+        using (AndroidJavaClass uc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject activity = uc.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject localTeleManager = activity.Call<AndroidJavaObject>("getSystemService", "phone"))
+            //String networkCountryIso가 nil일 경우, nil로 return.
+            countryCode = localTeleManager.Call<string>("getNetworkCountryIso");
 
         return countryCode;
     }

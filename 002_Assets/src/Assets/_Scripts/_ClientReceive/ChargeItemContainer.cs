@@ -111,17 +111,17 @@ public class ChargeItemContainer : MonoBehaviour
     public void OnAdCallbackCash()
     {
         Common.mainUserInfo.SetUserCash(2, "ShowGoldRewardVideo");
-        if (GameObject.Find("ChargeShopContainer") != null)
+        if (FindObjectOfType<ChargeShopContainer>() != null)
         {
-            GameObject.Find("ChargeShopContainer").GetComponent<ChargeShopContainer>().UpdateUserCoin();
+            FindObjectOfType<ChargeShopContainer>().UpdateUserCoin();
         }
         else
         {
             Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
         }
-        if (GameObject.Find("EquipmentViewContainer") != null)
+        if (FindObjectOfType<EquipmentViewContainer>() != null)
         {
-            GameObject.Find("EquipmentViewContainer").GetComponent<EquipmentViewContainer>().UpdateUserCoin();
+            FindObjectOfType<EquipmentViewContainer>().UpdateUserCoin();
         }
         else
         {

@@ -875,7 +875,7 @@ public class PlayerManager : MonoBehaviour
                         if (playerState == PlayerActionState.FireReady)
                         {
                             Common.InGmaeManager.exitButton.SetActive(false);
-                            ForceShoot(new Vector3(shootLastHitRotation.x, shootLastHitRotation.y, shootLastHitRotation.z),
+                            ForceShoot(this.transform.rotation.eulerAngles,
                                 new Vector3(aiTargetPosition.x, aiTargetPosition.y, aiTargetPosition.z));
                             aiTargetPosition = Vector3.zero;
                             shootLastHitRotation = this.transform.rotation.eulerAngles;

@@ -28,13 +28,22 @@ public class ADTest : MonoBehaviour
         UM_Location.OnLocaleLoaded += OnLocaleLoaded;
         UM_Location.Instance.GetLocale();
 
+#if UNITY_IOS
+        Advertisement.Initialize(unityAds_Ios, true);
+#else
         Advertisement.Initialize(unityAds_Android, true);
+#endif
 
 
 #if UNITY_ANDROID
         adcolony_appId = adcolony_Android;
         adcolony_zoneString = adcolony_zoneString_Android;
 #endif
+    }
+
+    void OnDestroy()
+    {
+        UM_Location.OnLocaleLoaded -= OnLocaleLoaded;
     }
 
     public void ShowRewardedVideoAd()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using LitJson;
 using SA.Common.Pattern;
@@ -162,17 +163,17 @@ public partial class InGameManager : MonoBehaviour
 	public void SendStartWait(Vector3 windDirection) {
 		Packet_StartWait sendPacket = new Packet_StartWait();
 		sendPacket.header = PacketHeader.StartWait.ToString();
-		sendPacket.windX = windDirection.x.ToString();
-		sendPacket.windY = windDirection.y.ToString();
-		sendPacket.windZ = windDirection.z.ToString();
+		sendPacket.windX = windDirection.x.ToString(CultureInfo.InvariantCulture);
+		sendPacket.windY = windDirection.y.ToString(CultureInfo.InvariantCulture);
+		sendPacket.windZ = windDirection.z.ToString(CultureInfo.InvariantCulture);
 		NetworkManager.Instance.SendPacket<Packet_StartWait>(sendPacket);
 	}
 	
 	public void OnRecvStartWait(string recvPacketStr) {
 		Packet_StartWait recvPacket = JsonMapper.ToObject<Packet_StartWait>(recvPacketStr);
-		netRivalWind.x = float.Parse(recvPacket.windX);
-		netRivalWind.y = float.Parse(recvPacket.windY);
-		netRivalWind.z = float.Parse(recvPacket.windZ);
+		netRivalWind.x = float.Parse(recvPacket.windX, CultureInfo.InvariantCulture);
+		netRivalWind.y = float.Parse(recvPacket.windY, CultureInfo.InvariantCulture);
+		netRivalWind.z = float.Parse(recvPacket.windZ, CultureInfo.InvariantCulture);
 		StartCoroutine(SetGameState(InGameFlowState.Network_Wait));
 	}
 	
@@ -202,9 +203,9 @@ public partial class InGameManager : MonoBehaviour
 		if(lasSendMoveAimTime + 0.25f < Time.time) {
 			Packet_MoveAim sendPacket = new Packet_MoveAim();
 			sendPacket.header = PacketHeader.MoveAim.ToString();
-			sendPacket.rotX = rotValue.x.ToString();
-			sendPacket.rotY = rotValue.y.ToString();
-			sendPacket.rotZ = rotValue.z.ToString();
+			sendPacket.rotX = rotValue.x.ToString(CultureInfo.InvariantCulture);
+			sendPacket.rotY = rotValue.y.ToString(CultureInfo.InvariantCulture);
+			sendPacket.rotZ = rotValue.z.ToString(CultureInfo.InvariantCulture);
 			NetworkManager.Instance.SendPacket<Packet_MoveAim>(sendPacket);
 			lasSendMoveAimTime = Time.time;
 		}
@@ -214,9 +215,9 @@ public partial class InGameManager : MonoBehaviour
 		Packet_MoveAim recvPacket = JsonMapper.ToObject<Packet_MoveAim>(recvPacketStr);
 		
 		Vector3 rotValue = new Vector3();
-		rotValue.x = float.Parse(recvPacket.rotX);
-		rotValue.y = float.Parse(recvPacket.rotY);
-		rotValue.z = float.Parse(recvPacket.rotZ);
+		rotValue.x = float.Parse(recvPacket.rotX, CultureInfo.InvariantCulture);
+		rotValue.y = float.Parse(recvPacket.rotY, CultureInfo.InvariantCulture);
+		rotValue.z = float.Parse(recvPacket.rotZ, CultureInfo.InvariantCulture);
 		rivalPlayer.ForcePlayerRotation(rotValue);
 	}
 	
@@ -224,13 +225,13 @@ public partial class InGameManager : MonoBehaviour
 		Packet_ShootBullet sendPacket = new Packet_ShootBullet();
 		sendPacket.header = PacketHeader.ShootBullet.ToString();
 		
-		sendPacket.rotX = rotValue.x.ToString();
-		sendPacket.rotY = rotValue.y.ToString();
-		sendPacket.rotZ = rotValue.z.ToString();
+		sendPacket.rotX = rotValue.x.ToString(CultureInfo.InvariantCulture);
+		sendPacket.rotY = rotValue.y.ToString(CultureInfo.InvariantCulture);
+		sendPacket.rotZ = rotValue.z.ToString(CultureInfo.InvariantCulture);
 		
-		sendPacket.hitX = hitPosition.x.ToString();
-		sendPacket.hitY = hitPosition.y.ToString();
-		sendPacket.hitZ = hitPosition.z.ToString();
+		sendPacket.hitX = hitPosition.x.ToString(CultureInfo.InvariantCulture);
+		sendPacket.hitY = hitPosition.y.ToString(CultureInfo.InvariantCulture);
+		sendPacket.hitZ = hitPosition.z.ToString(CultureInfo.InvariantCulture);
 		
 		NetworkManager.Instance.SendPacket<Packet_ShootBullet>(sendPacket);
 	}
@@ -239,14 +240,14 @@ public partial class InGameManager : MonoBehaviour
 		Packet_ShootBullet recvPacket = JsonMapper.ToObject<Packet_ShootBullet>(recvPacketStr);
 
 		Vector3 rotValue = new Vector3();
-		rotValue.x = float.Parse(recvPacket.rotX);
-		rotValue.y = float.Parse(recvPacket.rotY);
-		rotValue.z = float.Parse(recvPacket.rotZ);
+		rotValue.x = float.Parse(recvPacket.rotX, CultureInfo.InvariantCulture);
+		rotValue.y = float.Parse(recvPacket.rotY, CultureInfo.InvariantCulture);
+		rotValue.z = float.Parse(recvPacket.rotZ, CultureInfo.InvariantCulture);
 
 		Vector3 hitPosition = new Vector3();
-		hitPosition.x = float.Parse(recvPacket.hitX);
-		hitPosition.y = float.Parse(recvPacket.hitY);
-		hitPosition.z = float.Parse(recvPacket.hitZ);
+		hitPosition.x = float.Parse(recvPacket.hitX, CultureInfo.InvariantCulture);
+		hitPosition.y = float.Parse(recvPacket.hitY, CultureInfo.InvariantCulture);
+		hitPosition.z = float.Parse(recvPacket.hitZ, CultureInfo.InvariantCulture);
 		rivalPlayer.ForceShoot(rotValue, hitPosition);
 	}
 
@@ -353,7 +354,7 @@ public partial class InGameManager : MonoBehaviour
 
 		int[] failIndex = new int[] {32, 33, 12, 18};
 		
-		int randomIndex = UnityEngine.Random.Range(0, 2);
+		int randomIndex = UnityEngine.Random.Range(0, failIndex.Length);
 		SendEmotionChat(failIndex[randomIndex]);
 		multiTunbaseInfoTop.playerInfos[1].SetEmoticon(failIndex[randomIndex]);
 		Debug.Log("SetAIEmotion " + GameDateBaseHelper.emoticonDataBase[failIndex[randomIndex]]);
@@ -377,9 +378,9 @@ public partial class InGameManager : MonoBehaviour
 	public void OnAdCallbackCash(){
 		
 		Common.mainUserInfo.SetUserCash(2, "ShowGoldRewardVideo");
-		if(GameObject.Find("ChargeShopContainer")!=null) GameObject.Find("ChargeShopContainer").GetComponent<ChargeShopContainer>().UpdateUserCoin();
+		if(FindObjectOfType<ChargeShopContainer>()!=null) FindObjectOfType<ChargeShopContainer>().UpdateUserCoin();
 		else Evledex4Unity.Instance.plusLog("ChargeShopContainer==NULL");
-		if(GameObject.Find("EquipmentViewContainer")!=null) GameObject.Find("EquipmentViewContainer").GetComponent<EquipmentViewContainer>().UpdateUserCoin();
+		if(FindObjectOfType<EquipmentViewContainer>()!=null) FindObjectOfType<EquipmentViewContainer>().UpdateUserCoin();
 		else Evledex4Unity.Instance.plusLog("EquipmentViewContainer==NULL");
 		
 		PopupDialogController.Create( StringDatabase.GetString("UI_AdRewardSuccessTitle"), 

@@ -18,13 +18,13 @@ public class IncreaseCountLabel : MonoBehaviour
         while (timeChk < playTime)
         {
             currentCount = (int)Mathf.Lerp(0.0f, endValue, timeChk / playTime);
-            countLabel.text = currentCount.ToString("#,###");
+            countLabel.text = currentCount.ToString("#,0");
 
             timeChk += Time.deltaTime;
             yield return null;
         }
 
-        countLabel.text = endValue.ToString("#,###");
+        countLabel.text = endValue.ToString("#,0");
 
         if (null != endEventListener)
             endEventListener.SendMessage(endFunction);

@@ -544,7 +544,9 @@ public partial class InGameManager : MonoBehaviour {
 		newEquipmentViewContainer.transform.localPosition = Vector3.zero;
 		newEquipmentViewContainer.GetComponent<EquipmentViewContainer>().closeButton.SetActive(true);
 		newEquipmentViewContainer.GetComponent<EquipmentViewContainer>().guardBG.SetActive(true);
-		newEquipmentViewContainer.GetComponent<EquipmentViewContainer>().OnSelectedMainTab(new GameObject("HelpItem"));
+		GameObject helpItemTab = new GameObject("HelpItem");
+		newEquipmentViewContainer.GetComponent<EquipmentViewContainer>().OnSelectedMainTab(helpItemTab);
+		Destroy(helpItemTab);
 		newEquipmentViewContainer.GetComponent<EquipmentViewContainer>().UpdateUserCoin();
 		
 		newEquipmentViewContainer.GetComponent<EquipmentViewContainer>().closeEventListener = this.gameObject;

@@ -112,9 +112,10 @@ public class UserInfo
                 SaveData();
             }
 
-            if(userUUID == string.Empty)
+            if(Common.mainUserInfo.userUUID == string.Empty)
             {
-                userUUID = PlatformToolsManager.Instance.GetDeviceUUID();
+                Common.mainUserInfo.userUUID = PlatformToolsManager.Instance.GetDeviceUUID();
+                SaveData();
             }
 
 

@@ -124,7 +124,7 @@ public partial class InGameManager : MonoBehaviour {
 
         if (null == loadStageObject) {
             Debug.LogError("Not found stage level data.");
-            yield return null;
+            yield break;
         }
 
         if (null != stageController) {
@@ -162,7 +162,7 @@ public partial class InGameManager : MonoBehaviour {
                 (Common.rivalUserInfo == null ||
                 NetworkManager.Instance.isDisconnectedRival || !NetworkManager.Instance.isConnected)) {
                 this.OnMoveLobby();
-                yield return null;
+                yield break;
             }
             else {
                 rivalPlayer.userInfo = Common.rivalUserInfo;
