@@ -6,7 +6,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 8: ads, the ad and billing test scenes, social, cloud save and quitting in a stage.
+// Ads, the ad and billing test scenes, social, cloud save and quitting in a stage.
 public class AdsSocialTests : IDisposable
 {
     readonly List<string> log = new List<string>();

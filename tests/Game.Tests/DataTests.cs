@@ -4,7 +4,7 @@ using Assets.Scripts.Util;
 using UnityEngine;
 using Xunit;
 
-// Issue 2: the data layer: tables, strings, prefs, the resource pool, enums and battle packets.
+// The data layer: tables, strings, prefs, the resource pool, enums and battle packets.
 public class DataTests
 {
     static GameDataBase LoadTables()

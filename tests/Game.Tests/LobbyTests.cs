@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 4: the lobby: header, tabs, stage map, time race, settings, popups, back key, menus, free coins, more games.
+// The lobby: header, tabs, stage map, time race, settings, popups, back key, menus, free coins, more games.
 public class LobbyTests
 {
     static void Reload()

@@ -263,7 +263,7 @@ public class ShopTests : IDisposable
         Assert.Equal(zoomCount, (int)User.zoomItemCount);
     }
 
-    // Issue 17: the rows read alike; the zoom row is told by its picture, as on a phone.
+    // The rows read alike; the zoom row is told by its picture, as on a phone.
     [Fact]
     public void TheZoomRowIsPickedByItsPictureAndBought()
     {

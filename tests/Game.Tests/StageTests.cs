@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 6: playing a stage, from the lobby's stage popup to the result.
+// Playing a stage, from the lobby's stage popup to the result.
 public class StageTests
 {
     // The lobby's stage popup starts the stage; arrange sets up the player's save first.

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 3: the start, from the intro through privacy, GDPR and loading to the lobby; the user save.
+// The start, from the intro through privacy, GDPR and loading to the lobby; the user save.
 public class StartTests
 {
     static string Scene() { return SceneManager.GetActiveScene().name; }

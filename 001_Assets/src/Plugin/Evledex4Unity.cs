@@ -14,7 +14,7 @@ public class Evledex4Unity : MonoBehaviour
 
 	// 定义包名和类名。
 	private readonly string UnityPlayerName = "com.unity3d.player.UnityPlayer";
-	private string AdndroidAdPackageName;
+	private string AndroidAdClassName;
 	private string AndroidPayClassName;
 
 	public static Evledex4Unity Instance {
@@ -29,7 +29,7 @@ public class Evledex4Unity : MonoBehaviour
 	private void Init ()
 	{
 		if (mAndroidAdClass == null)
-			mAndroidAdClass = new AndroidJavaClass (AdndroidAdPackageName);
+			mAndroidAdClass = new AndroidJavaClass (AndroidAdClassName);
 
 		if (mAndroidPayClass == null)
 			mAndroidPayClass = new AndroidJavaClass (AndroidPayClassName);
@@ -146,8 +146,8 @@ public class Evledex4Unity : MonoBehaviour
 
 	public long getFakeServerTime ()
 	{
-		DateTime centuryBegin = new DateTime (1970, 1, 1);
-		return (DateTime.Now.Ticks - centuryBegin.Ticks) / 10000000;
+		DateTime unixEpoch = new DateTime (1970, 1, 1);
+		return (DateTime.Now.Ticks - unixEpoch.Ticks) / 10000000;
 	}
 
 	public void Toast (string msg)
@@ -194,9 +194,9 @@ public class Evledex4Unity : MonoBehaviour
 			if (Input.GetTouch (0).phase == TouchPhase.Began) {
 				float x = Input.GetTouch (0).position.x;
 				float y = Input.GetTouch (0).position.y;
-				bool flag = mAndroidAdClass.CallStatic<bool> ("checkVideoIconClick", x, y);
-				Debug.Log ("+++ CheckInVideoIconArea : x: " + x + " y: " + y + "flag: " + flag);
-				return flag;
+				bool isClicked = mAndroidAdClass.CallStatic<bool> ("checkVideoIconClick", x, y);
+				Debug.Log ("+++ CheckInVideoIconArea : x: " + x + " y: " + y + "flag: " + isClicked);
+				return isClicked;
 			}
 		}
 		return false;
@@ -214,10 +214,10 @@ public class Evledex4Unity : MonoBehaviour
 	{
 		WWW www = new WWW (path);
 		yield return www;
-		string name = www.text;
-		Debug.Log ("+++--- name: " + name);
-		string[] strArray = name.Split ('_');
-		AdndroidAdPackageName = strArray [0];
+		string classNames = www.text;
+		Debug.Log ("+++--- name: " + classNames);
+		string[] strArray = classNames.Split ('_');
+		AndroidAdClassName = strArray [0];
 		AndroidPayClassName = strArray [1];
 		Init ();
 	}

@@ -17,7 +17,7 @@ public class ArcadeRewardResultPanel : MonoBehaviour
         GameObject instance = GameObject.Instantiate(Common.ResourceLoad("Prefabs/UI/ArcadeRewardResultPanel", FileType.prefab, true), rootTransform) as GameObject;
         ArcadeRewardResultPanel panel = instance.GetComponent<ArcadeRewardResultPanel>();
 
-        panel.stageLabel.text = ((int)stageData.index + 1).ToString();
+        panel.stageLabel.text = (stageData.index + 1).ToString();
         panel.nextModeLabel.gameObject.SetActive(nextMode.HasValue);
         if (nextMode.HasValue)
             panel.nextModeLabel.text = nextMode + " / " + afterNextMode;

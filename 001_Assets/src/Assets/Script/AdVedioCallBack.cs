@@ -96,7 +96,7 @@ public class AdVedioCallBack : MonoBehaviour
 		if (isPause && (Time.realtimeSinceStartup - timeAtPauseStart > 5)) {
 			isPause = false;
 			
-			Evledex4Unity.Instance.AndroidFullAd (("11"));
+			Evledex4Unity.Instance.AndroidFullAd ("11");
 			
 		}
 		
@@ -135,7 +135,7 @@ public class AdVedioCallBack : MonoBehaviour
 			PlayerPrefs.SetInt ("Top_Ads_Count", PlayerPrefs.GetInt ("Top_Ads_Count", 0) + 1); 
 			Evledex4Unity.Instance.showTopVideoIcon ();
 			RifleData data = GameDataBase.GetInstance ().GetRifleData (RIFFLE_DURABILITY_VALUE.TYPE.BOW_1_IDX);
-			Common.mainUserInfo.riffleDurability [(int)RIFFLE_DURABILITY_VALUE.TYPE.BOW_1_IDX] = data.durability;
+			Common.mainUserInfo.riffleDurability [RIFFLE_DURABILITY_VALUE.TYPE.BOW_1_IDX] = data.durability;
 			Common.mainUserInfo.SaveData();
 			PopupDialogController.Create (StringDatabase.GetString ("UI_AdRewardSuccessTitle"), "You obtained Hardwood Bow", PopupType.OK, gameObject, "RewardAdsEndBGMCheck");
             if (GameObject.Find("EquipmentViewContainer") != null)
@@ -146,7 +146,7 @@ public class AdVedioCallBack : MonoBehaviour
 			PlayerPrefs.SetInt ("Top_Ads_Count", PlayerPrefs.GetInt ("Top_Ads_Count", 0) + 1); 
 			Evledex4Unity.Instance.showTopVideoIcon ();
 			BulletData data = GameDataBase.GetInstance ().GetBulletData (BULLET_COUNT_VALUE.TYPE.BASIC);
-			Common.mainUserInfo.bulletCount [(int)BULLET_COUNT_VALUE.TYPE.BASIC] = data.count;
+			Common.mainUserInfo.bulletCount [BULLET_COUNT_VALUE.TYPE.BASIC] = data.count;
 			Common.mainUserInfo.SaveData();
 			PopupDialogController.Create (StringDatabase.GetString ("UI_AdRewardSuccessTitle"), "You obtained Hardwood Arrow", PopupType.OK, gameObject, "RewardAdsEndBGMCheck");
 			if (GameObject.Find ("EquipmentViewContainer") != null) {

@@ -42,7 +42,7 @@ public class GDPRController : MonoBehaviour {
         else
             loadingTopPanel.SetActive(true);
 
-        bool isGDRP = false;
+        bool isGDPR = false;
         if (Common.gdprCountryCode == "none" || Common.gdprCountryCode == "UN" || Common.gdprCountryCode == string.Empty || Common.gdprCountryCode == null)
         {
             if (debugLabel.gameObject.activeInHierarchy)
@@ -56,7 +56,7 @@ public class GDPRController : MonoBehaviour {
             {
                 if (gdprCountryCodes[i].Equals(Common.gdprCountryCode, System.StringComparison.OrdinalIgnoreCase))
                 {
-                    isGDRP = true;
+                    isGDPR = true;
                     break;
                 }
             }
@@ -65,9 +65,9 @@ public class GDPRController : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
 
         if (debugLabel.gameObject.activeInHierarchy)
-            debugLabel.text += "\nCheck GDPR Country Code : " + Common.gdprCountryCode + " , " + isGDRP.ToString();
+            debugLabel.text += "\nCheck GDPR Country Code : " + Common.gdprCountryCode + " , " + isGDPR.ToString();
 
-        if (isGDRP)
+        if (isGDPR)
         {
             Prefs.SetBoolean(PrefsKeys.is_GDPR_EU_Country, true);
             Common.isGDPRCountry = true;

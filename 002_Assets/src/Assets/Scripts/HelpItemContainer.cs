@@ -24,7 +24,7 @@ public class HelpItemContainer : MonoBehaviour
         diableWindItem.SetActive(false);
         zoomItem.SetActive(false);
 
-        if ((int)helpItemData.limitLevel > (int)Common.mainUserInfo.level)
+        if (helpItemData.limitLevel > (int)Common.mainUserInfo.level)
         {
             limitedBG.SetActive(true);
             limitedLevelLabel.text = "LV." + helpItemData.limitLevel;
@@ -37,14 +37,14 @@ public class HelpItemContainer : MonoBehaviour
 
 		int price = 0;
 
-		if ((int)helpItemData.gold > 0)
+		if (helpItemData.gold > 0)
 		{
-            price = (int)helpItemData.gold;
+            price = helpItemData.gold;
 			priceIcon.spriteName = "coin";
 		}
-		else if ((int)helpItemData.dia > 0)
+		else if (helpItemData.dia > 0)
 		{
-            price = (int)helpItemData.dia;
+            price = helpItemData.dia;
 			priceIcon.spriteName = "cash";
         }
         else

@@ -72,9 +72,9 @@ public partial class InGameManager : MonoBehaviour
 	}
 
 	public void IntializeDebugInfo() {
-		reloadSpeedValueLabel.text = mainPlayer.userInfo.GetAddReloadSpeed().ToString("0%");;
-		bulletSpeedValueLabel.text = mainPlayer.userInfo.GetAddBulletSpeed().ToString("0%");;
-		decWindPowerLabel.text = mainPlayer.userInfo.GetDecreaseWindPower().ToString("0%");;
+		reloadSpeedValueLabel.text = mainPlayer.userInfo.GetAddReloadSpeed().ToString("0%");
+		bulletSpeedValueLabel.text = mainPlayer.userInfo.GetAddBulletSpeed().ToString("0%");
+		decWindPowerLabel.text = mainPlayer.userInfo.GetDecreaseWindPower().ToString("0%");
 		windMinValueLabel.text = windMinValue.ToString("0.0");
 		windMaxValueLabel.text = windMaxValue.ToString("0.0");
 		attachWindLabel.text = Common.windPowerAdjustValue.ToString("0.000");
@@ -93,8 +93,8 @@ public partial class InGameManager : MonoBehaviour
 	}
 
 	public void OnDecWindPower(GameObject selectedButton) {
-		BulletData bulletDate = mainPlayer.userInfo.GetEquipBulletDate();
-		bulletDate.decreaseWind += (selectedButton.name.Contains("+")) ? 0.01f : -0.01f;
+		BulletData bulletData = mainPlayer.userInfo.GetEquipBulletDate();
+		bulletData.decreaseWind += (selectedButton.name.Contains("+")) ? 0.01f : -0.01f;
 		decWindPowerLabel.text = mainPlayer.userInfo.GetDecreaseWindPower().ToString("0%");
 	}
 
@@ -262,9 +262,9 @@ public partial class InGameManager : MonoBehaviour
 	
 	public void OnRecvChangeWeapon(string recvPacketStr) {
 		Packet_ChangeWeapon recvPacket = JsonMapper.ToObject<Packet_ChangeWeapon>(recvPacketStr);
-		Common.rivalUserInfo.currentRiffleIndex = (int)recvPacket.rifleIndex;
-		Common.rivalUserInfo.currentBulletIndex = (int)recvPacket.bulletIndex;
-		Common.rivalUserInfo.currentArmIndex = (int)recvPacket.armIndex;
+		Common.rivalUserInfo.currentRiffleIndex = recvPacket.rifleIndex;
+		Common.rivalUserInfo.currentBulletIndex = recvPacket.bulletIndex;
+		Common.rivalUserInfo.currentArmIndex = recvPacket.armIndex;
 		rivalPlayer.ResetPlayerItem();
 	}
 	
@@ -278,7 +278,7 @@ public partial class InGameManager : MonoBehaviour
 	public void SendEmotionChat(int emotionChat) {
 		Packet_EmoticonChat sendPacket = new Packet_EmoticonChat();
 		sendPacket.header = PacketHeader.EmoticonChat.ToString();
-		sendPacket.emoticonIndex = (int)emotionChat;
+		sendPacket.emoticonIndex = emotionChat;
 		NetworkManager.Instance.SendPacket<Packet_EmoticonChat>(sendPacket);
 	}
 	
@@ -298,7 +298,7 @@ public partial class InGameManager : MonoBehaviour
 		}
 	}
 
-	void OnApplicationPause(bool flag) {
+	void OnApplicationPause(bool pauseStatus) {
 		Evledex4Unity.Instance.plusLog("InGameManager.OnApplicationPause");
 	}
 

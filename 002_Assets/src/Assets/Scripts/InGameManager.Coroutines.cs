@@ -9,9 +9,8 @@ public partial class InGameManager : MonoBehaviour
 	#region emoticon
 	protected IEnumerator OnSendEmoticon(int point)
 	{
-		int emoticonNumber = 0;
+		int emoticonNumber;
 		MultiAIManager.Instance.GetTargetNo ();
-		emoticonNumber = 1;
 		if (point < 10) {
 			emoticonNumber = Random.Range (0, 2) != 0 ? 5 : 4;
 		} else {
@@ -152,8 +151,8 @@ public partial class InGameManager : MonoBehaviour
 		if (state == InGameFlowState.SUCCESS) {
 			SoundManager.Instance.PlaySFX (SOUND_RESOURCES.EFF_CLEAR, Vector3.zero);
 
-			InGameModeType inGameModeType = InGameModeType.MODE_IN_GAME;
-			InGameModeType inGameModeType2 = InGameModeType.MODE_IN_GAME;
+			InGameModeType nextModeType = InGameModeType.MODE_IN_GAME;
+			InGameModeType afterNextModeType = InGameModeType.MODE_IN_GAME;
 
 			if (global::GamePlayMode.Single_Mode == GameManager.Instance.gamePlayMode) {
 				//아케이드 레벨업인 경우
@@ -170,27 +169,27 @@ public partial class InGameManager : MonoBehaviour
 
 				if (null != ArcadeModeManager.Instance.nextArcadeData) {
 					if (ArcadeModeManager.Instance.nextArcadeData.spotType.StartsWith ("no_wind")) {
-						inGameModeType = InGameModeType.MODE_WIND_OFF;
+						nextModeType = InGameModeType.MODE_WIND_OFF;
 					} else if (ArcadeModeManager.Instance.nextArcadeData.spotType.StartsWith ("big_wind")) {
-						inGameModeType = InGameModeType.MODE_BIG_WIND;
+						nextModeType = InGameModeType.MODE_BIG_WIND;
 					}
 
 					InGameModeType[] tempArray;
 					tempArray = new InGameModeType[] { InGameModeType.MODE_DEFFENCE, InGameModeType.MODE_HORDE, InGameModeType.MODE_BATTLE };
-					inGameModeType2 = tempArray[Random.Range (0, tempArray.Length)];
+					afterNextModeType = tempArray[Random.Range (0, tempArray.Length)];
 				}
 			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
 				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
 				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
 				if (data.spotType.StartsWith ("no_wind")) {
-					inGameModeType = InGameModeType.MODE_WIND_OFF;
+					nextModeType = InGameModeType.MODE_WIND_OFF;
 				} else if (data.spotType.StartsWith ("big_wind")) {
-					inGameModeType = InGameModeType.MODE_BIG_WIND;
+					nextModeType = InGameModeType.MODE_BIG_WIND;
 				}
 
 				InGameModeType[] tempArray;
 				tempArray = new InGameModeType[] { InGameModeType.MODE_DEFFENCE, InGameModeType.MODE_HORDE, InGameModeType.MODE_BATTLE };
-				inGameModeType2 = tempArray[Random.Range (0, tempArray.Length)];
+				afterNextModeType = tempArray[Random.Range (0, tempArray.Length)];
 			}
 
 			stageController.isRemainTimeStop = true;
@@ -219,11 +218,11 @@ public partial class InGameManager : MonoBehaviour
 				ArcadeModeManager.Instance.TryRecordArcadeRank ();
 
 				ArcadeModeManager.Instance.nowArcadeData = ArcadeModeManager.Instance.GetArcadeNextSpotData ();
-				ArcadeModeManager.Instance.SetNextSpotType (inGameModeType);
+				ArcadeModeManager.Instance.SetNextSpotType (nextModeType);
 				Common.nowArcadeModeType = ArcadeModeManager.Instance.nowArcadeData.spotType;
 
 				ArcadeModeManager.Instance.nextArcadeData = ArcadeModeManager.Instance.GetArcadeNextSpotData ();
-				ArcadeModeManager.Instance.SetNextSpotType (inGameModeType2);
+				ArcadeModeManager.Instance.SetNextSpotType (afterNextModeType);
 				Common.nextArcadeModeType = ArcadeModeManager.Instance.nextArcadeData.spotType;
 
 				//다시 데이터 초기화
@@ -256,10 +255,10 @@ public partial class InGameManager : MonoBehaviour
 				Debug.Log ("others + " + ArcadeModeManager.Instance.nextArcadeData.gameType);
 
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
-				GameObject stageData = Instantiate ((GameObject)tmpObject) as GameObject;
+				GameObject stageObject = Instantiate ((GameObject)tmpObject) as GameObject;
 				Destroy (stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
-				ArcadeRewardResultPanel.Create (data, inGameModeType, inGameModeType2, Restart, OnResultConfirmSingleMode, OnMoveLobby);
+				ArcadeRewardResultPanel.Create (data, nextModeType, afterNextModeType, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			} else if (global::GamePlayMode.Single_World_Cup == GameManager.Instance.gamePlayMode) {
 				string roundKey = "integrated_" + Common.mainUserInfo.worldcup_Normal_currentStageIndex;
 				WorldCupData data = GameDataBase.GetInstance ().GetWorldCupData (roundKey);
@@ -269,10 +268,10 @@ public partial class InGameManager : MonoBehaviour
 				nextData.ready = true;
 
 				Object tmpObject = Common.ResourceLoad ("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName);
-				GameObject stageData = Instantiate ((GameObject)tmpObject) as GameObject;
+				GameObject stageObject = Instantiate ((GameObject)tmpObject) as GameObject;
 				Destroy (stageController.gameObject);
 				isMultiPauseLeaveRoom = false;
-				InWorldCupRewardResultPanel.Create (data, inGameModeType, inGameModeType2, Restart, OnResultConfirmSingleMode, OnMoveLobby);
+				InWorldCupRewardResultPanel.Create (data, nextModeType, afterNextModeType, Restart, OnResultConfirmSingleMode, OnMoveLobby);
 			}
 		}
 		//SUCCESS END
@@ -337,7 +336,6 @@ public partial class InGameManager : MonoBehaviour
 			if (null != sceneObject) {
 				Destroy (sceneObject);
 			}
-			yield break;
 		}
 	}
 

@@ -41,20 +41,20 @@ public partial class InGameManager : MonoBehaviour
                     mainPlayer.SetWaitPosition();
                     stageController.AllStopMoveTarget(false);
 
-                    if (bonusTargetObject == null && apearBonusCount < 3 && UnityEngine.Random.Range(0f, 100f) < Common.apearBonusTargetPer)
+                    if (bonusTargetObject == null && appearBonusCount < 3 && UnityEngine.Random.Range(0f, 100f) < Common.apearBonusTargetPer)
                     {
                         var targetAsset = UnityEngine.Random.Range(0f, 100f) < Common.apearCashTargetPer ? "/ParachuteBoxCashTarget" : "/ParachuteBoxCoinTarget";
 
                         var createPos = new Vector3(UnityEngine.Random.Range(-3f, 3f), 0, UnityEngine.Random.Range(20f, 30f));
 
-                        var tempTransforom = stageController.gameObject.transform.FindChild("MeterSign/End Wall");
+                        var endWall = stageController.gameObject.transform.FindChild("MeterSign/End Wall");
 
-                        if (null == tempTransforom)
-                            tempTransforom = stageController.gameObject.transform.FindChild("MeterSign (1)/End Wall");
+                        if (null == endWall)
+                            endWall = stageController.gameObject.transform.FindChild("MeterSign (1)/End Wall");
 
-                        if (null != tempTransforom)
+                        if (null != endWall)
                         {
-                            var endBoxZ = tempTransforom.position.z - tempTransforom.GetComponent<BoxCollider>().transform.localScale.z / 2;
+                            var endBoxZ = endWall.position.z - endWall.GetComponent<BoxCollider>().transform.localScale.z / 2;
 
                             if (endBoxZ < createPos.z)
                             {
@@ -63,7 +63,7 @@ public partial class InGameManager : MonoBehaviour
                         }
 
                         bonusTargetObject = Instantiate(Common.ResourceLoad("Prefabs/Target" + targetAsset), createPos, Quaternion.identity, stageController.gameObject.transform) as GameObject;
-                        apearBonusCount++;
+                        appearBonusCount++;
                     }
                 }
                 break;
@@ -402,7 +402,7 @@ public partial class InGameManager : MonoBehaviour
 
                     if (isChangeDefaltBullet)
                     {
-                        StartCoroutine(ChangeDefaltBulletNotice());
+                        StartCoroutine(ChangeDefaultBulletNotice());
                         isChangeDefaltBullet = false;
                     }
                 }
@@ -720,7 +720,7 @@ public partial class InGameManager : MonoBehaviour
                     {
                         if (NetworkManager.Instance.isMyWin)
                         {
-                            Common.mainUserInfo.SetMultiScore(Common.multiPrize[(int)GameManager.Instance.gamePlayMode - 3]);
+                            Common.mainUserInfo.SetMultiScore(Common.multiPrize[(int)GameManager.Instance.gamePlayMode - (int)GamePlayMode.Multi_1]);
 
                             if (GameManager.Instance.multiWinPrice > 0)
                             {
@@ -863,11 +863,11 @@ public partial class InGameManager : MonoBehaviour
 
                     foreach (Transform child in rangeObjects)
                     {
-                        int distNumver;
+                        int distNumber;
                         if (!child.name.Contains("End Wall"))
                         {
-                            distNumver = int.Parse(child.name);
-                            if (Common.nowStageData.distStart <= distNumver && distNumver <= Common.nowStageData.distEnd)
+                            distNumber = int.Parse(child.name);
+                            if (Common.nowStageData.distStart <= distNumber && distNumber <= Common.nowStageData.distEnd)
                             {
                                 child.GetComponent<MeshRenderer>().material.SetColor("_Color", Color.red);
                                 child.GetComponent<MeshRenderer>().material.SetColor("_EmissionColor", UIHelper.ColorPercentFromBinary(36f, 0f, 0f, 255f));
@@ -900,7 +900,7 @@ public partial class InGameManager : MonoBehaviour
                         OnChangeWind(Vector3.zero);
                         yield return new WaitForSeconds(1.4f);
 
-                        if ((int)Common.mainUserInfo.currentStageIndex == 0 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage)
+                        if (Common.mainUserInfo.currentStageIndex == StageType.Stage1 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage)
                         {
                             tutorial_1_EquipRifle_Desc.SetActive(true);
                         }
@@ -917,7 +917,7 @@ public partial class InGameManager : MonoBehaviour
                         if (Common.nowStageData.limitTime > 0)
                             inGameTimmerObject.SetActive(true);
 
-                        if ((int)Common.mainUserInfo.currentStageIndex == 0 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage)
+                        if (Common.mainUserInfo.currentStageIndex == StageType.Stage1 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage)
                         {
                             exitButton.SetActive(false);
                             changeWeaponButton.SetActive(false);
@@ -997,7 +997,7 @@ public partial class InGameManager : MonoBehaviour
                             StartCoroutine(SetGameState(InGameFlowState.Network_Wait));
                     }
 
-                    apearBonusCount = 0;
+                    appearBonusCount = 0;
                     isGameStart = true;
                 }
                 break;

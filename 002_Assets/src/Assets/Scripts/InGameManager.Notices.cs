@@ -15,54 +15,50 @@ public partial class InGameManager : MonoBehaviour
 		this.rifleRepairNoticeLabel.gameObject.SetActive(true);
 		yield return new WaitForSeconds(5f);
 		this.rifleRepairNoticeLabel.gameObject.SetActive(false);
-		yield break;
 	}
 
 	private IEnumerator RifleRepairCompleteNotice()
 	{
-		string text = string.Empty;
+		string noticeText = string.Empty;
 		if (this.rifleRepairDiaPrice > 0)
 		{
-			text = string.Format(StringDatabase.GetString("UI_RifleRepairCompleteDiaNoticeDesc"), FMUtil.FormatComma(this.rifleRepairDiaPrice));
+			noticeText = string.Format(StringDatabase.GetString("UI_RifleRepairCompleteDiaNoticeDesc"), FMUtil.FormatComma(this.rifleRepairDiaPrice));
 		}
 		else if (this.rifleRepairGoldPrice > 0)
 		{
-			text = string.Format(StringDatabase.GetString("UI_RifleRepairCompleteGoldNoticeDesc"), FMUtil.FormatComma(this.rifleRepairGoldPrice));
+			noticeText = string.Format(StringDatabase.GetString("UI_RifleRepairCompleteGoldNoticeDesc"), FMUtil.FormatComma(this.rifleRepairGoldPrice));
 		}
 		this.rifleRepairDiaPrice = 0;
 		this.rifleRepairGoldPrice = 0;
-		this.rifleRepairCompleteNoticeLabel.text = text;
+		this.rifleRepairCompleteNoticeLabel.text = noticeText;
 		UIHelper.ResetForwardTweener(this.rifleRepairCompleteNoticeLabel.gameObject, true);
 		this.rifleRepairCompleteNoticeLabel.gameObject.SetActive(true);
 		yield return new WaitForSeconds(5f);
 		this.rifleRepairCompleteNoticeLabel.gameObject.SetActive(false);
-		yield break;
 	}
 
-	private IEnumerator ChangeDefaltBulletNotice()
+	private IEnumerator ChangeDefaultBulletNotice()
 	{
 		this.changeDefaltBulletNoticeLabel.text = StringDatabase.GetString("UI_ChangeDefaltBulletNoticeDesc");
 		UIHelper.ResetForwardTweener(this.changeDefaltBulletNoticeLabel.gameObject, true);
 		this.changeDefaltBulletNoticeLabel.gameObject.SetActive(true);
 		yield return new WaitForSeconds(5f);
 		this.changeDefaltBulletNoticeLabel.gameObject.SetActive(false);
-		yield break;
 	}
 
 	private IEnumerator ShowMultiEmoticon(int point)
 	{
 		MultiAIManager.Instance.GetTargetNo();
-		int num = 1;
+		int emoticonId;
 		if (point < 10)
 		{
-			num = ((UnityEngine.Random.Range(0, 2) != 0) ? 5 : 4);
+			emoticonId = ((UnityEngine.Random.Range(0, 2) != 0) ? 5 : 4);
 		}
 		else
 		{
-			num = ((UnityEngine.Random.Range(0, 2) != 0) ? 3 : 1);
+			emoticonId = ((UnityEngine.Random.Range(0, 2) != 0) ? 3 : 1);
 		}
 		yield return new WaitForSeconds(2f);
-		this.multiTunbaseInfoTop.playerInfos[1].SetEmoticon(num);
-		yield break;
+		this.multiTunbaseInfoTop.playerInfos[1].SetEmoticon(emoticonId);
 	}
 }

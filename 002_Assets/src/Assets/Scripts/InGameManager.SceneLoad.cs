@@ -120,7 +120,7 @@ public partial class InGameManager : MonoBehaviour {
         loadingTopPanel.SetActive(false);
 
         // 스테이지를 로드한다.
-        GameObject loadStageObject = Instantiate(Common.ResourceLoad(string.Format("Prefabs/StageLevelData/{0}", (string)Common.nowStageData.stagePrefName), FileType.prefab, false)) as GameObject;
+        GameObject loadStageObject = Instantiate(Common.ResourceLoad(string.Format("Prefabs/StageLevelData/{0}", Common.nowStageData.stagePrefName), FileType.prefab, false)) as GameObject;
 
         if (null == loadStageObject) {
             Debug.LogError("Not found stage level data.");

@@ -18,13 +18,13 @@ public partial class InGameManager : MonoBehaviour {
 		}
 
 		if (NetworkManager.Instance.isDeathMatch) {
-			GameObject tempAttachObjcet = bulletController.GetComponent<BulletController>().beforeHitObject;
+			GameObject hitObject = bulletController.GetComponent<BulletController>().beforeHitObject;
 
-			if (tempAttachObjcet != null && tempAttachObjcet.transform.parent.gameObject.transform.FindChild("12") == null)
-				tempAttachObjcet = null;
+			if (hitObject != null && hitObject.transform.parent.gameObject.transform.FindChild("12") == null)
+				hitObject = null;
 
-			if (addScore > 0 && tempAttachObjcet != null) {
-				float offsetValue = Vector3.Distance(tempAttachObjcet.transform.parent.FindChild("12").transform.position, bulletController.GetComponent<BulletController>().hittedPosition) * 30.0f;
+			if (addScore > 0 && hitObject != null) {
+				float offsetValue = Vector3.Distance(hitObject.transform.parent.FindChild("12").transform.position, bulletController.GetComponent<BulletController>().hittedPosition) * 30.0f;
 				offsetValue = (int)(offsetValue * 100.0f) / 100.0f;
 				GameObject offPointPopup = (GameObject)Instantiate(Common.ResourceLoad("Prefabs/UI/ShootOffPointPopup", FileType.prefab, true), Vector3.zero, Quaternion.identity, uiPopupCenterPanel.transform);
 				 
@@ -466,8 +466,7 @@ public partial class InGameManager : MonoBehaviour {
 			GameObject envParticle = GameObject.Find("EnvParticle");
 			if (null != envParticle) {
 				var velOverLT = envParticle.GetComponent<ParticleSystem>().velocityOverLifetime;
-				float windPower = 0.0f;
-				velOverLT.x = velOverLT.y = windPower;
+				velOverLT.x = velOverLT.y = 0.0f;
 			}
 
 			windVector = Vector3.zero;

@@ -140,7 +140,7 @@ public partial class InGameManager : MonoBehaviour
     public GameObject emoticonGroups;
     public GameObject nextButton, shareButton;
 
-    private int apearBonusCount;
+    private int appearBonusCount;
     private GameObject bonusTargetObject;
 
     private bool isMultiPauseLeaveRoom;
@@ -195,9 +195,9 @@ public partial class InGameManager : MonoBehaviour
 
     void OnDestroy()
     {
-        Common.ResourceUnload("Prefabs/Bullet/" + (string)GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentRiffleIndex).prefName);
-        Common.ResourceUnload("Prefabs/Bullet/" + (string)GameDataBase.GetInstance().GetBulletData((int)Common.mainUserInfo.currentBulletIndex).prefName);
-        Common.ResourceUnload("Prefabs/Bullet/" + (string)GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentArmIndex).prefName);
+        Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentRiffleIndex).prefName);
+        Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetBulletData((int)Common.mainUserInfo.currentBulletIndex).prefName);
+        Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentArmIndex).prefName);
 
         if (stageController != null)
             Destroy(stageController.gameObject);
@@ -215,7 +215,7 @@ public partial class InGameManager : MonoBehaviour
 
     public void OnResultConfirm()
     {
-        if ((int)GameManager.Instance.gamePlayMode >= 3
+        if ((int)GameManager.Instance.gamePlayMode >= (int)GamePlayMode.Multi_1
             && (int)GameManager.Instance.gamePlayMode < (int)GamePlayMode.DeathMatch)
         {
             MultiAIManager.Instance.isMultiAIStart = false;
@@ -344,7 +344,7 @@ public partial class InGameManager : MonoBehaviour
 
         GameManager.Instance.showedInterstitialAdCount++;
 
-        GameObject newStageController = Instantiate(Common.ResourceLoad("Prefabs/StageLevelData/" + (string)Common.nowStageData.stagePrefName)) as GameObject;
+        GameObject newStageController = Instantiate(Common.ResourceLoad("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName)) as GameObject;
         if (newStageController == null)
         {
             Debug.LogError("Not found stage level data.");
@@ -379,7 +379,7 @@ public partial class InGameManager : MonoBehaviour
         //-------------------------------
 
         // Add stage continue count;
-        if ((int)(Common.nowStageData.stageGrade) != 0
+        if (Common.nowStageData.stageGrade != 0
             && stageContinueCount < Common.stageContinueCashValue.Length - 1)
             stageContinueCount++;
 
@@ -468,10 +468,10 @@ public partial class InGameManager : MonoBehaviour
         if (loadingTopPanel.activeInHierarchy)
             loadingTopPanel.SetActive(false);
 
-        if (!beforeStagePrefName.Contains((string)Common.nowStageData.stagePrefName))
+        if (!beforeStagePrefName.Contains(Common.nowStageData.stagePrefName))
             Common.ResourceUnload("Prefabs/StageLevelData/" + beforeStagePrefName);
 
-        GameObject newStageController = Instantiate(Common.ResourceLoad("Prefabs/StageLevelData/" + (string)Common.nowStageData.stagePrefName, FileType.prefab, true)) as GameObject;
+        GameObject newStageController = Instantiate(Common.ResourceLoad("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName, FileType.prefab, true)) as GameObject;
         if (newStageController == null)
         {
             Debug.LogError("Not found stage level data.");
@@ -497,7 +497,7 @@ public partial class InGameManager : MonoBehaviour
 
         StartCoroutine(SetGameState(InGameFlowState.Initilaize));
 
-        beforeStagePrefName = (string)Common.nowStageData.stagePrefName;
+        beforeStagePrefName = Common.nowStageData.stagePrefName;
     }
 
     public void OnNextStage()
@@ -587,7 +587,7 @@ public partial class InGameManager : MonoBehaviour
 
         GameManager.Instance.showedInterstitialAdCount++;
 
-        GameObject newStageController = Instantiate(Common.ResourceLoad("Prefabs/StageLevelData/" + (string)Common.nowStageData.stagePrefName, FileType.prefab, true)) as GameObject;
+        GameObject newStageController = Instantiate(Common.ResourceLoad("Prefabs/StageLevelData/" + Common.nowStageData.stagePrefName, FileType.prefab, true)) as GameObject;
         if (newStageController == null)
         {
             Debug.LogError("Not found stage level data.");
@@ -611,8 +611,8 @@ public partial class InGameManager : MonoBehaviour
         stageController.stageEndState = StageEndState.NotYet;
         stageController.stageData = Common.nowStageData;
 
-        if ((int)Common.nowStageData.limitTime != 0)
-            stageController.remainTime = (int)Common.nowStageData.limitTime;
+        if (Common.nowStageData.limitTime != 0)
+            stageController.remainTime = Common.nowStageData.limitTime;
 
         mainPlayer.equipGunController.remainBulletCount = Common.stageContinueAddBullet;
         stageInfoTop.remainBulletLabel.text = mainPlayer.equipGunController.remainBulletCount.ToString();
@@ -788,7 +788,6 @@ public partial class InGameManager : MonoBehaviour
         }
 
         AdMobMediationManager.Instance.ShowInterstitial(GoMoveLobby);
-        yield break;
         
     }
 
@@ -837,13 +836,13 @@ public partial class InGameManager : MonoBehaviour
         }
         else
         {
-            var chageScore = 0;
+            int changedScore;
             if (NetworkManager.Instance.isMyTurn)
-                chageScore = NetworkManager.Instance.myScore += addScore;
+                changedScore = NetworkManager.Instance.myScore += addScore;
             else
-                chageScore = NetworkManager.Instance.rivalScore += addScore;
+                changedScore = NetworkManager.Instance.rivalScore += addScore;
 
-            multiTunbaseInfoTop.ResetScore(NetworkManager.Instance.isMyTurn, chageScore);
+            multiTunbaseInfoTop.ResetScore(NetworkManager.Instance.isMyTurn, changedScore);
         }
 
     }
@@ -865,12 +864,12 @@ public partial class InGameManager : MonoBehaviour
     private int GetRewardGold(MedalType beforeMedal, MedalType nowMedal)
     {
         if (nowMedal == MedalType.NoneMedal)
-            return (int)Common.nowStageData.rewardGold0;
+            return Common.nowStageData.rewardGold0;
         else if (nowMedal == MedalType.SilverMedal)
-            return (int)Common.nowStageData.rewardGold1;
+            return Common.nowStageData.rewardGold1;
         else if (nowMedal == MedalType.GoldMedal)
-            return (int)Common.nowStageData.rewardGold2;
+            return Common.nowStageData.rewardGold2;
         else
-            return (int)Common.nowStageData.rewardGold0;
+            return Common.nowStageData.rewardGold0;
     }
 }

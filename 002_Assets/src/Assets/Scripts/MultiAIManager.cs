@@ -91,7 +91,7 @@ public class MultiAIManager : MonoBehaviour {
 		if(Random.Range(0,2) == 0) xRemain = 0;
 		else xRemain = 1;
 		
-		bool isRigthX = (xRemain == 1) ? true : false;
+		bool isRightX = (xRemain == 1) ? true : false;
 		
 		int calValue = 0;
 		
@@ -133,7 +133,7 @@ public class MultiAIManager : MonoBehaviour {
 					toValue = 0.03f;
 				}
 
-				if(isRigthX) vNewX = ai_10PointTargetCenter_x + (Random.Range(fromValue, toValue) * calValue);
+				if(isRightX) vNewX = ai_10PointTargetCenter_x + (Random.Range(fromValue, toValue) * calValue);
 				else vNewX = ai_10PointTargetCenter_x - (Random.Range(fromValue, toValue) * calValue);
 				
 				if(isTopY) vNewY = ai_10PointTargetCenter_y + (Random.Range(fromValue, toValue) * calValue);
@@ -178,14 +178,14 @@ public class MultiAIManager : MonoBehaviour {
 	}
 	
 	public string GetAIPlaterName () {
-		string aiName = "Sophia";
+		string aiName;
 		aiName = aiPlayerNames[Random.Range(0, aiPlayerNames.Length)];
 		
 		return aiName;
 	}
 	
 	public string GetAIPlaterCountryCode () {
-		string countryCode = "UN";
+		string countryCode;
 		countryCode = aiPlayerCountryCodes[Random.Range(0, aiPlayerCountryCodes.Length)];
 		
 		return countryCode;

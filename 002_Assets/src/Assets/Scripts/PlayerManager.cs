@@ -150,13 +150,13 @@ public class PlayerManager : MonoBehaviour
         isContiShoot = state;
     }
 
-    private IEnumerator ZoomScope(bool flag)
+    private IEnumerator ZoomScope(bool isZoomIn)
     {
         if (playerState != PlayerActionState.Zoom)
         {
             playerState = PlayerActionState.Zoom;
             var posTrans = zoomPoint;
-            if (flag == false) posTrans = equipPosition;
+            if (isZoomIn == false) posTrans = equipPosition;
 
             while (equipGunController.transform.position != posTrans.position || equipGunController.transform.rotation != posTrans.rotation)
             {
@@ -174,7 +174,7 @@ public class PlayerManager : MonoBehaviour
                 yield return null;
             }
 
-            if (flag == false)
+            if (isZoomIn == false)
             {
                 equipGunController.gameObject.transform.parent = equipPosition.transform;
                 playerState = PlayerActionState.FireReady;
@@ -216,21 +216,21 @@ public class PlayerManager : MonoBehaviour
                 isAIEquipGun = false;
                 isAIReady = true;
                 fireAIwaitingTime = UnityEngine.Random.Range(6, 8);
-                float num = -2f;
-                int num2;
+                float startYaw = -2f;
+                int randomSide;
                 if (UnityEngine.Random.Range(0, 2) == 0)
                 {
-                    num2 = 0;
+                    randomSide = 0;
                 }
                 else
                 {
-                    num2 = 1;
+                    randomSide = 1;
                 }
-                if (num2 != 0)
+                if (randomSide != 0)
                 {
-                    num = 2f;
+                    startYaw = 2f;
                 }
-                transform.rotation = Quaternion.Euler(new Vector3(3f, num, 0f));
+                transform.rotation = Quaternion.Euler(new Vector3(3f, startYaw, 0f));
             }
             if (Common.mainUserInfo.currentStageIndex != StageType.Stage1 ||
                 GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini ||
@@ -668,7 +668,7 @@ public class PlayerManager : MonoBehaviour
     public void ForceShoot(Vector3 shootSnapRotation, Vector3 hitPosition)
     {
         StopForcePlayerRotation();
-        base.transform.rotation = Quaternion.Euler(shootSnapRotation);
+        transform.rotation = Quaternion.Euler(shootSnapRotation);
         equipGunController.OnShoot(hitPosition);
         // 発射後のズレを再現
         Rotation(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f));
@@ -787,26 +787,26 @@ public class PlayerManager : MonoBehaviour
                             sub = (0.5f - remainZoomTime / zoomTime) * 50f;
                         }
 
-                        float num = UnityEngine.Random.Range(5, 10);
-                        float num2 = UnityEngine.Random.Range(10, 15);
+                        float aimStep = UnityEngine.Random.Range(5, 10);
+                        float aimSpeed = UnityEngine.Random.Range(10, 15);
                         if (transform.rotation.x > 0f)
                         {
-                            touchStartPoz.x -= num;
+                            touchStartPoz.x -= aimStep;
                         }
                         else
                         {
-                            touchStartPoz.x += num;
+                            touchStartPoz.x += aimStep;
                         }
                         if (transform.rotation.y > 0f)
                         {
-                            touchStartPoz.y -= num;
+                            touchStartPoz.y -= aimStep;
                         }
                         else
                         {
-                            touchStartPoz.y += num;
+                            touchStartPoz.y += aimStep;
                         }
-                        float hori = ((touchNowPoz.x - touchStartPoz.x) * (controlPower + sub)) / Screen.width / 2f * Time.deltaTime * num2;
-                        float vert = ((touchNowPoz.y - touchStartPoz.y) * (controlPower + sub)) / Screen.height / 2f * Time.deltaTime * num2;
+                        float hori = ((touchNowPoz.x - touchStartPoz.x) * (controlPower + sub)) / Screen.width / 2f * Time.deltaTime * aimSpeed;
+                        float vert = ((touchNowPoz.y - touchStartPoz.y) * (controlPower + sub)) / Screen.height / 2f * Time.deltaTime * aimSpeed;
                         Rotation(hori, vert);
                     }
                     else
@@ -876,27 +876,27 @@ public class PlayerManager : MonoBehaviour
                         {
                             Common.InGmaeManager.exitButton.SetActive(false);
                             ForceShoot(this.transform.rotation.eulerAngles,
-                                new Vector3(aiTargetPosition.x, aiTargetPosition.y, aiTargetPosition.z));
+                                aiTargetPosition);
                             aiTargetPosition = Vector3.zero;
                             shootLastHitRotation = this.transform.rotation.eulerAngles;
                             isAIEquipGun = false;
                             aiTargetNo = 0;
 
-                            float num = -2f;
-                            int num2;
+                            float startYaw = -2f;
+                            int randomSide;
                             if (UnityEngine.Random.Range(0, 2) == 0)
                             {
-                                num2 = 0;
+                                randomSide = 0;
                             }
                             else
                             {
-                                num2 = 1;
+                                randomSide = 1;
                             }
-                            if (num2 != 0)
+                            if (randomSide != 0)
                             {
-                                num = 2f;
+                                startYaw = 2f;
                             }
-                            this.transform.rotation = Quaternion.Euler(new Vector3(3f, num, 0f));
+                            this.transform.rotation = Quaternion.Euler(new Vector3(3f, startYaw, 0f));
                             aiMoveSpeed = 0f;
                             aiMoveDelaySpeed = 0f;
                         }

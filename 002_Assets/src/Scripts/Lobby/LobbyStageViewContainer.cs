@@ -85,7 +85,7 @@ public class LobbyStageViewContainer : MonoBehaviour {
 		isInitContainer = true;
 		
 		int index = 0;
-		bool isConntextLeft = true;
+		bool isConnectLeft = true;
 		isLiftUp = true;
 		foreach(StagePointContainer pointContainer in stagePoints) {
 			if(index == stagePoints.Length - 1)
@@ -104,7 +104,7 @@ public class LobbyStageViewContainer : MonoBehaviour {
 				LineGO.transform.localScale = new UnityEngine.Vector3(1f, 1.7f, 1f);
 			} else {
 				LineGO.transform.position = pointContainer.transform.position;
-				LineGO.transform.localPosition += new UnityEngine.Vector3((isConntextLeft) ? 75.0f : -75.0f, 0.0f, 0.0f);
+				LineGO.transform.localPosition += new UnityEngine.Vector3((isConnectLeft) ? 75.0f : -75.0f, 0.0f, 0.0f);
 				LineGO.transform.localScale = new UnityEngine.Vector3(1f, 1.7f, 1f);
 			}
 
@@ -118,11 +118,11 @@ public class LobbyStageViewContainer : MonoBehaviour {
 			}
 			
 			if(index % 4 == 0) {
-				isConntextLeft = !isConntextLeft;
+				isConnectLeft = !isConnectLeft;
 			}
 			if(index % 20 == 0) {
 				isLiftUp = !isLiftUp;
-				isConntextLeft = !isConntextLeft;
+				isConnectLeft = !isConnectLeft;
 			}
 			
 			if(index <= Common.mainUserInfo.currentStageIndex) {

@@ -36,7 +36,7 @@ public class MultiResultController : MonoBehaviour {
 		{
 			isMainPlayerWin = true;
 		}
-		int prize = Common.multiPrize[(int)GameManager.Instance.gamePlayMode - 3];
+		int prize = Common.multiPrize[(int)GameManager.Instance.gamePlayMode - (int)GamePlayMode.Multi_1];
 
 		if(null != NetworkManager.Instance.myPlayer) {
 			p1_name.text = NetworkManager.Instance.myPlayer.DisplayName;

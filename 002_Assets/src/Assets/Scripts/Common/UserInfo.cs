@@ -243,7 +243,7 @@ public class UserInfo
         if (mainMenuTab == MainMenuTab.Riffle)
         {
             RifleData riffleData = GameDataBase.GetInstance().GetRifleData(itemIndex);
-            if ((int)riffleData.index == 1)
+            if (riffleData.index == RIFFLE_DURABILITY_VALUE.TYPE.BOW_1_IDX)
             {
                 UnityEngine.PlayerPrefs.SetInt("Top_Ads_Count", 3);
                 Evledex4Unity.Instance.showTopVideoIcon();
@@ -264,8 +264,8 @@ public class UserInfo
         }
         else if (mainMenuTab == MainMenuTab.Bullet)
         {
-            BulletData bulletData = GameDataBase.GetInstance().GetBulletData(itemIndex); ;
-            if ((int)bulletData.index == 1)
+            BulletData bulletData = GameDataBase.GetInstance().GetBulletData(itemIndex);
+            if (bulletData.index == BULLET_COUNT_VALUE.TYPE.BASIC)
             {
                 UnityEngine.PlayerPrefs.SetInt("Top_Ads_Count", 6);
                 Evledex4Unity.Instance.showTopVideoIcon();
@@ -286,7 +286,7 @@ public class UserInfo
         }
         else if (mainMenuTab == MainMenuTab.Gear)
         {
-            ArmData armData = GameDataBase.GetInstance().GetArmData(itemIndex); ;
+            ArmData armData = GameDataBase.GetInstance().GetArmData(itemIndex);
             arm[itemIndex] = true;
             if (armData.gold > 0)
             {
@@ -354,7 +354,7 @@ public class UserInfo
             }
             else
             {
-                expValue = (int)addLevelValue;
+                expValue = addLevelValue;
                 return false;
             }
         }

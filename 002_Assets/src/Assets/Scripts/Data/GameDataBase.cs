@@ -6,7 +6,7 @@ using Assets.Scripts.Util;
 
 public class GameDataBase
 {
-	private static GameDataBase _itemDataBase;
+	private static GameDataBase _instance;
 
 	public int timePerRewardVideo;
 	public int rewardVideoPrice;
@@ -66,12 +66,12 @@ public class GameDataBase
 
 	public static GameDataBase GetInstance()
 	{
-		if (_itemDataBase == null)
+		if (_instance == null)
 		{
-			_itemDataBase = new GameDataBase();
+			_instance = new GameDataBase();
 		}
 
-		return _itemDataBase;
+		return _instance;
 	}
 
 	//Load shared common item data.
@@ -358,16 +358,16 @@ public class GameDataBase
 		JsonData limitJsonData = itemJson["MenuLimitedData"];
 		for (int i = 0; i < limitJsonData.Count; ++i)
 		{
-			MenuLimitedData levelData = new MenuLimitedData();
+			MenuLimitedData menuLimitedData = new MenuLimitedData();
 			JsonData json = limitJsonData[i];
 
-			levelData.index = (int)json["index"];
-			levelData.type = EnumUtil<GamePlayMode>.Parse((string)json["type"]);
-			levelData.level = (int)json["level"];
-			levelData.title = StringDatabase.GetString((string)json["title"]);
-			levelData.message = StringDatabase.GetString((string)json["message"]);
+			menuLimitedData.index = (int)json["index"];
+			menuLimitedData.type = EnumUtil<GamePlayMode>.Parse((string)json["type"]);
+			menuLimitedData.level = (int)json["level"];
+			menuLimitedData.title = StringDatabase.GetString((string)json["title"]);
+			menuLimitedData.message = StringDatabase.GetString((string)json["message"]);
 
-			menuLimitedDatase.Add((int)levelData.type, levelData);
+			menuLimitedDatase.Add((int)menuLimitedData.type, menuLimitedData);
 		}
 
 		AddCrossMainBannerData();
@@ -426,7 +426,7 @@ public class GameDataBase
 	public bool IsMaxLevel(int level)
 	{
 		bool result = false;
-		if ((int)levelDatase[levelDatase.Count].level <= level)
+		if (levelDatase[levelDatase.Count].level <= level)
 		{
 			result = true;
 		}
@@ -436,27 +436,27 @@ public class GameDataBase
 
 	public float DisplayExp(int level, int exp)
 	{
-		return exp - (int)levelDatase[level].exp;
+		return exp - levelDatase[level].exp;
 	}
 
 	public float DisplayNextExp(int level)
 	{
 		if (levelDatase.Count <= level)
-			return (int)levelDatase[levelDatase.Count].exp - (int)levelDatase[levelDatase.Count - 1].exp;
+			return levelDatase[levelDatase.Count].exp - levelDatase[levelDatase.Count - 1].exp;
 
-		return (int)levelDatase[level + 1].exp - (int)levelDatase[level].exp;
+		return levelDatase[level + 1].exp - levelDatase[level].exp;
 	}
 
 	public MenuLimitedData GetMenuLimitedData(GamePlayMode gamePlayMode)
 	{
-		MenuLimitedData helpItemData;
-		if (!menuLimitedDatase.TryGetValue((int)gamePlayMode, out helpItemData) || null == helpItemData)
+		MenuLimitedData menuLimitedData;
+		if (!menuLimitedDatase.TryGetValue((int)gamePlayMode, out menuLimitedData) || null == menuLimitedData)
 		{
 			Debug.Log("Not found helpItem data. : " + (int)gamePlayMode);
 			return null;
 		}
 
-		return helpItemData;
+		return menuLimitedData;
 	}
 
 	public ShopData GetShopDataByItemID(string itemId)

@@ -33,7 +33,7 @@ public class TargetBoardBase : MonoBehaviour {
 	
 	protected void Awake()
 	{
-		if((3 <= (int)GameManager.Instance.gamePlayMode && 7 >= (int)GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
+		if((GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GamePlayMode.Multi_5 >= GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
 		{
 			if(null != multiTargetResourceBaseHead)
 				multiOriLocalScaleHead = multiTargetResourceBaseHead.transform.localScale;
@@ -75,7 +75,7 @@ public class TargetBoardBase : MonoBehaviour {
 
 	public void DamagedTarget(int point)
 	{
-		if((3 <= (int)GameManager.Instance.gamePlayMode && 7 >= (int)GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
+		if((GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GamePlayMode.Multi_5 >= GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
 		{
 			switch(point)
 			{
@@ -95,18 +95,18 @@ public class TargetBoardBase : MonoBehaviour {
 		Invoke("ResetScale", 0.1f);
 		OnDamagedTarget();
 
-		TargetBoardContatiner targetBoardContaniner = ClientUtil.FindParentsByType<TargetBoardContatiner>(transform);
-		if(null != targetBoardContaniner)
-			targetBoardContaniner.DamagedPostProcess();
+		TargetBoardContatiner targetBoardContainer = ClientUtil.FindParentsByType<TargetBoardContatiner>(transform);
+		if(null != targetBoardContainer)
+			targetBoardContainer.DamagedPostProcess();
 
-		if(null != targetBoardContaniner && false == targetBoardContaniner.isWeakTarget && 
-			false == targetBoardContaniner.isReBuildTarget && false == targetBoardContaniner.isReBuildTargetGroup)
+		if(null != targetBoardContainer && false == targetBoardContainer.isWeakTarget && 
+			false == targetBoardContainer.isReBuildTarget && false == targetBoardContainer.isReBuildTargetGroup)
 			StartCoroutine(AlertPointTarget(point));
 	}
 
 	private void ResetScale()
 	{
-		if((3 <= (int)GameManager.Instance.gamePlayMode && 7 >= (int)GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
+		if((GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GamePlayMode.Multi_5 >= GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
 		{
 			multiTargetResourceBaseHead.transform.localScale = multiOriLocalScaleHead;
 			multiTargetResourceBaseBody.transform.localScale = multiOriLocalScaleBody;
@@ -118,7 +118,7 @@ public class TargetBoardBase : MonoBehaviour {
 	// 맞았을 경우의 플레쉬 효과(point:PartType)
 	private IEnumerator AlertPointTarget(int point)
 	{
-		if(3 <= (int)GameManager.Instance.gamePlayMode && 7 >= (int)GameManager.Instance.gamePlayMode || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
+		if(GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GamePlayMode.Multi_5 >= GameManager.Instance.gamePlayMode || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
 		{
 			if(null == multiTargetResourceBaseHead || null == multiTargetResourceBaseHead.GetComponent<MeshRenderer>() || multiTargetResourceBaseHead.GetComponent<MeshRenderer>().materials.Length < 2
 					|| null == multiTargetResourceBaseBody || null == multiTargetResourceBaseBody.GetComponent<MeshRenderer>() || multiTargetResourceBaseBody.GetComponent<MeshRenderer>().materials.Length < 2)
@@ -129,7 +129,7 @@ public class TargetBoardBase : MonoBehaviour {
 
 		float fCnt = 0f;
 		Material material = null;
-		if((3 <= (int)GameManager.Instance.gamePlayMode && 7 >= (int)GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
+		if((GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GamePlayMode.Multi_5 >= GameManager.Instance.gamePlayMode) || GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
 		{
 			switch(point)
 			{

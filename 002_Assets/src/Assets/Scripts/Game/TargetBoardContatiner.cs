@@ -27,7 +27,7 @@ public class TargetBoardContatiner : MonoBehaviour {
 	public Animator animator;							// 게임 시작전 GameMenu화면에서 default타겟의 paly stop등 조정하기 위해 삼
 	public int targetDestoryScore;						// 타겟이 파괴되었을 시, 위너 판정 점수
 
-	private float lastDisaApearTime;		// damage를 입혔을 때, 이 타겟이 다시 뜰 수 있는 가장 가까운 시간
+	private float lastDisappearTime;		// damage를 입혔을 때, 이 타겟이 다시 뜰 수 있는 가장 가까운 시간
 
 	private List<Transform> pathTrans = new List<Transform>();
 
@@ -171,7 +171,7 @@ public class TargetBoardContatiner : MonoBehaviour {
 
 		if(null != animator)
 		{
-			lastDisaApearTime = Time.time + aliveDelayTimeForRandomStage;
+			lastDisappearTime = Time.time + aliveDelayTimeForRandomStage;
 			animator.Play("Close");
 			if(animator.GetCurrentAnimatorStateInfo(0).IsName("Close"))
 				animator.speed = 1f;
@@ -203,7 +203,7 @@ public class TargetBoardContatiner : MonoBehaviour {
 	{
 		if(null != animator)
 		{
-			if(animator.GetCurrentAnimatorStateInfo(0).IsName("Open") || (Time.time < lastDisaApearTime))
+			if(animator.GetCurrentAnimatorStateInfo(0).IsName("Open") || (Time.time < lastDisappearTime))
 				return false;
 		}
 		return true;

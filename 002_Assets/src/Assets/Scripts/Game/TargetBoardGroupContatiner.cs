@@ -20,12 +20,12 @@ public class TargetBoardGroupContatiner : MonoBehaviour {
 
 			if(inactiveCnt == targetObjectList.Length)
 			{
-				StartCoroutine(ReBuildTagerGroup());
+				StartCoroutine(ReBuildTargetGroup());
 			}
 		}
 	}
 
-	private IEnumerator ReBuildTagerGroup()
+	private IEnumerator ReBuildTargetGroup()
 	{
 		yield return new WaitForSeconds(reBuildDelayTime);
 

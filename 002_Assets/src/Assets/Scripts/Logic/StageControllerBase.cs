@@ -26,7 +26,7 @@ public class StageControllerBase : MonoBehaviour {
     public float maxDist;
     public float randomWidth = 1.0f;
     public GameObject randomTargetResource;
-    private float lastApearTime;
+    private float lastAppearTime;
     public GameObject[] randomFixTargetResources;
     private int nowRandomIndex;
 
@@ -129,7 +129,7 @@ public class StageControllerBase : MonoBehaviour {
 
     public IEnumerator LogicUpdate()
     {
-        while (!(Common.mainUserInfo.currentStageIndex == 0 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage))
+        while (!(Common.mainUserInfo.currentStageIndex == StageType.Stage1 && GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage))
         {
             if (stageEndState == StageEndState.NotYet)
             {
@@ -150,18 +150,18 @@ public class StageControllerBase : MonoBehaviour {
                 if (Common.InGmaeManager.gameFlowState != InGameFlowState.Wait
                     && Common.InGmaeManager.gameFlowState != InGameFlowState.Start)
                 {
-                    lastApearTime += Time.deltaTime;
+                    lastAppearTime += Time.deltaTime;
                 }
                 else 
                 {
-                    if (isRandomStage && randomFixTargetResources.Length == 0 && gameObject.GetComponentsInChildren<TargetBoardBase>().Length < randomMaxCount && lastApearTime < Time.time)
+                    if (isRandomStage && randomFixTargetResources.Length == 0 && gameObject.GetComponentsInChildren<TargetBoardBase>().Length < randomMaxCount && lastAppearTime < Time.time)
                     {
                         Vector3 randomPos = new Vector3(Random.Range(randomWidth / 2 * -1, randomWidth / 2), 0, Random.Range(minDist, maxDist));
                         Instantiate(randomTargetResource, randomPos, Quaternion.identity, transform);
-                        lastApearTime = Time.time + apearDelayTime;
+                        lastAppearTime = Time.time + apearDelayTime;
                     }
                 }
-                if (isRandomStage && randomFixTargetResources != null && lastApearTime< Time.time)
+                if (isRandomStage && randomFixTargetResources != null && lastAppearTime< Time.time)
                 {
                     List<GameObject> ReadyTargetList = new List<GameObject>();
                     for (int i = 0; i < randomFixTargetResources.Length; i++)
@@ -174,7 +174,7 @@ public class StageControllerBase : MonoBehaviour {
                     if (ReadyTargetList.Count > 0 && randomFixTargetResources.Length - ReadyTargetList.Count < randomMaxCount)//최대 갯수가 아직 안넘어가면..
                     {
                         ReadyTargetList[Random.Range(0, ReadyTargetList.Count)].GetComponent<TargetBoardContatiner>().OpenTarget();
-                        lastApearTime = Time.time + apearDelayTime;
+                        lastAppearTime = Time.time + apearDelayTime;
                     }
                 }
             }

@@ -53,13 +53,13 @@ public class ItemIconContainer : MonoBehaviour
 
     public void ResetItemIcon(MainMenuTab mainMenuTab, int itemIndex)
     {
-        bool isOwend = false;
+        bool isOwned = false;
         bool isEquipment = false;
 
-        if (mainMenuTab == MainMenuTab.Riffle)
+        if (mainMenuTab == MainMenuTab.Rifle)
         {
             if (Common.mainUserInfo.riffleDurability[itemIndex] > -1)
-                isOwend = true;
+                isOwned = true;
 
             if (Common.mainUserInfo.currentRiffleIndex == itemIndex)
                 isEquipment = true;
@@ -67,7 +67,7 @@ public class ItemIconContainer : MonoBehaviour
         else if (mainMenuTab == MainMenuTab.Bullet)
         {
             if (Common.mainUserInfo.bulletCount[itemIndex] > -1)
-                isOwend = true;
+                isOwned = true;
 
             if (Common.mainUserInfo.currentBulletIndex == itemIndex)
                 isEquipment = true;
@@ -75,7 +75,7 @@ public class ItemIconContainer : MonoBehaviour
         else if (mainMenuTab == MainMenuTab.Gear)
         {
             if (Common.mainUserInfo.arm[itemIndex])
-                isOwend = true;
+                isOwned = true;
 
             if (Common.mainUserInfo.currentArmIndex == itemIndex)
                 isEquipment = true;
@@ -83,11 +83,11 @@ public class ItemIconContainer : MonoBehaviour
 
         if ((int)Common.mainUserInfo.level >= (int)itemData.limitLevel)
         {
-            ownedLabel.gameObject.SetActive(isOwend);
-            priceLabel.gameObject.SetActive(!isOwend);
+            ownedLabel.gameObject.SetActive(isOwned);
+            priceLabel.gameObject.SetActive(!isOwned);
             limitedLevelLabel.gameObject.SetActive(false);
 
-            if (!isOwend)
+            if (!isOwned)
             {
                 if ((int)itemData.gold != 0)
                 {

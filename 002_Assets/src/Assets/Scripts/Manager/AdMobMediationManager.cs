@@ -9,8 +9,8 @@ public class AdMobMediationManager : MonoBehaviour
 {
 	private static AdMobMediationManager _instance;
 
-	private int stansAssetBaanerId;
-	private bool isShowStansAssetBaaner;
+	private int stansAssetBannerId;
+	private bool isShowStansAssetBanner;
 
 	private float timer;
 	private int waitingTime;
@@ -19,7 +19,7 @@ public class AdMobMediationManager : MonoBehaviour
 
 	private bool isInitialized;
 
-	private string vidioAdLoadFailMsg = string.Empty;
+	private string videoAdLoadFailMsg = string.Empty;
 
 
 	public enum AdsResult

@@ -36,8 +36,8 @@ public class AdsManager : MonoBehaviour
     private AdRequest request_test = null;
     private BannerView bannerView = null;
 
-    private int stansAssetBaanerId;
-    private bool isShowStansAssetBaaner;
+    private int stansAssetBannerId;
+    private bool isShowStansAssetBanner;
 
     private SelectAds selectAds = SelectAds.Size;
 
@@ -208,7 +208,7 @@ public class AdsManager : MonoBehaviour
     /// <summary>
     /// 전면 보드 로드 실패
     /// </summary>
-    public void OnAdFailedToLoadInterstitial(object sender, System.EventArgs AdFailedToLoadEventArgs)
+    public void OnAdFailedToLoadInterstitial(object sender, System.EventArgs args)
     {
     }
 

@@ -326,7 +326,7 @@ public class SocialManager : MonoBehaviour
         {
             foreach (SocialAchievementData each in socialAchievementDatas.Values)
             {
-                each.isComplete = UM_GameServiceManager.Instance.GetAchievementProgressInSteps(each.achievementId) == 1 ? true : false;
+                each.isComplete = UM_GameServiceManager.Instance.GetAchievementProgressInSteps(each.achievementId) == 1;
             }
 
             isAchievemnetSync = true;

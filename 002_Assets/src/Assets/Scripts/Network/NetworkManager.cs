@@ -204,7 +204,7 @@ public class NetworkManager : MonoBehaviour
         UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
         UM_GameServiceManager.OnPlayerDisconnected += OnPlayerDisconnected;
 
-        int serverVariantVal = 0;
+        int serverVariantVal;
 
         if ((int)GameManager.Instance.gamePlayMode > 4)
             serverVariantVal = 5;
@@ -452,9 +452,9 @@ public class NetworkManager : MonoBehaviour
     /// <summary>
     ///     Invitation 요청 콜백.
     /// </summary>
-    /// <param name="math">매치 방식</param>
+    /// <param name="matchType">매치 방식</param>
     /// <param name="invite">초대</param>
-    private void HandleActionPlayerAcceptedInvitation(GK_MatchType math, GK_Invite invite)
+    private void HandleActionPlayerAcceptedInvitation(GK_MatchType matchType, GK_Invite invite)
     {
         ISN_Logger.Log("HandleActionPlayerAcceptedInvitation");
 
@@ -465,10 +465,10 @@ public class NetworkManager : MonoBehaviour
     ///     Invitation 받았을 때 콜백.
     /// </summary>
     /// <param name="matchType">매치 방식</param>
-    /// <param name="recepientIds">플레이어 ID 리스트</param>
-    /// <param name="recepients">플레이어 객체 리스트</param>
-    private void HandleActionPlayerRequestedMatchWithRecipients(GK_MatchType matchType, string[] recepientIds,
-        GK_Player[] recepients)
+    /// <param name="recipientIds">플레이어 ID 리스트</param>
+    /// <param name="recipients">플레이어 객체 리스트</param>
+    private void HandleActionPlayerRequestedMatchWithRecipients(GK_MatchType matchType, string[] recipientIds,
+        GK_Player[] recipients)
     {
         ISN_Logger.Log("inictation received");
 
@@ -476,8 +476,8 @@ public class NetworkManager : MonoBehaviour
         {
             const string message = "Come play with me, bro.";
 
-            GameCenter_RTM.Instance.FindMatchWithNativeUI(recepientIds.Length, recepientIds.Length, message,
-                recepientIds);
+            GameCenter_RTM.Instance.FindMatchWithNativeUI(recipientIds.Length, recipientIds.Length, message,
+                recipientIds);
         }
     }
 

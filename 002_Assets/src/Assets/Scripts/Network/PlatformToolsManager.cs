@@ -134,9 +134,7 @@ public class PlatformToolsManager : MonoBehaviour
     /// <returns>기기 고유 UUID</returns>
     public string GetDeviceUUID()
     {
-        string retStr = String.Empty;
-        retStr = SystemInfo.deviceUniqueIdentifier.ToUpper();
-        return retStr;
+        return SystemInfo.deviceUniqueIdentifier.ToUpper();
     }
 
     /// <summary>
@@ -164,8 +162,7 @@ public class PlatformToolsManager : MonoBehaviour
     /// <returns>모델명.</returns>
     public static string GetDeviceModelName()
     {
-        string retStr = String.Empty;
-        return retStr;
+        return String.Empty;
     }
 
     //Android에 SIM Card가 있을 경우 가능한 기능.

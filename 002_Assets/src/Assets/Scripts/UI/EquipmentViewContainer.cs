@@ -320,7 +320,7 @@ public class EquipmentViewContainer : MonoBehaviour {
                 else {
                     //사용 버튼 활성
                     rifleUseButton.isEnabled = true;
-                    rifleUseButton.GetComponentInChildren<UILabel>().text = StringDatabase.GetString("UI_Use"); ;
+                    rifleUseButton.GetComponentInChildren<UILabel>().text = StringDatabase.GetString("UI_Use");
                 }
 
                 if (-1 == GameDataBase.GetInstance().GetRifleData(int.Parse(nowSelectedItem.name)).durability) {
@@ -391,7 +391,7 @@ public class EquipmentViewContainer : MonoBehaviour {
             }
 
             //라이플 출력
-            nowModelInView = Common.ResourceLoad("Prefabs/Rifle/" + (string)data.prefName, FileType.prefab) as GameObject;
+            nowModelInView = Common.ResourceLoad("Prefabs/Rifle/" + data.prefName, FileType.prefab) as GameObject;
             nowModelInView = Instantiate(nowModelInView, rifleViewModelPoint) as GameObject;
 
             nowModelInView.transform.localRotation = Quaternion.identity;
@@ -583,9 +583,9 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
 
         if (itemType == ItemType.Bullet) {
-            ResetViewModel(itemType, "Prefabs/Bullet/" + (string)itemData.prefName, bulletViewModelPoint);
+            ResetViewModel(itemType, "Prefabs/Bullet/" + itemData.prefName, bulletViewModelPoint);
         } else if (itemType == ItemType.Gear) {
-            ResetViewModel(itemType, "Prefabs/Arm/" + (string)itemData.prefName, gearViewModelPoint);
+            ResetViewModel(itemType, "Prefabs/Arm/" + itemData.prefName, gearViewModelPoint);
         }
     }
 
@@ -658,8 +658,8 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
 
         {
-            int childCont = itemIconGrid.GetChildList().Count;
-            for (int i = 0; i < childCont; i++) {
+            int childCount = itemIconGrid.GetChildList().Count;
+            for (int i = 0; i < childCount; i++) {
                 GameObject item = itemIconGrid.GetChild(i).gameObject;
                 itemIconGrid.RemoveChild(item.transform);
                 Destroy(item);
@@ -669,8 +669,8 @@ public class EquipmentViewContainer : MonoBehaviour {
         itemIconGrid.GetChildList().Clear();
         itemIconGrid.repositionNow = true;
         {
-            int childCont = helpItemGrid.GetChildList().Count;
-            for (int i = 0; i < childCont; i++) {
+            int childCount = helpItemGrid.GetChildList().Count;
+            for (int i = 0; i < childCount; i++) {
                 GameObject item = helpItemGrid.GetChild(i).gameObject;
                 helpItemGrid.RemoveChild(item.transform);
                 Destroy(item);
@@ -731,18 +731,18 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
 
         GameObject container = Common.ResourceLoad("Prefabs/UI/ItemIconContainer", FileType.prefab) as GameObject;
-        ItemIconContainer insertGun = NGUITools.AddChild(itemIconGrid.gameObject, container).GetComponent<ItemIconContainer>();
-        insertGun.SetItemIcon(itemData, isHave, isEquip);
+        ItemIconContainer itemIcon = NGUITools.AddChild(itemIconGrid.gameObject, container).GetComponent<ItemIconContainer>();
+        itemIcon.SetItemIcon(itemData, isHave, isEquip);
 
-        UIHelper.AddOnClickEventForNGUI(this, insertGun.gameObject.GetComponent<UIButton>(), "OnSelectedItem", insertGun.gameObject);
+        UIHelper.AddOnClickEventForNGUI(this, itemIcon.gameObject.GetComponent<UIButton>(), "OnSelectedItem", itemIcon.gameObject);
 
         if (0 == subTabShowFirstItemCount) {
-            subTabShowFirstItemObject = insertGun.gameObject;
+            subTabShowFirstItemObject = itemIcon.gameObject;
         }
 
         if (isEquip) {
-            insertGun.transform.SetAsFirstSibling();
-            subTabShowFirstItemObject = insertGun.gameObject;
+            itemIcon.transform.SetAsFirstSibling();
+            subTabShowFirstItemObject = itemIcon.gameObject;
         }
 
         subTabShowFirstItemCount++;
@@ -1000,8 +1000,8 @@ public class EquipmentViewContainer : MonoBehaviour {
 
     public void OnSelectedHelpItemMainTab() {
         {
-            int childCont = helpItemGrid.GetChildList().Count;
-            for (int i = 0; i < childCont; i++) {
+            int childCount = helpItemGrid.GetChildList().Count;
+            for (int i = 0; i < childCount; i++) {
                 GameObject item = helpItemGrid.GetChild(i).gameObject;
                 helpItemGrid.RemoveChild(item.transform);
                 Destroy(item);
@@ -1013,14 +1013,14 @@ public class EquipmentViewContainer : MonoBehaviour {
 
         for (int i = 0; i < GameDataBase.GetInstance().helpItemDatase.Count; i++) {
             GameObject container = Common.ResourceLoad("Prefabs/UI/HelpItemContainer", FileType.prefab) as GameObject;
-            HelpItemContainer insertGun = NGUITools.AddChild(helpItemGrid.gameObject, container).GetComponent<HelpItemContainer>();
-            insertGun.SetHelpItemData(GameDataBase.GetInstance().helpItemDatase[i]);
+            HelpItemContainer helpItemIcon = NGUITools.AddChild(helpItemGrid.gameObject, container).GetComponent<HelpItemContainer>();
+            helpItemIcon.SetHelpItemData(GameDataBase.GetInstance().helpItemDatase[i]);
 
             if(i == 0) {
-                firstHelpItemContainer = insertGun.gameObject;
+                firstHelpItemContainer = helpItemIcon.gameObject;
             }
 
-            UIHelper.AddOnClickEventForNGUI(this, insertGun.gameObject.GetComponent<UIButton>(), "OnSelectedHelpItem", insertGun.gameObject);
+            UIHelper.AddOnClickEventForNGUI(this, helpItemIcon.gameObject.GetComponent<UIButton>(), "OnSelectedHelpItem", helpItemIcon.gameObject);
         }
         helpItemGrid.repositionNow = true;
 
@@ -1049,7 +1049,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         nowSelectedItem = selectedItem;
         HelpItemContainer objectContainer = selectedItem.GetComponent<HelpItemContainer>();
         helpItemDescLabel.text = StringDatabase.GetString("HELP_DESC_" + objectContainer.helpItemData.index);
-        switch (EnumUtil<HelpItemType>.Parse((string)objectContainer.helpItemData.prefName)) {
+        switch (EnumUtil<HelpItemType>.Parse(objectContainer.helpItemData.prefName)) {
             case HelpItemType.Zoom:
                 HelpItemRemainCountLabel.text = FMUtil.FormatComma((int)Common.mainUserInfo.zoomItemCount);
                 break;
@@ -1097,7 +1097,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         GameObject popupOwnerObject = Instantiate(Common.ResourceLoad("Prefabs/UI/ChargeShopContainer", FileType.prefab), Vector3.zero, Quaternion.identity, centerPopupAttachUI.transform) as GameObject;
         popupOwnerObject.transform.localScale = new Vector3(0.935f, 0.935f, 1);
         popupOwnerObject.transform.localPosition = Vector3.zero;
-        popupOwnerObject.GetComponent<ChargeShopContainer>().SetShopData(EnumUtil<ShopData.ChargeType>.Parse(((object)button.name).ToString()), this.gameObject, "UpdateUserCoin");
+        popupOwnerObject.GetComponent<ChargeShopContainer>().SetShopData(EnumUtil<ShopData.ChargeType>.Parse(button.name), this.gameObject, "UpdateUserCoin");
     }
 
     public void OnCharge() {

@@ -308,13 +308,13 @@ public class IntroLoading : MonoBehaviour
 
     public void ShowSplash()
     {
-        if (!PlayNextMoive())
+        if (!PlayNextMovie())
         {
             StartCoroutine(StartLoading());
         }
     }
 
-    private bool PlayNextMoive()
+    private bool PlayNextMovie()
     {
         if (playMovies.Count <= nowPlayMoiveIndex)
         {
@@ -336,7 +336,7 @@ public class IntroLoading : MonoBehaviour
 
     private void OnFinished(MobileMovieTexture sender)
     {
-        if (!PlayNextMoive())
+        if (!PlayNextMovie())
         {
             camera.SetActive(false);
             guiCamera.SetActive(true);

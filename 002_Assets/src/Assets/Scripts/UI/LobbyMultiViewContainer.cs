@@ -224,7 +224,7 @@ public class LobbyMultiViewContainer : MonoBehaviour
 		UIHelper.ResetForwardTweener(waitRoomContainer, true);
 		player1_NameLabel.text = GooglePlayManager.Instance.player.name;
 		
-		NetworkManager.Instance.ConnectRoom((GamePlayMode)(int.Parse(selected.name) + GamePlayMode.Multi_1));
+		NetworkManager.Instance.ConnectRoom(int.Parse(selected.name) + GamePlayMode.Multi_1);
 		
 		SetFindRivalSound(true);
 	}
@@ -478,14 +478,14 @@ public class LobbyMultiViewContainer : MonoBehaviour
 		{
 			Common.rivalUserInfo = new UserInfo();
 		}
-		Common.rivalUserInfo.currentRiffleIndex = (ObscuredInt)recvData.rifleIndex;
-		Common.rivalUserInfo.currentBulletIndex = (ObscuredInt)recvData.bulletIndex;
-		Common.rivalUserInfo.currentArmIndex = (ObscuredInt)recvData.armIndex;
+		Common.rivalUserInfo.currentRiffleIndex = recvData.rifleIndex;
+		Common.rivalUserInfo.currentBulletIndex = recvData.bulletIndex;
+		Common.rivalUserInfo.currentArmIndex = recvData.armIndex;
 		
 		Common.rivalUserInfo.countryCode = recvData.countryCode;
 		NetworkManager.Instance.rivalCountryCode = Common.rivalUserInfo.countryCode;
 		
-		MainLobbyController._instance.OnStartMultiGame((GamePlayMode)GameManager.Instance.gamePlayMode);
+		MainLobbyController._instance.OnStartMultiGame(GameManager.Instance.gamePlayMode);
 	}
 
 	public void OnEnteredRoom(GP_GamesStatusCodes retCode)
@@ -620,7 +620,7 @@ public class LobbyMultiViewContainer : MonoBehaviour
 	public IEnumerator StartAIPlay()
 	{
 		yield return new WaitForSeconds(2f);
-		MainLobbyController._instance.OnStartMultiGame((GamePlayMode)GameManager.Instance.gamePlayMode);
+		MainLobbyController._instance.OnStartMultiGame(GameManager.Instance.gamePlayMode);
 	}
 
 	public void OnOfflineBattle()
@@ -653,11 +653,11 @@ public class LobbyMultiViewContainer : MonoBehaviour
 		MainLobbyController._instance.StartOfflineBattle();
 	}
 
-	void OnApplicationPause(bool flag)
+	void OnApplicationPause(bool pauseStatus)
 	{
 		if (isMatched)
 		{
-			if (flag)
+			if (pauseStatus)
 			{
 				OnLeaveRoom();
 			}

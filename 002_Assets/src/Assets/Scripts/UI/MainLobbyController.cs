@@ -140,7 +140,7 @@ public class MainLobbyController : MonoBehaviour
 			SelectedMainLobbyButton(new GameObject("TimeRace"));
 			StartCoroutine(crossMainBanner.GetComponent<CrossMainBannerController>().UpdateCrossMainBannerRandom());
 		}
-		else if((3 <= (int)GameManager.Instance.gamePlayMode && (int)GameManager.Instance.gamePlayMode <= 8)
+		else if(((int)GamePlayMode.Multi_1 <= (int)GameManager.Instance.gamePlayMode && (int)GameManager.Instance.gamePlayMode <= (int)GamePlayMode.OfflineBattle)
 			 || MoveOpenMenuManager.Instance.moveMainLobbyMenu == MainLobbyMenu.Multi)
 		{
 			SelectedMainLobbyButton(new GameObject("Multi"));
@@ -331,9 +331,9 @@ public class MainLobbyController : MonoBehaviour
 		// 이전 버튼을 비 활성화 시키고, 클릭한 버튼을 활성화 한다.
 		if(selectedLobbyType != SelectedLobbyType.Size)
 		{
-			GameObject parseButton = mainLobbyButtons[(int)selectedLobbyType];
-			UIHelper.ResetForwardTweener(parseButton, false);
-			parseButton.transform.FindChild("ICONGroup").gameObject.SetActive(false);
+			GameObject previousButton = mainLobbyButtons[(int)selectedLobbyType];
+			UIHelper.ResetForwardTweener(previousButton, false);
+			previousButton.transform.FindChild("ICONGroup").gameObject.SetActive(false);
 		}
 
 		selectedLobbyType = EnumUtil<SelectedLobbyType>.Parse(selectedButton.name);
@@ -561,7 +561,7 @@ public class MainLobbyController : MonoBehaviour
 		
 	public void OnChargeButton(GameObject button)
 	{
-		chargeShopContainer.SetShopData(EnumUtil<ShopData.ChargeType>.Parse(button.name.ToString()), this.gameObject, "UpdateUserInfo", false);
+		chargeShopContainer.SetShopData(EnumUtil<ShopData.ChargeType>.Parse(button.name), this.gameObject, "UpdateUserInfo", false);
 	}
 
 	//============cloudsave checkpoint==================================

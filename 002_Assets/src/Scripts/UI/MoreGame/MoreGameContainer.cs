@@ -23,22 +23,22 @@ public class MoreGameContainer : MonoBehaviour {
 		moreBGTexture.mainTexture = MoreGameManager.Instance.moreBGTexture;
 		startBGTexture.mainTexture = MoreGameManager.Instance.startBGTexture;
 		
-		int[] gameRandomIndexs;
+		int[] randomIndexes;
 		if(MoreGameManager.Instance.moreGamePackages.Count >= 12)
-			gameRandomIndexs = new int[12];
+			randomIndexes = new int[12];
 		else
-			gameRandomIndexs = new int[MoreGameManager.Instance.moreGamePackages.Count];
+			randomIndexes = new int[MoreGameManager.Instance.moreGamePackages.Count];
 		
-		for(int i=0; i<gameRandomIndexs.Length; i++) {
-			gameRandomIndexs[i] = Random.Range(0, MoreGameManager.Instance.moreGamePackages.Count);
+		for(int i=0; i<randomIndexes.Length; i++) {
+			randomIndexes[i] = Random.Range(0, MoreGameManager.Instance.moreGamePackages.Count);
 			for(int j=0; j<i; j++) {
-				if(gameRandomIndexs[i] == gameRandomIndexs[j]) {
+				if(randomIndexes[i] == randomIndexes[j]) {
 					i--;
 				}
 			}
 		}
-		for(int i=0; i<gameRandomIndexs.Length; i++) {
-			NGUITools.AddChild(itemGrid.gameObject, moreGameItemContainerPrefab).GetComponent<MoreGameItemContainer>().SetItem(MoreGameManager.Instance.moreGamePackages[gameRandomIndexs[i]], this.gameObject, "OnClose");
+		for(int i=0; i<randomIndexes.Length; i++) {
+			NGUITools.AddChild(itemGrid.gameObject, moreGameItemContainerPrefab).GetComponent<MoreGameItemContainer>().SetItem(MoreGameManager.Instance.moreGamePackages[randomIndexes[i]], this.gameObject, "OnClose");
 		}
 		itemGrid.Reposition();
 	}

@@ -47,9 +47,9 @@ public class VelrovoGoogleIABTestController : MonoBehaviour
 		stateList.Add("OnPurchaseStart > " + selectedItem + " > " + itemCode);
 	}
 
-	public void OnRecivedSKUPrice(string skuPricese)
+	public void OnRecivedSKUPrice(string skuPrices)
 	{
-		stateList.Add("PriceInfo > " + skuPricese);
+		stateList.Add("PriceInfo > " + skuPrices);
 	}
 
 	public void OnError(int errorCode)

@@ -61,13 +61,11 @@ public class SettingContainer : MonoBehaviour
         aosUserUUIDButton.gameObject.SetActive(value: false);
         aosSupportButton.gameObject.SetActive(false);
         Evledex4Unity.Instance.LogGOsChildsName(gameObject);
-        Transform[] components = GetComponentsInChildren<Transform>();
-		Transform[] array = components;
-		foreach (Transform transform in array)
+		foreach (Transform child in GetComponentsInChildren<Transform>())
 		{
-			if (transform.name == "Medal" || transform.name == "Rank" || transform.name == "GameLoadButton" || transform.name == "GameSaveButton" || transform.name == "IOSSupportButton" || transform.name == "IOSUserUUIDButton" || transform.name == "FaceBookButton" || transform.name == "YoutubeButton" || transform.name == "ClientVersionLabel" || transform.name == "VibrateButton")
+			if (child.name == "Medal" || child.name == "Rank" || child.name == "GameLoadButton" || child.name == "GameSaveButton" || child.name == "IOSSupportButton" || child.name == "IOSUserUUIDButton" || child.name == "FaceBookButton" || child.name == "YoutubeButton" || child.name == "ClientVersionLabel" || child.name == "VibrateButton")
             {
-				transform.gameObject.SetActive(value: false);
+				child.gameObject.SetActive(value: false);
 			}
 		}
     }
@@ -93,8 +91,7 @@ public class SettingContainer : MonoBehaviour
         
         userUUID = Common.mainUserInfo.userUUID;
         csUserUUID = (userUUID != null && userUUID.Length >= 12) ? userUUID.Substring(userUUID.Length - 12) : userUUID;
-        bool flag = string.IsNullOrEmpty(userUUID);
-		if (flag)
+		if (string.IsNullOrEmpty(userUUID))
 		{
             Common.mainUserInfo.userUUID = PlatformToolsManager.Instance.GetDeviceUUID();
             Common.mainUserInfo.SaveData();
@@ -167,9 +164,9 @@ public class SettingContainer : MonoBehaviour
 		{
 			if (Assets.Scripts.Util.EnumUtil<LanguageType>.Parse(names[i]) != LanguageType.Size)
 			{
-				GameObject gameObject = NGUITools.AddChild(languageTypeGrid.gameObject, languageTypeSelectButtonPrefab);
-				gameObject.GetComponent<LanguageTypeSelectButton>().SetData(names[i], base.gameObject, "OnChangelanguage");
-				languageTypeContainers.Add(gameObject);
+				GameObject languageButton = NGUITools.AddChild(languageTypeGrid.gameObject, languageTypeSelectButtonPrefab);
+				languageButton.GetComponent<LanguageTypeSelectButton>().SetData(names[i], base.gameObject, "OnChangelanguage");
+				languageTypeContainers.Add(languageButton);
 			}
 		}
 		languageTypeGrid.Reposition();

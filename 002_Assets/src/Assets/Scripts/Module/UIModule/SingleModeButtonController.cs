@@ -30,8 +30,8 @@ public class SingleModeButtonController : MonoBehaviour
 			base.GetComponent<UIButton>().enabled = true;
 		}
 		modeNameLabel.text = StringDatabase.GetString("UI_SingleMode_" + singleModeData.index);
-		bestScoreLabel.text = Common.mainUserInfo.singleModeBestScore[(int)singleModeData.index].ToString();
-        bgTexture.mainTexture = Common.ResourceLoad("Graphics/Texture/" + (string)singleModeData.stagePrefName, FileType.prefab, true) as Texture;
+		bestScoreLabel.text = Common.mainUserInfo.singleModeBestScore[singleModeData.index].ToString();
+        bgTexture.mainTexture = Common.ResourceLoad("Graphics/Texture/" + singleModeData.stagePrefName, FileType.prefab, true) as Texture;
     }
 
 	public void SetMiniGameButton()

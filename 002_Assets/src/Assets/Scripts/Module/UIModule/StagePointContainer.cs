@@ -27,7 +27,7 @@ public class StagePointContainer : MonoBehaviour
 	public void SetStagePoint(StageData stageData, bool isLock, MedalType medalType, bool isLastStage = false)
 	{
 		this.stageData = stageData;
-		stageIndex.text = ((int)(stageData.index + 1)).ToString();
+		stageIndex.text = (stageData.index + 1).ToString();
 		if (stageData.cradleIndex > 1)
 		{
 			stageIndex.color = Assets.Scripts.Util.FMUtil.ColorPercentFromBinary(255f, 142f, 0f, 255f);
@@ -41,10 +41,10 @@ public class StagePointContainer : MonoBehaviour
 		credleGroundSprite.alpha = ((!isLock) ? 1f : 0.25f);
 		lockSprite.gameObject.SetActive(isLock);
 		stageIndex.gameObject.SetActive(!isLock);
-		if (Common.mainUserInfo.currentMedalTypes[(int)stageData.index] != MedalType.Size)
+		if (Common.mainUserInfo.currentMedalTypes[stageData.index] != MedalType.Size)
 		{
 			clearMedalSprite.gameObject.SetActive(value: true);
-			clearMedalSprite.spriteName = Common.mainUserInfo.currentMedalTypes[(int)stageData.index].ToString();
+			clearMedalSprite.spriteName = Common.mainUserInfo.currentMedalTypes[stageData.index].ToString();
 		}
 		else
 		{
@@ -80,10 +80,10 @@ public class StagePointContainer : MonoBehaviour
 		credleGroundSprite.alpha = ((!isLock) ? 1f : 0.25f);
 		lockSprite.gameObject.SetActive(isLock);
 		stageIndex.gameObject.SetActive(!isLock);
-		if (Common.mainUserInfo.currentMedalTypes[(int)stageData.index] != MedalType.Size)
+		if (Common.mainUserInfo.currentMedalTypes[stageData.index] != MedalType.Size)
 		{
 			clearMedalSprite.gameObject.SetActive(value: true);
-			clearMedalSprite.spriteName = Common.mainUserInfo.currentMedalTypes[(int)stageData.index].ToString();
+			clearMedalSprite.spriteName = Common.mainUserInfo.currentMedalTypes[stageData.index].ToString();
 		}
 		else
 		{

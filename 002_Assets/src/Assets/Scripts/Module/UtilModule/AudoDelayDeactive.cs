@@ -17,6 +17,6 @@ public class AudoDelayDeactive : MonoBehaviour
 
 	private void OnDeactive()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }

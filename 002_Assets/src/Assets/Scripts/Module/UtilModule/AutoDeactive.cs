@@ -15,6 +15,6 @@ public class AutoDeactive : MonoBehaviour
 
 	private void OnDeactive()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class AutoDestroyObject : MonoBehaviour
@@ -7,6 +6,6 @@ public class AutoDestroyObject : MonoBehaviour
 
 	private void Start()
 	{
-		UnityEngine.Object.Destroy(base.gameObject, delayTime);
+		Destroy(gameObject, delayTime);
 	}
 }

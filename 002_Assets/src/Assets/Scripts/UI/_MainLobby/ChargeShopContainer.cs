@@ -125,7 +125,7 @@ public class ChargeShopContainer : MonoBehaviour
 
         for (int i = 0; i < GameDataBase.GetInstance().shopDatase.Count; i++)
         {
-            if (!chargeType.Equals(GameDataBase.GetInstance().shopDatase[i].type) || !((bool)GameDataBase.GetInstance().shopDatase[i].isShow))
+            if (!chargeType.Equals(GameDataBase.GetInstance().shopDatase[i].type) || !GameDataBase.GetInstance().shopDatase[i].isShow)
                 continue;
 
             GameObject prefab = Common.ResourceLoad("Prefabs/UI/ChargeItemContainer", FileType.prefab) as GameObject;

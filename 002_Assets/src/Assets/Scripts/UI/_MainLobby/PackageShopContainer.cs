@@ -24,7 +24,7 @@ public class PackageShopContainer : MonoBehaviour
 
 		for(int packageCount = 0; packageCount < GameDataBase.GetInstance().packageDatase.Count; packageCount++)
 		{
-			if(Common.mainUserInfo.package[(int)GameDataBase.GetInstance().packageDatase[packageCount].index])
+			if(Common.mainUserInfo.package[GameDataBase.GetInstance().packageDatase[packageCount].index])
 			{
 				disableBoughtCount++;
 			}
@@ -81,7 +81,7 @@ public class PackageShopContainer : MonoBehaviour
 
 		for(int arrayCount=0; arrayCount<GameDataBase.GetInstance().packageDatase.Count; arrayCount++)
 		{
-			if(!GameDataBase.GetInstance().packageDatase[arrayCount].isShow || Common.mainUserInfo.package[(int)GameDataBase.GetInstance().packageDatase[arrayCount].index])
+			if(!GameDataBase.GetInstance().packageDatase[arrayCount].isShow || Common.mainUserInfo.package[GameDataBase.GetInstance().packageDatase[arrayCount].index])
 			{
 				continue;
 			}

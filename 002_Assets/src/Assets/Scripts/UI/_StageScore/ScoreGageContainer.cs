@@ -6,7 +6,7 @@ public class ScoreGageContainer : MonoBehaviour
 	int twoStarScore = 0;
 	int threeStarScore = 0;
 
-	int currentSocre = 0;
+	int currentScore = 0;
 
 	StarStepType starStep;
 
@@ -18,12 +18,12 @@ public class ScoreGageContainer : MonoBehaviour
 
 	public void Initialize()
 	{
-		oneStarScore = (int)Common.nowStageData.score0;
-		twoStarScore = (int)Common.nowStageData.score1;
-		threeStarScore = (int)Common.nowStageData.score2;
-		currentSocre = 0;
+		oneStarScore = Common.nowStageData.score0;
+		twoStarScore = Common.nowStageData.score1;
+		threeStarScore = Common.nowStageData.score2;
+		currentScore = 0;
 
-		scoreLabel.text = string.Format("[FFB800FF]{0}[-]/{1}", currentSocre.ToString(), threeStarScore.ToString());
+		scoreLabel.text = string.Format("[FFB800FF]{0}[-]/{1}", currentScore.ToString(), threeStarScore.ToString());
 		scoreProgress.value = 0F;
 
 		ChangeStarColor(oneStar, true);
@@ -35,40 +35,40 @@ public class ScoreGageContainer : MonoBehaviour
 		threeStar.transform.localPosition = new Vector3(scoreProgress.backgroundWidget.width, 0.0F, 0.0F);
 
 		Transform star = oneStar.gameObject.transform.FindChild("Star");
-		Vector3 a = new Vector3(0.8F, 0.8F, 0.8F);
-		threeStar.gameObject.transform.FindChild("Star").localScale = a;
-		a = new Vector3(0.8F, 0.8F, 0.8F);
-		twoStar.gameObject.transform.FindChild("Star").localScale = a;
-		star.localScale = a;
+		Vector3 starScale = new Vector3(0.8F, 0.8F, 0.8F);
+		threeStar.gameObject.transform.FindChild("Star").localScale = starScale;
+		starScale = new Vector3(0.8F, 0.8F, 0.8F);
+		twoStar.gameObject.transform.FindChild("Star").localScale = starScale;
+		star.localScale = starScale;
 
 		starStep = StarStepType.Zero;
 	}
 
 	public void AddScore(int addScore)
 	{
-		currentSocre += addScore;
+		currentScore += addScore;
 
-		scoreLabel.text = string.Format("[FFB800FF]{0}[-]/{1}", currentSocre.ToString(), threeStarScore.ToString());
+		scoreLabel.text = string.Format("[FFB800FF]{0}[-]/{1}", currentScore.ToString(), threeStarScore.ToString());
 		UIHelper.ResetForwardTweener(scoreLabel.gameObject, true);
-		scoreProgress.value = ((float)currentSocre / (float)threeStarScore);
+		scoreProgress.value = ((float)currentScore / (float)threeStarScore);
 
 		while(true)
 		{
-			if(starStep < StarStepType.One && currentSocre >= oneStarScore)
+			if(starStep < StarStepType.One && currentScore >= oneStarScore)
 			{
 				starStep++;
 
 				ChangeStarColor(oneStar, false);
 				SoundManager.Instance.PlaySFX("std_medal");
 			}
-			else if(starStep < StarStepType.Two && currentSocre >= twoStarScore)
+			else if(starStep < StarStepType.Two && currentScore >= twoStarScore)
 			{
 				starStep++;
 
 				ChangeStarColor(twoStar, false);
 				SoundManager.Instance.PlaySFX("std_medal");
 			}
-			else if(starStep < StarStepType.Three && currentSocre >= threeStarScore)
+			else if(starStep < StarStepType.Three && currentScore >= threeStarScore)
 			{
 				starStep++;
 				

@@ -67,10 +67,10 @@ public class MoreGameManager : MonoBehaviour
 
             //게임설정 : 현재 실행중인 앱의 번들값이 DENY_APPID에 있을 경우 로드하지 않음.
             string denyAppID = (string)tree["DENY_APPID"];
-            string[] deniedPackges = denyAppID.Split('|');
-            for (int i = 0; i < deniedPackges.Length; i++)
+            string[] deniedPackages = denyAppID.Split('|');
+            for (int i = 0; i < deniedPackages.Length; i++)
             {
-                if (deniedPackges[i] == Application.bundleIdentifier)
+                if (deniedPackages[i] == Application.bundleIdentifier)
                 {
                     JsonContent.Dispose();
                     JsonContent = null;
@@ -105,32 +105,32 @@ public class MoreGameManager : MonoBehaviour
                     }
 
                     //AOS_ALLOW_CONTRY_CODE 에 명시된 국가코드는 예외적으로 무조건 출력함.
-                    bool isAllowedContryCode = false;
-                    bool isDeniedContryCode = false;
+                    bool isAllowedCountryCode = false;
+                    bool isDeniedCountryCode = false;
                     string[] countryCodeA = ((string)tree["PACKAGE"][i]["AOS_ALLOW_CONTRY_CODE"]).Split('|');
                     string[] countryCodeD = ((string)tree["PACKAGE"][i]["AOS_DENY_CONTRY_CODE"]).Split('|');
                     for (int ii = 0; ii < countryCodeA.Length; ii++)
                     {
                         if (countryCodeA[ii] != string.Empty && (ObscuredString)countryCodeA[ii] == Common.mainUserInfo.countryCode)
                         {
-                            isAllowedContryCode = true;
+                            isAllowedCountryCode = true;
                         }
                     }
 
                     //허용하지않음 딕션내에 지금 대상 국제코드가 있을 경우 숨김.
-                    if (!isAllowedContryCode)
+                    if (!isAllowedCountryCode)
                     {
                         for (int ii = 0; ii < countryCodeD.Length; ii++)
                         {
                             if (countryCodeD[ii] != string.Empty && (ObscuredString)countryCodeD[ii] == Common.mainUserInfo.countryCode)
                             {
-                                isDeniedContryCode = true;
+                                isDeniedCountryCode = true;
                             }
                         }
                     }
 
                     //숨김코드 처리
-                    if (isDeniedContryCode)
+                    if (isDeniedCountryCode)
                     {
                         continue;
                     }

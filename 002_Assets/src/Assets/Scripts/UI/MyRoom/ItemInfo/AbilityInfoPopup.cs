@@ -17,8 +17,8 @@ public class AbilityInfoPopup : MonoBehaviour {
 		case MainMenuTab.Rifle:
 			{
 				RifleData dataRifle = (RifleData)itemContainer.itemData;
-				SetPpwer((float)dataRifle.power);
-				SetReloadSpeed((float)dataRifle.reloadSpeed);
+				SetPower(dataRifle.power);
+				SetReloadSpeed(dataRifle.reloadSpeed);
 				SetSubWind(0f);
 				SetZoomIn(0f);
 				SetWinBonus(0f);
@@ -28,9 +28,9 @@ public class AbilityInfoPopup : MonoBehaviour {
 		case MainMenuTab.Bullet:
 			{
 				BulletData dataBullet = (BulletData)itemContainer.itemData;
-				SetPpwer((float)dataBullet.power);
+				SetPower(dataBullet.power);
 				SetReloadSpeed(0f);
-				SetSubWind((float)dataBullet.decreaseWind);
+				SetSubWind(dataBullet.decreaseWind);
 				SetZoomIn(0f);
 				SetWinBonus(0f);
 				SetLoseBonus(0f);
@@ -39,17 +39,17 @@ public class AbilityInfoPopup : MonoBehaviour {
 		case MainMenuTab.Gear:
 			{
 				ArmData dataArm = (ArmData)itemContainer.itemData;
-				SetPpwer(0f);
+				SetPower(0f);
 				SetReloadSpeed(0f);
 				SetSubWind(0f);
 				SetZoomIn(0f);
-				SetWinBonus((float)dataArm.winBonus);
-				SetLoseBonus((float)dataArm.loseBonus);
+				SetWinBonus(dataArm.winBonus);
+				SetLoseBonus(dataArm.loseBonus);
 				break;
 			}
 		case MainMenuTab.HelpItem:
 			{
-				SetPpwer(0f);
+				SetPower(0f);
 				SetReloadSpeed(0f);
 				SetSubWind(0f);
 				SetZoomIn(0f);
@@ -62,7 +62,7 @@ public class AbilityInfoPopup : MonoBehaviour {
 		abilityGroupsGrid.repositionNow = true;
 	}
 
-	private void SetPpwer(float value)
+	private void SetPower(float value)
 	{
 		if(0f == value)
 			power.SetActive(false);
