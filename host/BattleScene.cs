@@ -40,7 +40,7 @@ public static class BattleScene
         result.prizeLabel.gameObject.AddComponent<DecreaseCountLabel>();
         result.p1_trophys = Trophies(result.gameObject, 4);
         result.p2_trophys = Trophies(result.gameObject, 4);
-        for (int i = 0; i < GameDateBaseHelper.emoticonCount; i++)
+        for (int i = 0; i < GameDataBaseHelper.emoticonCount; i++)
             Wiring.Child(game.emoticonGroups, i.ToString());
         foreach (GameObject hidden in new[] { game.multiResultContainer, result.CloseButton, game.setWinnerGroup, game.multiTurnTimeOut, game.confettiEffect, game.rivalTurnAlertUI })
             hidden.SetActive(false);

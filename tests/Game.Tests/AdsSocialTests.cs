@@ -261,7 +261,7 @@ public class AdsSocialTests : IDisposable
         MainLobbyController lobby = Play.ToLobby();
         lobby.OnEnterStage(GameDataBase.GetInstance().stageDatase[0]);
         Play.Run(5);
-        InGameManager game = Common.InGmaeManager;
+        InGameManager game = Common.InGameManager;
 
         // a time race in its second round: the arcade rank is recorded
         GameManager.Instance.gamePlayMode = GamePlayMode.Single_Mode;

@@ -29,7 +29,7 @@ public class BattleTests : IDisposable
         return Play.Find<LobbyMultiViewContainer>();
     }
 
-    static InGameManager Game { get { return Common.InGmaeManager; } }
+    static InGameManager Game { get { return Common.InGameManager; } }
 
     static NetworkManager Net { get { return NetworkManager.Instance; } }
 

@@ -430,7 +430,7 @@ public class LobbyTests
         Play.Do("tap LobbyStageViewContainer.OnSelectedStage 0");
         Play.Do("tap LobbyStageViewContainer.OnStartStage");
         Play.Run(3);
-        Assert.NotNull(Common.InGmaeManager);
+        Assert.NotNull(Common.InGameManager);
         menu.OnMoveItemOpenMenu();
         Play.Run(3);
         Assert.Equal("1_Lobby", SceneManager.GetActiveScene().name);

@@ -456,7 +456,7 @@ public class ShopTests : IDisposable
         arrange(User);
         lobby.OnEnterStage(GameDataBase.GetInstance().stageDatase[1]);
         Play.Run(3.5f);
-        return Common.InGmaeManager;
+        return Common.InGameManager;
     }
 
     [Fact]

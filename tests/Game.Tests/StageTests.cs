@@ -15,7 +15,7 @@ public class StageTests
         Play.Do("tap LobbyStageViewContainer.OnSelectedStage " + stage);
         Play.Do("tap LobbyStageViewContainer.OnStartStage");
         Play.Run(3.5f);
-        return Common.InGmaeManager;
+        return Common.InGameManager;
     }
 
     // A player who cleared two stages already: no tutorial.
@@ -114,8 +114,8 @@ public class StageTests
         Play.Do("tap InGameManager.OnNextStage");
         Play.Run(5);
         Assert.Equal("OutDoorStadiumMap", SceneManager.GetActiveScene().name);
-        Assert.Equal("Stage_2(Clone)", Common.InGmaeManager.stageController.name);
-        Assert.NotEqual(Vector3.zero, Common.InGmaeManager.windVector);
+        Assert.Equal("Stage_2(Clone)", Common.InGameManager.stageController.name);
+        Assert.NotEqual(Vector3.zero, Common.InGameManager.windVector);
     }
 
     [Fact]
@@ -291,7 +291,7 @@ public class StageTests
         Play.ToLobby();
         Engine.FindAll<LobbyTimeRaceViewContainer>()[0].OnEnterSingleMode(GameDataBase.GetInstance().singleModeDatase[0]);
         Play.Run(4);
-        InGameManager game = Common.InGmaeManager;
+        InGameManager game = Common.InGameManager;
         Assert.StartsWith("SingleMode_1_", game.stageController.name);
         Assert.True(game.stageController.remainTime < 60f);
         Assert.True(game.singleModeInfoTop.gameObject.activeSelf);
@@ -320,7 +320,7 @@ public class StageTests
         Common.mainUserInfo.currentStageIndex = 2;
         Engine.FindAll<LobbyTimeRaceViewContainer>()[0].OnEnterSingleMode(GameDataBase.GetInstance().singleModeDatase[1]);
         Play.Run(4);
-        InGameManager game = Common.InGmaeManager;
+        InGameManager game = Common.InGameManager;
         Assert.IsType<TargetPointInTimeStageController>(game.stageController);
         Assert.Equal(0, game.stageController.currentStep);
         Play.Do("tap InGameManager.OnUseNoWindItem");
@@ -339,7 +339,7 @@ public class StageTests
         Play.ToLobby();
         Play.Do("tap LobbyTimeRaceViewContainer.OnStartMiniGame");
         Play.Run(4);
-        InGameManager game = Common.InGmaeManager;
+        InGameManager game = Common.InGameManager;
         Assert.Equal("Stage_Mini(Clone)", game.stageController.name);
         Assert.Equal("10", game.singleModeInfoTop.remainBulletLabel.text);
         Play.Do("tap InGameManager.OnUseNoWindItem");

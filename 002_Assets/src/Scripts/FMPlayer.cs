@@ -3,7 +3,7 @@ public static class FMPlayer
 {
     public static float GetSafetyPoints()
     {
-        InGameManager inGameManager = Common.InGmaeManager;
+        InGameManager inGameManager = Common.InGameManager;
 
         if (null == inGameManager || null == inGameManager.stageController)
             return 0f;

@@ -93,7 +93,7 @@ public partial class InGameManager : MonoBehaviour
 	}
 
 	public void OnDecWindPower(GameObject selectedButton) {
-		BulletData bulletData = mainPlayer.userInfo.GetEquipBulletDate();
+		BulletData bulletData = mainPlayer.userInfo.GetEquipBulletData();
 		bulletData.decreaseWind += (selectedButton.name.Contains("+")) ? 0.01f : -0.01f;
 		decWindPowerLabel.text = mainPlayer.userInfo.GetDecreaseWindPower().ToString("0%");
 	}
@@ -200,14 +200,14 @@ public partial class InGameManager : MonoBehaviour
 	}
 	
 	public void SendMoveAim(Vector3 rotValue) {
-		if(lasSendMoveAimTime + 0.25f < Time.time) {
+		if(lastSendMoveAimTime + 0.25f < Time.time) {
 			Packet_MoveAim sendPacket = new Packet_MoveAim();
 			sendPacket.header = PacketHeader.MoveAim.ToString();
 			sendPacket.rotX = rotValue.x.ToString(CultureInfo.InvariantCulture);
 			sendPacket.rotY = rotValue.y.ToString(CultureInfo.InvariantCulture);
 			sendPacket.rotZ = rotValue.z.ToString(CultureInfo.InvariantCulture);
 			NetworkManager.Instance.SendPacket<Packet_MoveAim>(sendPacket);
-			lasSendMoveAimTime = Time.time;
+			lastSendMoveAimTime = Time.time;
 		}
 	}
 	
@@ -342,11 +342,11 @@ public partial class InGameManager : MonoBehaviour
 	public void CheckWeaponRepairAlert() {
 		RifleData rifleData = GameDataBase.GetInstance().GetRifleData ((int)Common.mainUserInfo.currentRiffleIndex);
 		if((int)rifleData.durability <= 0 && weaponRepairAlert.activeInHierarchy) {
-			Common.InGmaeManager.weaponRepairAlert.SetActive(false);
+			Common.InGameManager.weaponRepairAlert.SetActive(false);
 		} else if((int)rifleData.durability > 0 && (int)Common.mainUserInfo.riffleDurability[(int)Common.mainUserInfo.currentRiffleIndex] > 0 && weaponRepairAlert.activeInHierarchy) {
-			Common.InGmaeManager.weaponRepairAlert.SetActive(false);
+			Common.InGameManager.weaponRepairAlert.SetActive(false);
 		} else if((int)rifleData.durability > 0 && (int)Common.mainUserInfo.riffleDurability[(int)Common.mainUserInfo.currentRiffleIndex] <= 0 && !weaponRepairAlert.activeInHierarchy) {
-			Common.InGmaeManager.weaponRepairAlert.SetActive(true);
+			Common.InGameManager.weaponRepairAlert.SetActive(true);
 		}
 	}
 	
@@ -357,7 +357,7 @@ public partial class InGameManager : MonoBehaviour
 		int randomIndex = UnityEngine.Random.Range(0, failIndex.Length);
 		SendEmotionChat(failIndex[randomIndex]);
 		multiTunbaseInfoTop.playerInfos[1].SetEmoticon(failIndex[randomIndex]);
-		Debug.Log("SetAIEmotion " + GameDateBaseHelper.emoticonDataBase[failIndex[randomIndex]]);
+		Debug.Log("SetAIEmotion " + GameDataBaseHelper.emoticonDataBase[failIndex[randomIndex]]);
 		yield return null;
 	}
 

@@ -144,7 +144,7 @@ public partial class InGameManager : MonoBehaviour
 		weaponRepairAlert.SetActive (false);
 		comboGroups.SetActive (false);
 		exitButton.SetActive (false);
-		multiTunbaseInfoTop.PauseTimmer ();
+		multiTunbaseInfoTop.PauseTimer ();
 
 		Debug.Log ("InGameManager.CoEndState 11111");
 

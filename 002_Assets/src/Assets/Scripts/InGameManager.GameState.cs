@@ -22,7 +22,7 @@ public partial class InGameManager : MonoBehaviour
                     
                     isUsedContinue = false;
 
-                    mainPlayer.ResetGunGuntrollerPosition();
+                    mainPlayer.ResetGunControllerPosition();
 
                     StageObjectResetPosition();
 
@@ -41,9 +41,9 @@ public partial class InGameManager : MonoBehaviour
                     mainPlayer.SetWaitPosition();
                     stageController.AllStopMoveTarget(false);
 
-                    if (bonusTargetObject == null && appearBonusCount < 3 && UnityEngine.Random.Range(0f, 100f) < Common.apearBonusTargetPer)
+                    if (bonusTargetObject == null && appearBonusCount < 3 && UnityEngine.Random.Range(0f, 100f) < Common.appearBonusTargetPer)
                     {
-                        var targetAsset = UnityEngine.Random.Range(0f, 100f) < Common.apearCashTargetPer ? "/ParachuteBoxCashTarget" : "/ParachuteBoxCoinTarget";
+                        var targetAsset = UnityEngine.Random.Range(0f, 100f) < Common.appearCashTargetPer ? "/ParachuteBoxCashTarget" : "/ParachuteBoxCoinTarget";
 
                         var createPos = new Vector3(UnityEngine.Random.Range(-3f, 3f), 0, UnityEngine.Random.Range(20f, 30f));
 
@@ -82,15 +82,15 @@ public partial class InGameManager : MonoBehaviour
                     {
                         netRivalWind = CreateWindVector(windMinValue, windMaxValue);
 
-                        mainPlayer.ResetGunGuntrollerPosition();
+                        mainPlayer.ResetGunControllerPosition();
                         mainPlayer.equipGunController.ChangeBullet((int)mainPlayer.userInfo.currentBulletIndex, true);
 
-                        rivalPlayer.ResetGunGuntrollerPosition();
+                        rivalPlayer.ResetGunControllerPosition();
                         rivalPlayer.equipGunController.ChangeBullet((int)rivalPlayer.userInfo.currentBulletIndex, true);
                     }
                     else if (NetworkManager.Instance.isMyTurn)
                     {
-                        mainPlayer.ResetGunGuntrollerPosition();
+                        mainPlayer.ResetGunControllerPosition();
 
                         netRivalWind = CreateWindVector(windMinValue, windMaxValue);
 
@@ -100,7 +100,7 @@ public partial class InGameManager : MonoBehaviour
                     }
                     else
                     {
-                        rivalPlayer.ResetGunGuntrollerPosition();
+                        rivalPlayer.ResetGunControllerPosition();
 
                         rivalPlayer.equipGunController.ChangeBullet((int)rivalPlayer.userInfo.currentBulletIndex, NetworkManager.Instance.turnCount <= 1f);
                     }
@@ -211,8 +211,8 @@ public partial class InGameManager : MonoBehaviour
                         {
                             NetworkManager.Instance.isDeathMatch = true;
 
-                            multiTunbaseInfoTop.ResetShootOfValue(true);
-                            multiTunbaseInfoTop.ResetShootOfValue(false);
+                            multiTunbaseInfoTop.ResetShootOffValue(true);
+                            multiTunbaseInfoTop.ResetShootOffValue(false);
                             Instantiate(Common.ResourceLoad("Prefabs/UI/ShootOffNoticePopup"), Vector3.zero, Quaternion.identity, uiPopupCenterPanel.transform);
 
                             yield return new WaitForSeconds(4.0f);
@@ -225,7 +225,7 @@ public partial class InGameManager : MonoBehaviour
                         }
                     }
 
-                    multiTunbaseInfoTop.ResetTimmer(NetworkManager.Instance.isMyTurn);
+                    multiTunbaseInfoTop.ResetTimer(NetworkManager.Instance.isMyTurn);
 
                     if (NetworkManager.Instance.isMyTurn)
                     {
@@ -306,7 +306,7 @@ public partial class InGameManager : MonoBehaviour
 
                     if (GameManager.Instance.gamePlayMode != GamePlayMode.OfflineBattle)
                     {
-                        multiTunbaseInfoTop.StartTimmer();
+                        multiTunbaseInfoTop.StartTimer();
                         rivalTurnAlertUI.SetActive(!NetworkManager.Instance.isMyTurn);
                     }
 
@@ -334,12 +334,12 @@ public partial class InGameManager : MonoBehaviour
             case InGameFlowState.FlyBullet:
                 {
                     SetTimeTickSound(false);
-                    SetHeartHeatSound(false);
+                    SetHeartBeatSound(false);
                     exitButton.SetActive(false);
 
                     if (GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_10)
                     {
-                        multiTunbaseInfoTop.PauseTimmer();
+                        multiTunbaseInfoTop.PauseTimer();
 
                         mainPlayer.isPlayerControl = false;
                         rivalPlayer.isPlayerControl = false;
@@ -354,7 +354,7 @@ public partial class InGameManager : MonoBehaviour
                     remainScopeTimeGameZoomUI.gameObject.SetActive(false);
                     warringAlertUI.gameObject.SetActive(false);
 
-                    UIHelper.ResetForwardTweener(Common.InGmaeManager.magzineInfoUI);
+                    UIHelper.ResetForwardTweener(Common.InGameManager.magzineInfoUI);
                     stageInfoTop.remainBulletLabel.text = mainPlayer.equipGunController.remainBulletCount.ToString();
 
                     if (GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
@@ -418,7 +418,7 @@ public partial class InGameManager : MonoBehaviour
                     isGamePlaying = false;
 
                     SetTimeTickSound(false);
-                    SetHeartHeatSound(false);
+                    SetHeartBeatSound(false);
                     remainScopeTimeGameZoomUI.gameObject.SetActive(false);
 
                     exitButton.SetActive(false);
@@ -703,7 +703,7 @@ public partial class InGameManager : MonoBehaviour
                     isGamePlaying = false;
 
                     SetTimeTickSound(false);
-                    SetHeartHeatSound(false);
+                    SetHeartBeatSound(false);
 
                     EquipmentViewContainer container = FindObjectOfType<EquipmentViewContainer>();
                     if (container != null)
@@ -821,7 +821,7 @@ public partial class InGameManager : MonoBehaviour
                         multiTunbaseInfoTop.gameObject.SetActive(true);
                     }
 
-                    UIHelper.ResetForwardTweener(Common.InGmaeManager.magzineInfoUI);
+                    UIHelper.ResetForwardTweener(Common.InGameManager.magzineInfoUI);
 
                     mainPlayer.isPlayerControl = false;
 
@@ -981,7 +981,7 @@ public partial class InGameManager : MonoBehaviour
                         isInitialize = true;
 
 
-                        NetworkManager.Instance.SendLoadingCompelte();
+                        NetworkManager.Instance.SendLoadingComplete();
 
                         if (GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
                             exitButton.SetActive(true);

@@ -15,7 +15,7 @@ public partial class InGameManager : MonoBehaviour {
     //
     // 인게임 매니저 Start
     //
-    public IEnumerator Initilaize() {
+    public IEnumerator Initialize() {
         //초기 변수 설정
         isChangeDefaltBullet = false;
         isMultiPauseLeaveRoom = false;
@@ -145,7 +145,7 @@ public partial class InGameManager : MonoBehaviour {
             mainPlayer.userInfo = Common.mainUserInfo;
         }
 
-        mainPlayer.Initilaize();
+        mainPlayer.Initialize();
 
         if (GameManager.Instance.gamePlayMode == GamePlayMode.Normal ||
             GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode ||
@@ -166,14 +166,14 @@ public partial class InGameManager : MonoBehaviour {
             }
             else {
                 rivalPlayer.userInfo = Common.rivalUserInfo;
-                rivalPlayer.Initilaize();
+                rivalPlayer.Initialize();
 
                 mainPlayer.gameObject.SetActive(NetworkManager.Instance.isFirstPlayer);
                 rivalPlayer.gameObject.SetActive(!NetworkManager.Instance.isFirstPlayer);
             }
         }
 
-        multiTunbaseInfoTop.ResetTimmer(NetworkManager.Instance.isFirstPlayer);
+        multiTunbaseInfoTop.ResetTimer(NetworkManager.Instance.isFirstPlayer);
 
         tutorial_1_EquipRifle_Desc.SetActive(false);
         tutorial_2_Aim_Desc.SetActive(false);

@@ -171,7 +171,7 @@ public partial class InGameManager : MonoBehaviour {
 		this.bulletController = bulletController;
 	}
 
-	void SetHeartHeatSound(bool isOn) {
+	void SetHeartBeatSound(bool isOn) {
 		if (isOn && isHeartBeatSound)
 			return;
 
@@ -274,7 +274,7 @@ public partial class InGameManager : MonoBehaviour {
 				UIHelper.ResetForwardTweener(remainScopeTimeGameZoomUI.gameObject, true);
 				warringAlertUI.gameObject.SetActive(true);
 				if (stageController.stageEndState == StageEndState.None)
-					SetHeartHeatSound(true);
+					SetHeartBeatSound(true);
 			}
 			else if (remainScopeTimeGameZoomUI.fillAmount < 0.3f && remainScopeTimeGameZoomUI.GetComponent<TweenAlpha>().enabled) {
 				remainScopeTimeGameZoomUI.color = warringAlertUI.color = Color.red;

@@ -166,11 +166,11 @@ public partial class InGameManager : MonoBehaviour
 
     private bool isHeartBeatSound;
     private bool isTimeTickSound;
-    private float lasSendMoveAimTime;
+    private float lastSendMoveAimTime;
 
     private void Awake()
     {
-        Common.InGmaeManager = this;
+        Common.InGameManager = this;
         if (PlatformToolsManager.Instance.isiPhoneXDevice)
         {
             uiRoot.fitWidth = true;
@@ -188,7 +188,7 @@ public partial class InGameManager : MonoBehaviour
 
         isGameStart = false;
 
-        StartCoroutine(Initilaize());
+        StartCoroutine(Initialize());
 
         Evledex4Unity.Instance.LogGOsChildsName(stageFailResultGroup);
     }
@@ -280,7 +280,7 @@ public partial class InGameManager : MonoBehaviour
 
     public void OnStageContinueUseAD()
     {
-        AdMobMediationManager.Instance.ShowRewardBasedVideo(OnAdCallback, OnAdCancleCallback);
+        AdMobMediationManager.Instance.ShowRewardBasedVideo(OnAdCallback, OnAdCancelCallback);
     }
 
     public void OnAdCallback(AdMobMediationManager.AdsResult adResult, string msg)
@@ -387,7 +387,7 @@ public partial class InGameManager : MonoBehaviour
         StartCoroutine(SetGameState(InGameFlowState.Wait));
     }
 
-    public void OnAdCancleCallback()
+    public void OnAdCancelCallback()
     {
         loadingTopPanel.SetActive(false);
     }
@@ -409,7 +409,7 @@ public partial class InGameManager : MonoBehaviour
         if ((popupDialog == null && chargeShop == null) || equipmentView == null)
         {
             mainPlayer.isPlayerControl = false;
-            multiTunbaseInfoTop.PauseTimmer();
+            multiTunbaseInfoTop.PauseTimer();
             Time.timeScale = 0f;
             stageController.AllStopMoveTarget(true);
         }
@@ -566,7 +566,7 @@ public partial class InGameManager : MonoBehaviour
             }
             else
             {
-                multiTunbaseInfoTop.StartTimmer();
+                multiTunbaseInfoTop.StartTimer();
                 stageController.AllStopMoveTarget(false);
             }
         }
@@ -690,7 +690,7 @@ public partial class InGameManager : MonoBehaviour
     public IEnumerator AddRewardAds()
     {
         Common.mainUserInfo.SetUserCash(rewardVideoPrice, "AdsReward");
-        AdMobMediationManager.Instance.SetSucessAdsView();
+        AdMobMediationManager.Instance.SetSuccessAdsView();
         ExtraSDKManager.Instance.VideoRewardLog();
         Common.mainUserInfo.goldRewardVideoCheckCount++;
 
@@ -809,7 +809,7 @@ public partial class InGameManager : MonoBehaviour
     public float windMinValue;
     private Vector3 netRivalWind = Vector3.zero;
 
-    public void RefrashComboCount(int comboCount, bool isReset = false)
+    public void RefreshComboCount(int comboCount, bool isReset = false)
     {
         comboGroups.SetActive(true);
         comboGroups.GetComponentInChildren<UILabel>().text = comboCount.ToString();

@@ -99,12 +99,12 @@ public class MoveOpenMenuManager : MonoBehaviour {
 	public void OnMoveMenu()
 	{
 		moveMainLobbyMenu = mainLobbyMenu;
-		Common.InGmaeManager.OnResultConfirm();
+		Common.InGameManager.OnResultConfirm();
 	}
 	
 	public void OnMoveItemOpenMenu()
 	{
 		moveMainLobbyMenu = itemOpenMainLobbyMenu;
-		Common.InGmaeManager.OnResultConfirm();
+		Common.InGameManager.OnResultConfirm();
 	}
 }

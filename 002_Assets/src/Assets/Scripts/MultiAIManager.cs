@@ -177,21 +177,21 @@ public class MultiAIManager : MonoBehaviour {
 		return targetNo;
 	}
 	
-	public string GetAIPlaterName () {
+	public string GetAIPlayerName () {
 		string aiName;
 		aiName = aiPlayerNames[Random.Range(0, aiPlayerNames.Length)];
 		
 		return aiName;
 	}
 	
-	public string GetAIPlaterCountryCode () {
+	public string GetAIPlayerCountryCode () {
 		string countryCode;
 		countryCode = aiPlayerCountryCodes[Random.Range(0, aiPlayerCountryCodes.Length)];
 		
 		return countryCode;
 	}
 	
-	public Texture2D GetAIPlaterIcon () {
+	public Texture2D GetAIPlayerIcon () {
 		Texture2D icon = Common.ResourceLoad("Graphics/Texture/man_icon_red", FileType.prefab, true) as Texture2D;
 		icon = Common.ResourceLoad("Graphics/Texture/GooglePlayerIcon/icon_"+Random.Range(0,10), FileType.prefab, true) as Texture2D;
 		

@@ -65,22 +65,22 @@ public class MultiTurnBaseTopInfoContaier : MonoBehaviour
         playerInfos[myPlayer ? 0 : 1].SetShootOffValue(value);
     }
 
-    public void ResetShootOfValue(bool myPlayer)
+    public void ResetShootOffValue(bool myPlayer)
     {
         playerInfos[myPlayer ? 0 : 1].ResetShootOffValue();
     }
 
-    public void ResetTimmer(bool isMyPlayer)
+    public void ResetTimer(bool isMyPlayer)
     {
         timmerSprite.fillAmount = 1.0f;
         timmerLabel.text = Common.multiMaxTime.ToString();
         currentTime = Common.multiMaxTime;
         isStartTimmer = false;
-        playerInfos[0].SetTurrn(isMyPlayer);
-        playerInfos[1].SetTurrn(!isMyPlayer);
+        playerInfos[0].SetTurn(isMyPlayer);
+        playerInfos[1].SetTurn(!isMyPlayer);
     }
 
-    public void StartTimmer()
+    public void StartTimer()
     {
         if (GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
             return;
@@ -88,7 +88,7 @@ public class MultiTurnBaseTopInfoContaier : MonoBehaviour
         isStartTimmer = true;
     }
 
-    public void PauseTimmer()
+    public void PauseTimer()
     {
         isStartTimmer = false;
     }

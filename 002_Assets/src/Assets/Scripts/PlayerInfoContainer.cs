@@ -79,7 +79,7 @@ public class PlayerInfoContainer : MonoBehaviour
         shootOffLabel.gameObject.SetActive(false);
     }
 
-    public void SetTurrn(bool isTurn)
+    public void SetTurn(bool isTurn)
     {
         isTurnBG.SetActive(isTurn);
     }

@@ -69,7 +69,7 @@ public class PlayerManager : MonoBehaviour
     {
     }
 
-    public void Initilaize()
+    public void Initialize()
     {
         ResetPlayerItem();
         // モーションブラーはデフォルトで切っておく
@@ -86,7 +86,7 @@ public class PlayerManager : MonoBehaviour
         equipGunController.ChangeArm((int)userInfo.currentArmIndex);
         equipGunController.ChangeRifle((int)userInfo.currentRiffleIndex);
         equipGunController.ChangeBullet((int)userInfo.currentBulletIndex, true);
-        ResetGunGuntrollerPosition();
+        ResetGunControllerPosition();
     }
 
     //------------------------------------------------------------------------
@@ -120,19 +120,19 @@ public class PlayerManager : MonoBehaviour
         playerState = PlayerActionState.Wait;
         remainZoomTime = zoomTime;
         equipGunController.Initialize(stageTotalBulletCount);
-        Common.InGmaeManager.changeWeaponButton.SetActive(true);
-        Common.InGmaeManager.leftButtonsGrid.repositionNow = true;
+        Common.InGameManager.changeWeaponButton.SetActive(true);
+        Common.InGameManager.leftButtonsGrid.repositionNow = true;
 
         // 通常モードとシングルモードとシングルミニモードでのみ使用ボタンを表示
         if (GameManager.Instance.gamePlayMode == GamePlayMode.Normal ||
             GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode ||
             GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
         {
-            Common.InGmaeManager.disableWindUseItemButton.SetActive(true);
-            Common.InGmaeManager.zoomUseItemButton.SetActive(true);
+            Common.InGameManager.disableWindUseItemButton.SetActive(true);
+            Common.InGameManager.zoomUseItemButton.SetActive(true);
         }
 
-        Common.InGmaeManager.RefreshBulletRemainCount();
+        Common.InGameManager.RefreshBulletRemainCount();
     }
 
     public void OnShoot()
@@ -140,7 +140,7 @@ public class PlayerManager : MonoBehaviour
         if (Common.mainUserInfo.currentStageIndex == StageType.Stage1 &&
             GameManager.Instance.gamePlayMode == GamePlayMode.Normal)
         {
-            Common.InGmaeManager.tutorial_3_Shot_Desc.SetActive(false);
+            Common.InGameManager.tutorial_3_Shot_Desc.SetActive(false);
         }
         equipGunController.OnShoot(Vector3.zero);
     }
@@ -303,7 +303,7 @@ public class PlayerManager : MonoBehaviour
                     equipGunController.gunResourceObject.GetComponentInChildren<Animation>().Play();
                     equipGunController.armResourceObject.GetComponentInChildren<Animation>().Play("Reload");
                     stateChangeTime = 0.0f;
-                    Common.InGmaeManager.SendEquipWeapon();
+                    Common.InGameManager.SendEquipWeapon();
                     SoundManager.Instance.PlaySFX("bowready");
                 }
 
@@ -316,7 +316,7 @@ public class PlayerManager : MonoBehaviour
                 // 発射可能!
                 if (stateChangeTime >= reloadTime)
                 {
-                    if (Common.InGmaeManager.mainPlayer.isPlayerControl ||
+                    if (Common.InGameManager.mainPlayer.isPlayerControl ||
                         GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
                     {
                         // カメラをスコープ状態に移行
@@ -356,21 +356,21 @@ public class PlayerManager : MonoBehaviour
                                 if (!NetworkManager.Instance.isMyTurn && GameManager.Instance.gamePlayMode >= GamePlayMode.Single_Mode &&
                                     GameManager.Instance.gamePlayMode <= GamePlayMode.TwoWay_Offline_Mode)
                                 {
-                                    Common.InGmaeManager.remainScopeTimeGameZoomUI.gameObject.SetActive(false);
+                                    Common.InGameManager.remainScopeTimeGameZoomUI.gameObject.SetActive(false);
                                 }
                                 else
                                 {
-                                    Common.InGmaeManager.remainScopeTimeGameZoomUI.gameObject.SetActive(true);
+                                    Common.InGameManager.remainScopeTimeGameZoomUI.gameObject.SetActive(true);
                                 }
-                                Common.InGmaeManager.warringAlertUI.gameObject.SetActive(false);
+                                Common.InGameManager.warringAlertUI.gameObject.SetActive(false);
 
                                 // チュートリアル
                                 if (Common.mainUserInfo.currentStageIndex == StageType.Stage1 &&
                                     GameManager.Instance.gamePlayMode == GamePlayMode.Normal)
                                 {
-                                    Common.InGmaeManager.stageController.transform.FindChild("TutorialPointSphere").gameObject.SetActive(true);
-                                    Common.InGmaeManager.tutorial_1_EquipRifle_Desc.SetActive(false);
-                                    Common.InGmaeManager.tutorial_2_Aim_Desc.SetActive(true);
+                                    Common.InGameManager.stageController.transform.FindChild("TutorialPointSphere").gameObject.SetActive(true);
+                                    Common.InGameManager.tutorial_1_EquipRifle_Desc.SetActive(false);
+                                    Common.InGameManager.tutorial_2_Aim_Desc.SetActive(true);
                                 }
                             }
                         }
@@ -427,9 +427,9 @@ public class PlayerManager : MonoBehaviour
                         if (hit.collider.gameObject.tag.Contains("ScoreHitPoint") && hit.collider.gameObject.name.Contains("10"))
                         {
                             isResetAimRotation = true;
-                            Common.InGmaeManager.tutorial_2_Aim_Desc.SetActive(false);
-                            Common.InGmaeManager.tutorial_3_Shot_Desc.SetActive(true);
-                            Common.InGmaeManager.stageController.transform.FindChild("TutorialPointSphere").gameObject.SetActive(false);
+                            Common.InGameManager.tutorial_2_Aim_Desc.SetActive(false);
+                            Common.InGameManager.tutorial_3_Shot_Desc.SetActive(true);
+                            Common.InGameManager.stageController.transform.FindChild("TutorialPointSphere").gameObject.SetActive(false);
                             transform.rotation = Quaternion.Euler(-0.1f, 0f, 0f);
                         }
                     }
@@ -444,16 +444,16 @@ public class PlayerManager : MonoBehaviour
                 Rotation(hori, vert);
             }
 
-            Common.InGmaeManager.SendMoveAim(transform.rotation.eulerAngles);
+            Common.InGameManager.SendMoveAim(transform.rotation.eulerAngles);
 
             isMovePlayer = true;
 
             // 武器銃、使用ボタンを非表示
-            Common.InGmaeManager.changeWeaponButton.SetActive(false);
-            Common.InGmaeManager.disableWindUseItemButton.SetActive(false);
-            Common.InGmaeManager.zoomUseItemButton.SetActive(false);
-            Common.InGmaeManager.bulletRemainCountGroup.gameObject.SetActive(false);
-            Common.InGmaeManager.leftButtonsGrid.repositionNow = true;
+            Common.InGameManager.changeWeaponButton.SetActive(false);
+            Common.InGameManager.disableWindUseItemButton.SetActive(false);
+            Common.InGameManager.zoomUseItemButton.SetActive(false);
+            Common.InGameManager.bulletRemainCountGroup.gameObject.SetActive(false);
+            Common.InGameManager.leftButtonsGrid.repositionNow = true;
         }
         else if (isTouchDragStart)
         {
@@ -487,7 +487,7 @@ public class PlayerManager : MonoBehaviour
 
                 if (playerState == PlayerActionState.FireReady)
                 {
-                    Common.InGmaeManager.exitButton.SetActive(false);
+                    Common.InGameManager.exitButton.SetActive(false);
                     OnShoot();
                     // 発射後のズレを再現
                     Rotation(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f));
@@ -495,18 +495,18 @@ public class PlayerManager : MonoBehaviour
                 }
                 else
                 {
-                    ResetGunGuntrollerPosition();
+                    ResetGunControllerPosition();
 
                     // 待機位置に戻す
                     SetWaitPosition();
-                    Common.InGmaeManager.SendEquipWeaponCancel();
+                    Common.InGameManager.SendEquipWeaponCancel();
                     if (!NetworkManager.Instance.isConnected)
                     {
-                        Common.InGmaeManager.exitButton.SetActive(true);
+                        Common.InGameManager.exitButton.SetActive(true);
                     }
                     if (MultiAIManager.Instance.isMultiAIStart)
                     {
-                        Common.InGmaeManager.exitButton.SetActive(false);
+                        Common.InGameManager.exitButton.SetActive(false);
                     }
                 }
                 touchStartPoz = Vector2.zero;
@@ -534,19 +534,19 @@ public class PlayerManager : MonoBehaviour
         playerCamera.fieldOfView = 60f;
         remainZoomTime = zoomTime;
         playerState = PlayerActionState.Wait;
-        Common.InGmaeManager.changeWeaponButton.SetActive(true);
-        Common.InGmaeManager.leftButtonsGrid.repositionNow = true;
+        Common.InGameManager.changeWeaponButton.SetActive(true);
+        Common.InGameManager.leftButtonsGrid.repositionNow = true;
         if (GameManager.Instance.gamePlayMode == GamePlayMode.Normal ||
             GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode ||
             GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
         {
-            Common.InGmaeManager.disableWindUseItemButton.SetActive(true);
-            Common.InGmaeManager.zoomUseItemButton.SetActive(true);
+            Common.InGameManager.disableWindUseItemButton.SetActive(true);
+            Common.InGameManager.zoomUseItemButton.SetActive(true);
         }
 
         bulletFollowCamera.gameObject.SetActive(false);
         bulletFollowCamera.zoomTarget = null;
-        Common.InGmaeManager.RefreshBulletRemainCount();
+        Common.InGameManager.RefreshBulletRemainCount();
 
         playerCamera.transform.position = startPlayerReadyPosition.position;
         playerCamera.transform.rotation = startPlayerReadyPosition.rotation;
@@ -588,13 +588,13 @@ public class PlayerManager : MonoBehaviour
         }
         comboCount++;
         lastComboHitTime = Time.time;
-        Common.InGmaeManager.RefrashComboCount(comboCount, false);
+        Common.InGameManager.RefreshComboCount(comboCount, false);
     }
 
     public void EndCombo()
     {
         comboCount = 0;
-        Common.InGmaeManager.DisComboCount();
+        Common.InGameManager.DisComboCount();
     }
 
 
@@ -631,7 +631,7 @@ public class PlayerManager : MonoBehaviour
 
                     GameObject readyEffect = Instantiate(Common.ResourceLoad("Prefabs/Effect/ReadyEffect", FileType.prefab, true), playerCamera.transform) as GameObject;
                     readyEffect.transform.localPosition = new Vector3(0f, -1.5f, 1f);
-                    Common.InGmaeManager.warringAlertUI.gameObject.SetActive(false);
+                    Common.InGameManager.warringAlertUI.gameObject.SetActive(false);
                     yield break;
                 }
                 else
@@ -650,11 +650,11 @@ public class PlayerManager : MonoBehaviour
             return;
         }
         StopForcePlayerRotation();
-        ResetGunGuntrollerPosition();
+        ResetGunControllerPosition();
         playerState = PlayerActionState.Wait;
     }
 
-    public void ResetGunGuntrollerPosition()
+    public void ResetGunControllerPosition()
     {
         equipGunController.gunResourceObject.GetComponentInChildren<Animation>().Play();
         equipGunController.gunResourceObject.GetComponentInChildren<Animation>()["Reload"].time = 0;
@@ -672,7 +672,7 @@ public class PlayerManager : MonoBehaviour
         equipGunController.OnShoot(hitPosition);
         // 発射後のズレを再現
         Rotation(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f));
-        ResetGunGuntrollerPosition();
+        ResetGunControllerPosition();
     }
 
     private float currentTime = 0.0f;
@@ -713,7 +713,7 @@ public class PlayerManager : MonoBehaviour
 
     private void AIPlay()
     {
-        Common.InGmaeManager.exitButton.SetActive(false);
+        Common.InGameManager.exitButton.SetActive(false);
         if (touchStartPoz == Vector2.zero)
         {
             isTouchDragStart = true;
@@ -776,7 +776,7 @@ public class PlayerManager : MonoBehaviour
                     {
                         aiTargetNo = MultiAIManager.Instance.GetTargetNo();
                     }
-                    Transform target = Common.InGmaeManager.stageController.transform.FindChild("NormalCircleTarget_Rival/TargetCore/" + aiTargetNo.ToString());
+                    Transform target = Common.InGameManager.stageController.transform.FindChild("NormalCircleTarget_Rival/TargetCore/" + aiTargetNo.ToString());
 
                     if (target == null)
                     {
@@ -851,11 +851,11 @@ public class PlayerManager : MonoBehaviour
                     isMovePlayer = true;
                 }
                 // 武器銃、使用ボタンを非表示
-                Common.InGmaeManager.changeWeaponButton.SetActive(false);
-                Common.InGmaeManager.disableWindUseItemButton.SetActive(false);
-                Common.InGmaeManager.zoomUseItemButton.SetActive(false);
-                Common.InGmaeManager.bulletRemainCountGroup.gameObject.SetActive(false);
-                Common.InGmaeManager.leftButtonsGrid.repositionNow = true;
+                Common.InGameManager.changeWeaponButton.SetActive(false);
+                Common.InGameManager.disableWindUseItemButton.SetActive(false);
+                Common.InGameManager.zoomUseItemButton.SetActive(false);
+                Common.InGameManager.bulletRemainCountGroup.gameObject.SetActive(false);
+                Common.InGameManager.leftButtonsGrid.repositionNow = true;
             }
             else
             {
@@ -874,7 +874,7 @@ public class PlayerManager : MonoBehaviour
 
                         if (playerState == PlayerActionState.FireReady)
                         {
-                            Common.InGmaeManager.exitButton.SetActive(false);
+                            Common.InGameManager.exitButton.SetActive(false);
                             ForceShoot(this.transform.rotation.eulerAngles,
                                 aiTargetPosition);
                             aiTargetPosition = Vector3.zero;
@@ -902,17 +902,17 @@ public class PlayerManager : MonoBehaviour
                         }
                         else
                         {
-                            ResetGunGuntrollerPosition();
+                            ResetGunControllerPosition();
 
                             // 待機位置に戻す
                             SetWaitPosition();
                             if (!NetworkManager.Instance.isConnected)
                             {
-                                Common.InGmaeManager.exitButton.SetActive(true);
+                                Common.InGameManager.exitButton.SetActive(true);
                             }
                             if (MultiAIManager.Instance.isMultiAIStart)
                             {
-                                Common.InGmaeManager.exitButton.SetActive(false);
+                                Common.InGameManager.exitButton.SetActive(false);
                             }
                         }
                         touchStartPoz = Vector2.zero;

@@ -83,7 +83,7 @@ public class BulletController : MonoBehaviour
         bulletFollowCamera.target = this.transform;
         bulletFollowCamera.transform.LookAt(this.transform);
 
-        StartCoroutine(Common.InGmaeManager.SetGameState(InGameFlowState.FlyBullet));
+        StartCoroutine(Common.InGameManager.SetGameState(InGameFlowState.FlyBullet));
     }
 
     void ForceFlyBulletFixedUpdate()
@@ -162,7 +162,7 @@ public class BulletController : MonoBehaviour
 
                 if (hit.collider.gameObject.tag.Contains("ScoreHitPoint"))
                 {
-                    Common.InGmaeManager.mainPlayer.bulletFollowCamera.ShakeCamera(0.1f);
+                    Common.InGameManager.mainPlayer.bulletFollowCamera.ShakeCamera(0.1f);
 
                     TargetBoardContatiner targetrParent = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
 
@@ -240,7 +240,7 @@ public class BulletController : MonoBehaviour
             this.GetComponent<Rigidbody>().isKinematic = true;
             this.GetComponent<Rigidbody>().velocity = Vector3.zero;
 
-            Common.InGmaeManager.ReachedBullet(addScore, this.gameObject, 0);
+            Common.InGameManager.ReachedBullet(addScore, this.gameObject, 0);
 
             if (addScore < 0)
             {
@@ -400,7 +400,7 @@ public class BulletController : MonoBehaviour
                     Vibration.Vibrate(50);
                 }
 
-                Common.InGmaeManager.mainPlayer.bulletFollowCamera.ShakeCamera(0.1f);
+                Common.InGameManager.mainPlayer.bulletFollowCamera.ShakeCamera(0.1f);
 
                 TargetBoardContatiner targetrParent = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
 
@@ -533,7 +533,7 @@ public class BulletController : MonoBehaviour
                     {
                         if (isReBuildTargerGroup)
                         {
-                            targetBoardGroup.CheckReBuildTagerGroup();
+                            targetBoardGroup.CheckReBuildTargetGroup();
                         }
                     }
                 }
@@ -563,7 +563,7 @@ public class BulletController : MonoBehaviour
             this.GetComponent<Rigidbody>().isKinematic = true;
             this.GetComponent<Rigidbody>().velocity = Vector3.zero;
 
-            Common.InGmaeManager.ReachedBullet(addScore, this.gameObject, weakAddScore);
+            Common.InGameManager.ReachedBullet(addScore, this.gameObject, weakAddScore);
 
             if (!isArrowHitTweenRotation)
             {

@@ -18,7 +18,7 @@ public class LobbyStageViewContainer : MonoBehaviour {
 		int pos = 0;
 		if(isInitContainer) {
 			foreach(var stagePoint in stagePoints) {
-				stagePoint.RefrashStagePoint(stagePoint.stageData.index > Common.mainUserInfo.currentStageIndex, Common.mainUserInfo.currentMedalTypes[(int)stagePoint.stageData.index]);
+				stagePoint.RefreshStagePoint(stagePoint.stageData.index > Common.mainUserInfo.currentStageIndex, Common.mainUserInfo.currentMedalTypes[(int)stagePoint.stageData.index]);
 			}
 
 			pos = (int)Common.mainUserInfo.currentStageIndex / 20;

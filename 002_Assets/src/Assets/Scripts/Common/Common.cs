@@ -13,16 +13,16 @@ public static class Common
     public static StageData nowStageData;
     public static SingleModeData singleModeData;
 
-    public static InGameManager InGmaeManager;     // set by InGameManager.Awake
+    public static InGameManager InGameManager;     // set by InGameManager.Awake
 
     // The stage the targets are attached to.
     public static GameObject AttachTargetObject
     {
         get
         {
-            if (null == InGmaeManager || null == InGmaeManager.stageController)
+            if (null == InGameManager || null == InGameManager.stageController)
                 return null;
-            return InGmaeManager.stageController.gameObject;
+            return InGameManager.stageController.gameObject;
         }
     }
 
@@ -41,13 +41,13 @@ public static class Common
     public static int stageContinueAddBullet = 5;
     public static int stageClearBonusCoinReward = 2;            // reward multiplier of the clear bonus video
     public static int showStageClearBonusCoinRewardButton = 2;  // from this stage index
-    public static float apearBonusTargetPer = 30f;
-    public static float apearCashTargetPer = 10f;
+    public static float appearBonusTargetPer = 30f;
+    public static float appearCashTargetPer = 10f;
 
     public static int[] multiPrize = { 1000, 3000, 6000, 10000, 20000 };
     public static float[] multiPrizeRentalFee = { 0.1f, 0.1f, 0.15f, 0.15f, 0.2f };
     public static int multiEasyLimitCoin = 10000;
-    public static int multiNomalLimitCoin = 50000;
+    public static int multiNormalLimitCoin = 50000;
     public static float multiMaxTime = 20f;
 
     public static float flyAdjustValue = 1f;
@@ -73,7 +73,7 @@ public static class Common
     {
         try
         {
-            gdprCountryCode = PlatformToolsManager.Instance.GetGDPRCoumtryCode();
+            gdprCountryCode = PlatformToolsManager.Instance.GetGDPRCountryCode();
         }
         catch (Exception e)
         {

@@ -194,7 +194,7 @@ public class UserInfo
         return GameDataBase.GetInstance().GetRifleData(currentRiffleIndex);
     }
 
-    public BulletData GetEquipBulletDate()
+    public BulletData GetEquipBulletData()
     {
         return GameDataBase.GetInstance().GetBulletData(currentBulletIndex);
     }
@@ -453,7 +453,7 @@ public class UserInfo
         return IsRepair;
     }
 
-    public bool ChangeDefaltBullet()
+    public bool ChangeDefaultBullet()
     {
         if(bulletCount[currentBulletIndex] <= 0)
         {

@@ -24,7 +24,7 @@ public class StringDatabase : MonoBehaviour
 		{
 			try
 			{
-				languages[(string)jsonData[i]["StrKey"]] = (string)jsonData[i][GameManager.Instance.defalutLanguage.ToString()];
+				languages[(string)jsonData[i]["StrKey"]] = (string)jsonData[i][GameManager.Instance.defaultLanguage.ToString()];
 			}
 			catch (Exception)
 			{
@@ -49,7 +49,7 @@ public class StringDatabase : MonoBehaviour
 		{
 			try
 			{
-				languages[(string)data[i]["StrKey"]] = (string)data[i][GameManager.Instance.defalutLanguage.ToString()];
+				languages[(string)data[i]["StrKey"]] = (string)data[i][GameManager.Instance.defaultLanguage.ToString()];
 			}
 			catch (Exception)
 			{

@@ -22,7 +22,7 @@ public class TargetBoardBase : MonoBehaviour {
 		yield return null;
 	}
 
-	public virtual IEnumerator DisapearTargetBoard()
+	public virtual IEnumerator DisappearTargetBoard()
 	{
 		yield return null;
 	}
@@ -68,7 +68,7 @@ public class TargetBoardBase : MonoBehaviour {
 	}
 
 	// 타겟 스폰
-	public IEnumerator SpwanTarget(bool isViewHPCont = false)
+	public IEnumerator SpawnTarget(bool isViewHPCont = false)
 	{
 		yield return null;
 	}

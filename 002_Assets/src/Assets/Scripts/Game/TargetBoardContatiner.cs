@@ -38,12 +38,12 @@ public class TargetBoardContatiner : MonoBehaviour {
 
 	private void Start()
 	{
-		ResetMovePotision();
+		ResetMovePosition();
 		if(null != animator)
 			animator.Play("Ready");
 	}
 
-	public void ResetMovePotision()
+	public void ResetMovePosition()
 	{
 		StopMoveTarget(true);
 

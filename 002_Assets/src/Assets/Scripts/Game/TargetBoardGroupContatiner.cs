@@ -6,7 +6,7 @@ public class TargetBoardGroupContatiner : MonoBehaviour {
 	public GameObject[] targetObjectList;
 	public float reBuildDelayTime = 2f;
 
-	public void CheckReBuildTagerGroup()
+	public void CheckReBuildTargetGroup()
 	{
 		if(targetObjectList.Length > 0)
 		{

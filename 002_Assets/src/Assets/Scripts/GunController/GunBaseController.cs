@@ -75,24 +75,24 @@ public class GunBaseController : MonoBehaviour
 
         remainBulletCount = Mathf.Max(0, remainBulletCount - 1);
 
-        Vector3 windDir = Common.InGmaeManager.windVector * (1f - owner.userInfo.GetDecreaseWindPower());
+        Vector3 windDir = Common.InGameManager.windVector * (1f - owner.userInfo.GetDecreaseWindPower());
 
         BulletController bulletController = bullet.GetComponent<BulletController>();
-        bulletController.bulletFollowCamera = owner.bulletFollowCamera != null ? owner.bulletFollowCamera : Common.InGmaeManager.mainPlayer.bulletFollowCamera;
+        bulletController.bulletFollowCamera = owner.bulletFollowCamera != null ? owner.bulletFollowCamera : Common.InGameManager.mainPlayer.bulletFollowCamera;
         bulletController.ShotBullet(shootPosition.forward * bulletSpeed, 1f + owner.userInfo.GetAddBulletSpeed(), windDir, remainBulletCount == 0, hitPosition);
 
         // 내 샷: 총 내구도와 특수 총알 소모
-        if (owner == Common.InGmaeManager.mainPlayer && hitPosition == Vector3.zero)
+        if (owner == Common.InGameManager.mainPlayer && hitPosition == Vector3.zero)
         {
             owner.userInfo.UpdateEquipItem();
-            if (owner.userInfo.ChangeDefaltBullet())
-                Common.InGmaeManager.isChangeDefaltBullet = true;
+            if (owner.userInfo.ChangeDefaultBullet())
+                Common.InGameManager.isChangeDefaltBullet = true;
         }
     }
 
     private PlayerManager GetOwner()
     {
-        InGameManager inGameManager = Common.InGmaeManager;
+        InGameManager inGameManager = Common.InGameManager;
         if (inGameManager.rivalPlayer != null && inGameManager.rivalPlayer.equipGunController == this)
             return inGameManager.rivalPlayer;
         return inGameManager.mainPlayer;

@@ -4,7 +4,7 @@ using UnityEngine;
 public class AnimationEventCaller : MonoBehaviour {
 
     public void OnEndAnimation() {
-        Common.InGmaeManager.OnForceEndProcess();
+        Common.InGameManager.OnForceEndProcess();
     }
 
     public void OnRunParticle(string param)

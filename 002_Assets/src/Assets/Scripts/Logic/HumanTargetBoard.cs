@@ -17,7 +17,7 @@ public class HumanTargetBoard : TargetBoardBase {
         yield return null;
     }
 
-    public override IEnumerator DisapearTargetBoard()
+    public override IEnumerator DisappearTargetBoard()
     {
         gameObject.GetComponent<Animator>().SetTrigger("Destroy");
         yield return null;

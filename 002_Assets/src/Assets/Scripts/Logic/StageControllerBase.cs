@@ -56,7 +56,7 @@ public class StageControllerBase : MonoBehaviour {
         {
             return false;
         }
-        if ( Common.InGmaeManager.mainPlayer.equipGunController.remainBulletCount <= 0 || isTimeOut)
+        if ( Common.InGameManager.mainPlayer.equipGunController.remainBulletCount <= 0 || isTimeOut)
         {
             if( Common.nowStageData.score0 > currentScore)
             {
@@ -121,7 +121,7 @@ public class StageControllerBase : MonoBehaviour {
             TargetBoardContatiner retContain = child.GetComponent<TargetBoardContatiner>();
             if( retContain != null)
             {
-                retContain.ResetMovePotision();
+                retContain.ResetMovePosition();
             }
             ResetTargetBoardMovePosition(child);
         }
@@ -147,8 +147,8 @@ public class StageControllerBase : MonoBehaviour {
                     }
                 }
                 //타겟 랜덤 생성 
-                if (Common.InGmaeManager.gameFlowState != InGameFlowState.Wait
-                    && Common.InGmaeManager.gameFlowState != InGameFlowState.Start)
+                if (Common.InGameManager.gameFlowState != InGameFlowState.Wait
+                    && Common.InGameManager.gameFlowState != InGameFlowState.Start)
                 {
                     lastAppearTime += Time.deltaTime;
                 }

@@ -10,7 +10,7 @@ public class TargetHPInTimeStageController : StageControllerBase
 
     public override IEnumerator GoNextTarget()
     {
-        StartCoroutine(stageTarget_Group[currentStep].DisapearTargetBoard());
+        StartCoroutine(stageTarget_Group[currentStep].DisappearTargetBoard());
 
         while (true)
         {
@@ -26,7 +26,7 @@ public class TargetHPInTimeStageController : StageControllerBase
         if (CheckEndGame() == false)
         {
             yield return new WaitForSeconds(nextTargetWaitSec);
-            StartCoroutine(stageTarget_Group[currentStep].SpwanTarget());
+            StartCoroutine(stageTarget_Group[currentStep].SpawnTarget());
         }
     }
 

@@ -7,7 +7,7 @@ public class TargetPointInTimeStageController : StageControllerBase {
 
     public override bool CheckNextTarget()
     {
-        if (Common.InGmaeManager.mainPlayer.playerState == PlayerActionState.Reload)
+        if (Common.InGameManager.mainPlayer.playerState == PlayerActionState.Reload)
         {
             if (!isChangeNextStep)
             {
@@ -24,12 +24,12 @@ public class TargetPointInTimeStageController : StageControllerBase {
 
     public override IEnumerator GoNextTarget()
     {
-        StartCoroutine(stageTarget_Group[currentStep].DisapearTargetBoard());
+        StartCoroutine(stageTarget_Group[currentStep].DisappearTargetBoard());
         currentStep = (currentStep + 1) % stageTarget_Group.Length;
         if (CheckEndGame() == false)
         {
             yield return new WaitForSeconds(nextTargetWaitSec);
-            StartCoroutine(stageTarget_Group[currentStep].SpwanTarget());
+            StartCoroutine(stageTarget_Group[currentStep].SpawnTarget());
         }
     }
 

@@ -277,7 +277,7 @@ public class AdMobMediationManager : MonoBehaviour
         yield return null;
     }
 
-    public void SetSucessAdsView()
+    public void SetSuccessAdsView()
     {
         GameManager.Instance.showedInterstitialAdCount = 0;
     }

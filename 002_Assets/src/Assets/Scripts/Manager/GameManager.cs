@@ -46,7 +46,7 @@ public class GameManager : MonoBehaviour
     public bool crossPromotionBannerShowed = true;
     public Texture2D crossPromotionBannerImage;
 
-    public LanguageType defalutLanguage
+    public LanguageType defaultLanguage
     {
         get { return Common.GetSystemLanguage(); }
     }

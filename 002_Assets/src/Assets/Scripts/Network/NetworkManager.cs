@@ -404,7 +404,7 @@ public class NetworkManager : MonoBehaviour
         GooglePlayRTM.Instance.SendDataToAll(encoding.GetBytes(messageStr));
     }
 
-    public void SendLoadingCompelte()
+    public void SendLoadingComplete()
     {
         if (!isConnected || MultiAIManager.Instance.isMultiAIStart)
             return;

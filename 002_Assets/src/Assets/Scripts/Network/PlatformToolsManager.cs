@@ -166,7 +166,7 @@ public class PlatformToolsManager : MonoBehaviour
     }
 
     //Android에 SIM Card가 있을 경우 가능한 기능.
-    public string GetGDPRCoumtryCode()
+    public string GetGDPRCountryCode()
     {
         string countryCode = "none";
 

@@ -755,7 +755,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         Common.mainUserInfo.SetEquipItem(currentMainTab, int.Parse(nowSelectedItem.name));
 
         if (null != GameObject.Find("InGameControllerContainer") && MainMenuTab.Bullet == currentMainTab) {
-            Common.InGmaeManager.RefreshBulletRemainCount();
+            Common.InGameManager.RefreshBulletRemainCount();
         }
 
         ResetMenu();
@@ -888,7 +888,7 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
 
         if (UM_ConnectionState.CONNECTED == UM_GameServiceManager.Instance.ConnectionSate) {
-            SetLoding();
+            SetLoading();
             GameCloudSaveManager.Instance.SaveToCloud(this.gameObject, "EndCloudSave", true);
         }
         else {
@@ -1113,22 +1113,22 @@ public class EquipmentViewContainer : MonoBehaviour {
         }
     }
 
-    public void SetLoding() {
+    public void SetLoading() {
         if(null != MainLobbyController._instance) {
             MainLobbyController._instance.SetLoading();
         }
         else {
-            if (Common.InGmaeManager.loadingTopPanel.activeInHierarchy) {
-                Common.InGmaeManager.loadingTopPanel.SetActive(false);
+            if (Common.InGameManager.loadingTopPanel.activeInHierarchy) {
+                Common.InGameManager.loadingTopPanel.SetActive(false);
             }
             else {
-                Common.InGmaeManager.loadingTopPanel.SetActive(true);
+                Common.InGameManager.loadingTopPanel.SetActive(true);
             }
         }
     }
 
     public void EndCloudSave(string endCloudSaveResultDesc) {
-        SetLoding();
+        SetLoading();
         PopupDialogController.Create(
             StringDatabase.GetString("UI_DialogTitleMessage"),
             StringDatabase.GetString("UI_BuyItemCompleteDesc") + " \n" + endCloudSaveResultDesc,

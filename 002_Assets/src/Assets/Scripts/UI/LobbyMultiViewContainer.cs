@@ -155,11 +155,11 @@ public class LobbyMultiViewContainer : MonoBehaviour
 			                             PopupType.MB_OK, null, string.Empty, string.Empty, string.Empty, false);
 			return;
 		}
-		else if (int.Parse(selected.name) + GamePlayMode.Multi_1 == GamePlayMode.Multi_2 && Common.multiNomalLimitCoin <= Common.mainUserInfo.gold) 
+		else if (int.Parse(selected.name) + GamePlayMode.Multi_1 == GamePlayMode.Multi_2 && Common.multiNormalLimitCoin <= Common.mainUserInfo.gold) 
 		{
 			// 코인보유한도 도달시
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"),  
-			                             string.Format(StringDatabase.GetString("UI_MultiPlayLimitCoin"), Assets.Scripts.Util.FMUtil.FormatComma(Common.multiNomalLimitCoin)), 
+			                             string.Format(StringDatabase.GetString("UI_MultiPlayLimitCoin"), Assets.Scripts.Util.FMUtil.FormatComma(Common.multiNormalLimitCoin)), 
 			                             PopupType.MB_OK, null, string.Empty, string.Empty, string.Empty, false);
 			return;
 		}
@@ -586,7 +586,7 @@ public class LobbyMultiViewContainer : MonoBehaviour
 			Common.rivalUserInfo.currentArmIndex = UnityEngine.Random.Range(0, 1);
 		}
 		
-		Common.rivalUserInfo.countryCode = MultiAIManager.Instance.GetAIPlaterCountryCode();
+		Common.rivalUserInfo.countryCode = MultiAIManager.Instance.GetAIPlayerCountryCode();
 		NetworkManager.Instance.rivalCountryCode = Common.rivalUserInfo.countryCode;
 		
 		
@@ -600,8 +600,8 @@ public class LobbyMultiViewContainer : MonoBehaviour
 		
 		NetworkManager.Instance.myPlayer = new GP_Participant(string.Empty, string.Empty, "6", string.Empty, string.Empty, GooglePlayManager.Instance.player.name);
 		NetworkManager.Instance.myPlayer.BigPhoto = player1_Icon.mainTexture as Texture2D;
-		NetworkManager.Instance.rivalPlayer = new GP_Participant(string.Empty, string.Empty, "6", string.Empty, string.Empty, MultiAIManager.Instance.GetAIPlaterName());
-		NetworkManager.Instance.rivalPlayer.BigPhoto = MultiAIManager.Instance.GetAIPlaterIcon();
+		NetworkManager.Instance.rivalPlayer = new GP_Participant(string.Empty, string.Empty, "6", string.Empty, string.Empty, MultiAIManager.Instance.GetAIPlayerName());
+		NetworkManager.Instance.rivalPlayer.BigPhoto = MultiAIManager.Instance.GetAIPlayerIcon();
 		
 		for (int i = 0; i < 3; i++)
 		{

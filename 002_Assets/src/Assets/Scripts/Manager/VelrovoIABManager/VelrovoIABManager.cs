@@ -116,8 +116,8 @@ public class VelrovoIABManager : MonoBehaviour
 
         if (MainLobbyController._instance != null)
             MainLobbyController._instance.loadingTopPanel.SetActive(true);
-        else if (Common.InGmaeManager != null)
-            Common.InGmaeManager.loadingTopPanel.SetActive(true);
+        else if (Common.InGameManager != null)
+            Common.InGameManager.loadingTopPanel.SetActive(true);
     }
 
     public void OnBuyItem(ShopData shopData, System.Action successCallback, System.Action failCallback, System.Action cancelCallback)
@@ -205,8 +205,8 @@ public class VelrovoIABManager : MonoBehaviour
             {
                 if (MainLobbyController._instance != null)
                     MainLobbyController._instance.loadingTopPanel.SetActive(false);
-                else if (Common.InGmaeManager != null)
-                    Common.InGmaeManager.loadingTopPanel.SetActive(false);
+                else if (Common.InGameManager != null)
+                    Common.InGameManager.loadingTopPanel.SetActive(false);
             }
         }
         else
@@ -222,8 +222,8 @@ public class VelrovoIABManager : MonoBehaviour
             {
                 if (MainLobbyController._instance != null)
                     MainLobbyController._instance.loadingTopPanel.SetActive(false);
-                else if (Common.InGmaeManager != null)
-                    Common.InGmaeManager.loadingTopPanel.SetActive(false);
+                else if (Common.InGameManager != null)
+                    Common.InGameManager.loadingTopPanel.SetActive(false);
             }
         }
         purchaseShopData = null;
@@ -261,15 +261,15 @@ public class VelrovoIABManager : MonoBehaviour
 
                 if (MainLobbyController._instance != null)
                     MainLobbyController._instance.loadingTopPanel.SetActive(false);
-                else if (Common.InGmaeManager != null)
-                    Common.InGmaeManager.loadingTopPanel.SetActive(false);
+                else if (Common.InGameManager != null)
+                    Common.InGameManager.loadingTopPanel.SetActive(false);
 			}
             else
             {
                 if (MainLobbyController._instance != null)
                     MainLobbyController._instance.loadingTopPanel.SetActive(true);
-                else if (Common.InGmaeManager != null)
-                    Common.InGmaeManager.loadingTopPanel.SetActive(true);
+                else if (Common.InGameManager != null)
+                    Common.InGameManager.loadingTopPanel.SetActive(true);
 
                 OnRecoveryComplete();
             }
@@ -343,8 +343,8 @@ public class VelrovoIABManager : MonoBehaviour
         {
             if (MainLobbyController._instance != null)
                 MainLobbyController._instance.loadingTopPanel.SetActive(false);
-            else if (Common.InGmaeManager != null)
-                Common.InGmaeManager.loadingTopPanel.SetActive(false);
+            else if (Common.InGameManager != null)
+                Common.InGameManager.loadingTopPanel.SetActive(false);
         }
     }
 
@@ -352,8 +352,8 @@ public class VelrovoIABManager : MonoBehaviour
     {
         if (MainLobbyController._instance != null)
             MainLobbyController._instance.loadingTopPanel.SetActive(false);
-        else if (Common.InGmaeManager != null)
-            Common.InGmaeManager.loadingTopPanel.SetActive(false);
+        else if (Common.InGameManager != null)
+            Common.InGameManager.loadingTopPanel.SetActive(false);
 
         string PackageGoodsStr = string.Empty;
 

@@ -75,7 +75,7 @@ public class StagePointContainer : MonoBehaviour
 		}
 	}
 
-	public void RefrashStagePoint(bool isLock, MedalType medalType)
+	public void RefreshStagePoint(bool isLock, MedalType medalType)
 	{
 		credleGroundSprite.alpha = ((!isLock) ? 1f : 0.25f);
 		lockSprite.gameObject.SetActive(isLock);
