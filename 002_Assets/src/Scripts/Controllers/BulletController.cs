@@ -164,7 +164,7 @@ public class BulletController : MonoBehaviour
                 {
                     Common.InGameManager.mainPlayer.bulletFollowCamera.ShakeCamera(0.1f);
 
-                    TargetBoardContatiner targetrParent = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
+                    TargetBoardContatiner targetParent = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
 
                     this.gameObject.transform.parent = hit.collider.gameObject.transform.parent;
 
@@ -180,29 +180,29 @@ public class BulletController : MonoBehaviour
 
                     GameObject bullethole = Instantiate(Common.ResourceLoad("Prefabs/BulletHole/default_bullethole", FileType.prefab, true), hit.point, Quaternion.identity, hit.collider.gameObject.transform.parent) as GameObject;
 
-                    if (null == targetrParent || targetrParent.targetHitEffect == null)
+                    if (null == targetParent || targetParent.targetHitEffect == null)
                     {
                         Instantiate(Common.ResourceLoad("Prefabs/Effect/BulletHit_Brick", FileType.prefab, true), hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
                     }
                     else
                     {
-                        Instantiate(targetrParent.targetHitEffect, hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
+                        Instantiate(targetParent.targetHitEffect, hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
                     }
 
-                    if (null == targetrParent || targetrParent.targetHitSoundName == null || targetrParent.targetHitSoundName.Length == 0)
+                    if (null == targetParent || targetParent.targetHitSoundName == null || targetParent.targetHitSoundName.Length == 0)
                     {
                         SoundManager.Instance.PlaySFX("std_target_default");
                     }
                     else
                     {
-                        SoundManager.Instance.PlaySFX(targetrParent.targetHitSoundName);
+                        SoundManager.Instance.PlaySFX(targetParent.targetHitSoundName);
                     }
 
-                    if (null != targetrParent && targetrParent.targetDestoryScore > 0)
+                    if (null != targetParent && targetParent.targetDestoryScore > 0)
                     {
                         if (addScore > 0)
                         {
-                            targetrParent.targetDestoryScore -= addScore;
+                            targetParent.targetDestoryScore -= addScore;
                         }
                     }
 
@@ -213,7 +213,7 @@ public class BulletController : MonoBehaviour
                     //화살 위치를 타겟 위치에 정지
                     this.transform.position = bullethole.transform.position;
 
-                    if (null != targetrParent)
+                    if (null != targetParent)
                     {
                         bulletFollowCamera.isZoomView = true;
                         bulletFollowCamera.zoomTarget = this.transform;
@@ -383,8 +383,8 @@ public class BulletController : MonoBehaviour
             flyEffectObject.SetActive(false);
 
             bool isWeakTarget = false;
-            bool isReBuildTarger = false;
-            bool isReBuildTargerGroup = false;
+            bool isReBuildTarget = false;
+            bool isReBuildTargetGroup = false;
             float damagedDestroyTime = 0;
             int targetDestoryScore = 0;
 
@@ -402,22 +402,22 @@ public class BulletController : MonoBehaviour
 
                 Common.InGameManager.mainPlayer.bulletFollowCamera.ShakeCamera(0.1f);
 
-                TargetBoardContatiner targetrParent = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
+                TargetBoardContatiner targetParent = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
 
-                if (null != targetrParent && targetrParent.isWeakTarget && Target == targetrParent)
+                if (null != targetParent && targetParent.isWeakTarget && Target == targetParent)
                 {
                     break;
                 }
 
-                Target = targetrParent;
+                Target = targetParent;
 
-                if (null != targetrParent)
+                if (null != targetParent)
                 {
-                    isWeakTarget = targetrParent.isWeakTarget;
-                    isReBuildTarger = targetrParent.isReBuildTarget;
-                    isReBuildTargerGroup = targetrParent.isReBuildTargetGroup;
-                    damagedDestroyTime = targetrParent.damagedDestroyTime;
-                    targetDestoryScore = targetrParent.targetDestoryScore;
+                    isWeakTarget = targetParent.isWeakTarget;
+                    isReBuildTarget = targetParent.isReBuildTarget;
+                    isReBuildTargetGroup = targetParent.isReBuildTargetGroup;
+                    damagedDestroyTime = targetParent.damagedDestroyTime;
+                    targetDestoryScore = targetParent.targetDestoryScore;
                 }
 
                 if (addScore == -1)
@@ -439,7 +439,7 @@ public class BulletController : MonoBehaviour
                     weakAddScore = hitScore;
                 }
 
-                if (weakAddScore < 0 || ((damagedDestroyTime > -1 && targetDestoryScore <= 0) || (isReBuildTarger || isReBuildTargerGroup)))//일시적으로 사라짐
+                if (weakAddScore < 0 || ((damagedDestroyTime > -1 && targetDestoryScore <= 0) || (isReBuildTarget || isReBuildTargetGroup)))//일시적으로 사라짐
                 {
                     isHitBulletHide = true;
                 }
@@ -454,35 +454,35 @@ public class BulletController : MonoBehaviour
                 }
                 
                 GameObject bullethole = null;
-                if(!isReBuildTarger && !isReBuildTargerGroup)
+                if(!isReBuildTarget && !isReBuildTargetGroup)
                 {
                     bullethole = Instantiate(Common.ResourceLoad("Prefabs/BulletHole/default_bullethole", FileType.prefab, true), hit.point, Quaternion.identity, hit.collider.gameObject.transform.parent) as GameObject;
                 }
                 this.hittedPosition = hit.point;
 
-                if (null == targetrParent || targetrParent.targetHitEffect == null)
+                if (null == targetParent || targetParent.targetHitEffect == null)
                 {
                     Instantiate(Common.ResourceLoad("Prefabs/Effect/BulletHit_Brick", FileType.prefab, true), hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
                 }
                 else
                 {
-                    Instantiate(targetrParent.targetHitEffect, hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
+                    Instantiate(targetParent.targetHitEffect, hit.point - new Vector3(0, 0, 0.3f), Quaternion.Euler(new Vector3(0, 180, 0)));
                 }
 
-                if (null == targetrParent || targetrParent.targetHitSoundName == null || targetrParent.targetHitSoundName.Length == 0)
+                if (null == targetParent || targetParent.targetHitSoundName == null || targetParent.targetHitSoundName.Length == 0)
                 {
                     SoundManager.Instance.PlaySFX("std_target_default");
                 }
                 else
                 {
-                    SoundManager.Instance.PlaySFX(targetrParent.targetHitSoundName);
+                    SoundManager.Instance.PlaySFX(targetParent.targetHitSoundName);
                 }
 
-                if (null != targetrParent && targetrParent.targetDestoryScore > 0)
+                if (null != targetParent && targetParent.targetDestoryScore > 0)
                 {
                     if (addScore > 0)
                     {
-                        targetrParent.targetDestoryScore -= addScore;
+                        targetParent.targetDestoryScore -= addScore;
                     }
                 }
 
@@ -501,12 +501,12 @@ public class BulletController : MonoBehaviour
 
                 TargetBoardGroupContatiner targetBoardGroup = null;
 
-                if (isReBuildTargerGroup)
+                if (isReBuildTargetGroup)
                 {
-                    targetBoardGroup = ClientUtil.FindParentsByType<TargetBoardGroupContatiner>(targetrParent.gameObject.transform);
+                    targetBoardGroup = ClientUtil.FindParentsByType<TargetBoardGroupContatiner>(targetParent.gameObject.transform);
                 }
 
-                if (null != targetrParent)
+                if (null != targetParent)
                 {
                     if (isWeakTarget)
                     {
@@ -531,7 +531,7 @@ public class BulletController : MonoBehaviour
 
                     if (targetBoardGroup != null)
                     {
-                        if (isReBuildTargerGroup)
+                        if (isReBuildTargetGroup)
                         {
                             targetBoardGroup.CheckReBuildTargetGroup();
                         }

@@ -311,7 +311,7 @@ public class SettingContainer : MonoBehaviour
 		Common.mainUserInfo.level = 1;
 		Common.mainUserInfo.expValue = (ObscuredInt)0;
 		Common.mainUserInfo.SaveData();
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnMaxLevel()
@@ -319,7 +319,7 @@ public class SettingContainer : MonoBehaviour
 		Common.mainUserInfo.level = GameDataBase.GetInstance().levelDatase[GameDataBase.GetInstance().levelDatase.Count].level;
 		Common.mainUserInfo.expValue = GameDataBase.GetInstance().levelDatase[GameDataBase.GetInstance().levelDatase.Count].exp;
 		Common.mainUserInfo.SaveData();
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnInitStage()
@@ -330,7 +330,7 @@ public class SettingContainer : MonoBehaviour
 			Common.mainUserInfo.currentMedalTypes[i] = MedalType.Size;
 		}
 		Common.mainUserInfo.SaveData();
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnAllStageClear()
@@ -341,19 +341,19 @@ public class SettingContainer : MonoBehaviour
 			Common.mainUserInfo.currentMedalTypes[i] = MedalType.BronzeMedal;
 		}
 		Common.mainUserInfo.SaveData();
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnAddCash()
 	{
 		Common.mainUserInfo.SetUserCash(100000, "DebugAddDia");
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnAddGold()
 	{
 		Common.mainUserInfo.SetUserGold(100000, "DebugAddGold");
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnInitItem()
@@ -377,7 +377,7 @@ public class SettingContainer : MonoBehaviour
 			}
 		}
 		Common.mainUserInfo.SaveData();
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnAddAllItem()
@@ -398,7 +398,7 @@ public class SettingContainer : MonoBehaviour
 			}
 		}
 		Common.mainUserInfo.SaveData();
-		ResetMainLobyDebug();
+		ResetMainLobbyDebug();
 	}
 
 	public void OnAddHelpItem()
@@ -407,7 +407,7 @@ public class SettingContainer : MonoBehaviour
 		Common.mainUserInfo.noWindItemCount = (ObscuredInt)99;
 	}
 
-	private void ResetMainLobyDebug()
+	private void ResetMainLobbyDebug()
 	{
 		MainLobbyController._instance.UpdateUserInfo();
 		MainLobbyController._instance.stageListReset = true;
